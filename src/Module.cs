@@ -1,0 +1,1148 @@
+using System.Runtime.CompilerServices;
+using ATL;
+using Microsoft.VisualC;
+
+internal unsafe partial class Module
+{
+    public static void bje(CMeasure* i)
+    {
+        bjv(i, 0, 0, 0);
+        bjh(i, 0);
+    }
+
+    public static void bjf(CMeasure* i)
+    {
+        bjv(i, 0, 0, 0);
+        bjh(i, -1);
+    }
+
+    public static int bjm(CMeasure* i)
+    {
+        ctd((CDialog*)i);
+        ctk((CWnd*)i, 1113, 1u);
+        bjn(i);
+        bjv(i, 0, 0, 0);
+        return 1;
+    }
+
+    /// <summary>
+    /// The check handlers flip the shared flags yc, yd and yb between 0 and 1. Only the yc and yd
+    /// toggles repaint the view; the yb toggle (bju, bls, bmt) changes the flag without a repaint.
+    /// </summary>
+    public static void bjr(CMeasure* i)
+    {
+        int checkedMin;
+        if (yc == 0) {
+            checkedMin = 1;
+        }
+        else {
+            checkedMin = 0;
+        }
+        yc = checkedMin;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    public static void bjs(CMeasure* i)
+    {
+        int checkedMean;
+        if (yd == 0) {
+            checkedMean = 1;
+        }
+        else {
+            checkedMean = 0;
+        }
+        yd = checkedMean;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    /// <summary>
+    /// The page pushes the shared flag values into its checkboxes before the base activation runs,
+    /// so each page reflects toggles made on the other pages.
+    /// </summary>
+    public static int bjt(CMeasure* i)
+    {
+        ctk((CWnd*)i, 1107, (uint)yc);
+        ctk((CWnd*)i, 1132, (uint)yd);
+        ctk((CWnd*)i, 1106, (uint)yb);
+        return cvm((CPropertyPage*)i);
+    }
+
+    public static void bju(CMeasure* i)
+    {
+        int topChecked;
+        if (yb == 0) {
+            topChecked = 1;
+        }
+        else {
+            topChecked = 0;
+        }
+        yb = topChecked;
+    }
+
+    public static void bjz(CMyBookmark* i, CDataExchange* pDX)
+    {
+    }
+
+    public static int bkb(CMyBookmark* i)
+    {
+        ctk((CWnd*)i, 1107, (uint)yc);
+        bkl(i);
+        return cvm((CPropertyPage*)i);
+    }
+
+    /// <summary>
+    /// Frees the bookmark storage in the view and zeroes its begin, end and capacity words, so the
+    /// later count reads 0 and a second call deletes nothing.
+    /// </summary>
+    public static void bkd(CMyBookmark* i)
+    {
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* box = (CPetCTViewerView*)((nint)v + 22756);
+        uint first = (uint)(*(int*)((nint)box + 4));
+        if (first != 0u) {
+            delete(first);
+        }
+        *(int*)((nint)box + 4) = 0;
+        *(int*)((nint)box + 8) = 0;
+        *(int*)((nint)box + 12) = 0;
+        bkl(i);
+        InvalidateRect(*(int*)((nint)v + 28), 0, 0);
+    }
+
+    public static void bke(CMyBookmark* i)
+    {
+        bkk(i, -1);
+    }
+
+    public static void bkf(CMyBookmark* i)
+    {
+        bkg(i);
+        bkl(i);
+    }
+
+    public static void bkh(CMyBookmark* i)
+    {
+        int topChecked;
+        if (yc == 0) {
+            topChecked = 1;
+        }
+        else {
+            topChecked = 0;
+        }
+        yc = topChecked;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    public static void bki(CMyBookmark* i)
+    {
+        bkm(xy, -1, 0);
+    }
+
+    public static void bkj(CMyBookmark* i)
+    {
+        bkm(xy, 1, 0);
+    }
+
+    /// <summary>
+    /// Turns three stored (upper, lower) float pairs into centre and half-width values for the
+    /// bookmark page. For upper 0.2 and lower 0.6 this gives mid 0.4 and half 0.2.
+    /// </summary>
+    public static void bko(CMyBookmark* i)
+    {
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        float* src = (float*)((nint)v + 22536);
+        float* dest = (float*)((nint)i + 144);
+        uint pair = 3;
+        do {
+            checked {
+                // The source pointer starts one float past the pair's first value, so src[-1] is
+                // the first of each pair and src[0] the second.
+                float upper = src[-1];
+                float lower = src[0];
+                float mid = (lower + upper) * 0.5f;
+                float half = (lower - upper) * 0.5f;
+                // Both results are clamped to 0.0001 through 1. A pair whose second value is not
+                // above the first therefore still gets a half-width of 0.0001 rather than zero or
+                // a negative value.
+                if (half < 0.0001f) {
+                    half = 0.0001f;
+                }
+                else if (half > 1f) {
+                    half = 1f;
+                }
+                if (mid < 0.0001f) {
+                    mid = 0.0001f;
+                }
+                else if (mid > 1f) {
+                    mid = 1f;
+                }
+                // Centres go three floats before the half-widths, so the output holds three
+                // centres followed by three half-widths.
+                dest[-3] = mid;
+                *dest = half;
+                dest += 1;
+                src += 2;
+            }
+            pair -= 1;
+        } while (pair > 0);
+    }
+
+    public static void bks(CSaveGraphics* i, CDataExchange* pDX)
+    {
+    }
+
+    public static void bkv(CSaveGraphics* i)
+    {
+        *(int*)((nint)i + 132) = 0;
+    }
+
+    public static void bkw(CSaveGraphics* i)
+    {
+        *(int*)((nint)i + 132) = 1;
+    }
+
+    public static void bkx(CSaveGraphics* i)
+    {
+        *(int*)((nint)i + 132) = 2;
+    }
+
+    /// <summary>
+    /// The marker count must lie between 1 and 50, matching the spin-control range set when the
+    /// dialog opens.
+    /// </summary>
+    public static void blg(CChinaMarker* i, CDataExchange* pDX)
+    {
+        CChinaMarker* count = (CChinaMarker*)((nint)i + 168);
+        DDX_Text(pDX, 1016, (int*)count);
+        DDV_MinMaxInt(pDX, *(int*)count, 1, 50);
+    }
+
+    /// <summary>
+    /// Loads four bitmaps from the module's resource instance and attaches each to its colour
+    /// button with message 247, which is BM_SETIMAGE. The bitmap objects are kept in the dialog so
+    /// the handles stay valid while the buttons show them.
+    /// </summary>
+    public static int bli(CChinaMarker* i)
+    {
+        ctd((CDialog*)i);
+        CWnd* greenButton = ctu((CWnd*)i, 1030);
+        int greenBmp = *(int*)((nint)AfxGetModuleState() + 12);
+        CChinaMarker* greenImg = (CChinaMarker*)((nint)i + 156);
+        cuf((CGdiObject*)greenImg, (void*)LoadBitmapA(greenBmp, 166));
+        CChinaMarker* greenPtr = greenImg;
+        int greenHandle;
+        if (greenPtr == null) {
+            greenHandle = 0;
+        }
+        else {
+            greenHandle = *(int*)((nint)greenPtr + 4);
+        }
+        SendMessageA(*(int*)((nint)greenButton + 28), 247u, 0u, greenHandle);
+
+        CWnd* blueButton = ctu((CWnd*)i, 1031);
+        int blueBmp = *(int*)((nint)AfxGetModuleState() + 12);
+        CChinaMarker* blueImg = (CChinaMarker*)((nint)i + 140);
+        cuf((CGdiObject*)blueImg, (void*)LoadBitmapA(blueBmp, 165));
+        CChinaMarker* bluePtr = blueImg;
+        int blueHandle;
+        if (bluePtr == null) {
+            blueHandle = 0;
+        }
+        else {
+            blueHandle = *(int*)((nint)bluePtr + 4);
+        }
+        SendMessageA(*(int*)((nint)blueButton + 28), 247u, 0u, blueHandle);
+
+        CWnd* yellowButton = ctu((CWnd*)i, 1032);
+        int yellowBmp = *(int*)((nint)AfxGetModuleState() + 12);
+        CChinaMarker* yellowImg = (CChinaMarker*)((nint)i + 132);
+        cuf((CGdiObject*)yellowImg, (void*)LoadBitmapA(yellowBmp, 163));
+        CChinaMarker* yellowPtr = yellowImg;
+        int yellowHandle;
+        if (yellowPtr == null) {
+            yellowHandle = 0;
+        }
+        else {
+            yellowHandle = *(int*)((nint)yellowPtr + 4);
+        }
+        SendMessageA(*(int*)((nint)yellowButton + 28), 247u, 0u, yellowHandle);
+
+        CWnd* redButton = ctu((CWnd*)i, 1033);
+        int redBmp = *(int*)((nint)AfxGetModuleState() + 12);
+        CChinaMarker* redImg = (CChinaMarker*)((nint)i + 148);
+        cuf((CGdiObject*)redImg, (void*)LoadBitmapA(redBmp, 164));
+        CChinaMarker* redPtr = redImg;
+        int redHandle;
+        if (redPtr == null) {
+            redHandle = 0;
+        }
+        else {
+            redHandle = *(int*)((nint)redPtr + 4);
+        }
+        SendMessageA(*(int*)((nint)redButton + 28), 247u, 0u, redHandle);
+
+        // Sets the range of control 1079 with message 1125, which is UDM_SETRANGE. The packed
+        // value 65586 holds 1 in the high word and 50 in the low word, the same bounds that
+        // DDV_MinMaxInt checks.
+        SendMessageA(*(int*)((nint)ctu((CWnd*)i, 1079) + 28), 1125u, 0u, 65586);
+        blw(i);
+        return 1;
+    }
+
+    public static void blj(CChinaMarker* i)
+    {
+        bln(i, 0);
+    }
+
+    /// <summary>
+    /// Same as selecting button index 1. These fixed handlers store the indexes 1, 2 and 3, and the
+    /// one for index 0 goes through bln.
+    /// </summary>
+    public static void blk(CChinaMarker* i)
+    {
+        cvh(ctu((CWnd*)i, 1101), 0);
+        cvh(ctu((CWnd*)i, 1102), 0);
+        cvh(ctu((CWnd*)i, 1103), 0);
+        cvh(ctu((CWnd*)i, 1104), 0);
+        cvh(ctu((CWnd*)i, 1102), 5);
+        *(int*)((nint)i + 164) = 1;
+    }
+
+    public static void bll(CChinaMarker* i)
+    {
+        cvh(ctu((CWnd*)i, 1101), 0);
+        cvh(ctu((CWnd*)i, 1102), 0);
+        cvh(ctu((CWnd*)i, 1103), 0);
+        cvh(ctu((CWnd*)i, 1104), 0);
+        cvh(ctu((CWnd*)i, 1103), 5);
+        *(int*)((nint)i + 164) = 2;
+    }
+
+    public static void blm(CChinaMarker* i)
+    {
+        cvh(ctu((CWnd*)i, 1101), 0);
+        cvh(ctu((CWnd*)i, 1102), 0);
+        cvh(ctu((CWnd*)i, 1103), 0);
+        cvh(ctu((CWnd*)i, 1104), 0);
+        cvh(ctu((CWnd*)i, 1104), 5);
+        *(int*)((nint)i + 164) = 3;
+    }
+
+    /// <summary>
+    /// Clears all four marker buttons, then sets only the selected one to state 5 and records
+    /// butNum in the dialog. butNum must be 0 to 3; any other value leaves buttonId at 0 while
+    /// still being stored.
+    /// </summary>
+    public static int bln(CChinaMarker* i, int butNum)
+    {
+        int buttonId = 0;
+        cvh(ctu((CWnd*)i, 1101), 0);
+        cvh(ctu((CWnd*)i, 1102), 0);
+        cvh(ctu((CWnd*)i, 1103), 0);
+        cvh(ctu((CWnd*)i, 1104), 0);
+        switch (butNum) {
+            case 0:
+                buttonId = 1101;
+                break;
+            case 1:
+                buttonId = 1102;
+                break;
+            case 2:
+                buttonId = 1103;
+                break;
+            case 3:
+                buttonId = 1104;
+                break;
+        }
+        cvh(ctu((CWnd*)i, buttonId), 5);
+        *(int*)((nint)i + 164) = butNum;
+        return butNum;
+    }
+
+    public static int blq(CChinaMarker* i)
+    {
+        ctk((CWnd*)i, 1107, (uint)yc);
+        ctk((CWnd*)i, 1132, (uint)yd);
+        ctk((CWnd*)i, 1106, (uint)yb);
+        return cvm((CPropertyPage*)i);
+    }
+
+    public static void blr(CChinaMarker* i)
+    {
+        int checkedMin;
+        if (yc == 0) {
+            checkedMin = 1;
+        }
+        else {
+            checkedMin = 0;
+        }
+        yc = checkedMin;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+ 
+    public static void bls(CChinaMarker* i)
+    {
+        int topChecked;
+        if (yb == 0) {
+            topChecked = 1;
+        }
+        else {
+            topChecked = 0;
+        }
+        yb = topChecked;
+    }
+
+    public static void blt(CChinaMarker* i)
+    {
+        int checkedMean;
+        if (yd == 0) {
+            checkedMean = 1;
+        }
+        else {
+            checkedMean = 0;
+        }
+        yd = checkedMean;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    public static void blx(CChinaMarker* i)
+    {
+        blz(i, 0);
+    }
+
+    public static void bly(CChinaMarker* i)
+    {
+        blz(i, -1);
+    }
+
+    public static void bmf(CFloatText* i, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 1125, (l*)((nint)i + 132));
+    }
+ 
+    public static void bmq(CFloatText* i)
+    {
+        bmh(i, 0);
+    }
+ 
+    public static void bmr(CFloatText* i)
+    {
+        bmh(i, -1);
+    }
+ 
+    public static int bms(CFloatText* i)
+    {
+        ctk((CWnd*)i, 1107, (uint)yc);
+        ctk((CWnd*)i, 1106, (uint)yb);
+        bmj(i);
+        return cvm((CPropertyPage*)i);
+    }
+ 
+    public static void bmt(CFloatText* i)
+    {
+        int topChecked;
+        if (yb == 0) {
+            topChecked = 1;
+        }
+        else {
+            topChecked = 0;
+        }
+        yb = topChecked;
+    }
+ 
+    public static void bmu(CFloatText* i)
+    {
+        int checkedMin;
+        if (yc == 0) {
+            checkedMin = 1;
+        }
+        else {
+            checkedMin = 0;
+        }
+        yc = checkedMin;
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    [SpecialName]
+    public static roiDat* bmx(roiDat* i)
+    {
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+        return i;
+    }
+
+    public static void bmy(roiDat* i)
+    {
+        roiDat* region = (roiDat*)((nint)i + 4);
+        uint data = (uint)(*(int*)region);
+        if (data != 0u) {
+            delete(data);
+        }
+        *(int*)region = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    /// <summary>
+    /// The view's index is written before cio and bin run, so they read the new value. The flag at
+    /// 208 is set before the repaint is requested.
+    /// </summary>
+    public static void bni(CVolume* i)
+    {
+        ctc((CWnd*)i, 1);
+        int newImgIndex = *(int*)((nint)i + 144);
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        *(int*)((nint)v + 23008) = newImgIndex;
+        cio(v);
+        bin(v);
+        *(int*)((nint)v + 208) = 1;
+        InvalidateRect(*(int*)((nint)v + 28), 0, 0);
+    }
+
+    public static void bnt(CVolume* i)
+    {
+        ctc((CWnd*)i, 1);
+        bnj(i);
+    }
+
+    /// <summary>
+    /// Opens with the frame spin range set to 1 through 10 (65546) and the float spin range set to
+    /// 0 through 10. The field at 132 is raised around the initial boa and boe calls so that bog
+    /// skips its redraw during setup.
+    /// </summary>
+    public static int bnv(CVolume* i)
+    {
+        ctd((CDialog*)i);
+        CWnd* frameText = ctu((CWnd*)i, 1105);
+        SendMessageA(*(int*)((nint)frameText + 28), 1125u, 0u, 65546);
+        CWnd* floatText = ctu((CWnd*)i, 1079);
+        SendMessageA(*(int*)((nint)floatText + 28), 1125u, 0u, 10);
+        // Click kind 1 checks control 1004, kind 2 checks 1174, and any other value checks 1173.
+        int clickKind = *(int*)((nint)i + 176);
+        int imageId;
+        if (clickKind != 1) {
+            int arrowId;
+            if (clickKind == 2) {
+                arrowId = 1174;
+            }
+            else {
+                arrowId = 1173;
+            }
+            imageId = arrowId;
+        }
+        else {
+            imageId = 1004;
+        }
+        ctk((CWnd*)i, imageId, 1u);
+        *(int*)((nint)i + 132) = 1;
+        boa(i);
+        boe(i);
+        *(int*)((nint)i + 132) = 0;
+        return 1;
+    }
+
+    public static void bnw(CVolume* i)
+    {
+        *(int*)((nint)i + 176) = 0;
+        boa(i);
+        bnj(i);
+    }
+
+    public static void bnx(CVolume* i)
+    {
+        *(int*)((nint)i + 176) = 1;
+        boa(i);
+        bnj(i);
+    }
+
+    public static void bny(CVolume* i)
+    {
+        *(int*)((nint)i + 176) = 2;
+        boa(i);
+        bnj(i);
+    }
+
+    /// <summary>
+    /// The four frame controls are enabled only when the click kind is above 0 and wm is 0. The
+    /// removal control 1017 depends on the click kind alone.
+    /// </summary>
+    public static void boa(CVolume* i)
+    {
+        int moreFrames = 0;
+        ctc((CWnd*)i, 1);
+        if (*(int*)((nint)i + 176) > 0 && wm == 0) {
+            moreFrames = 1;
+        }
+        cvn(ctu((CWnd*)i, 1179), moreFrames);
+        cvn(ctu((CWnd*)i, 1162), moreFrames);
+        cvn(ctu((CWnd*)i, 1175), moreFrames);
+        cvn(ctu((CWnd*)i, 1178), moreFrames);
+        int removeEnabled = 0;
+        if (*(int*)((nint)i + 176) > 0) {
+            removeEnabled = 1;
+        }
+        cvn(ctu((CWnd*)i, 1017), removeEnabled);
+    }
+
+    public static void bod(CVolume* i)
+    {
+        boa(i);
+        boe(i);
+        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+    }
+
+    /// <summary>
+    /// Skipped while the field at 132 is non-zero, which holds during dialog initialisation.
+    /// </summary>
+    public static void bog(CVolume* i)
+    {
+        if (*(int*)((nint)i + 132) == 0) {
+            ctc((CWnd*)i, 1);
+            InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        }
+    }
+
+    /// <summary>
+    /// The element count is the byte span divided by the element size: 40 bytes here, 16, 44, 8, 6
+    /// and 144 in the sibling counters, and 4 or 2 for the scalar vectors. A null begin pointer
+    /// yields 0.
+    /// </summary>
+    public static uint boj(std.ai* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = (*(int*)((nint)i + 8) - (int)data) / 40;
+        }
+        return (uint)count;
+    }
+
+    /// <summary>
+    /// Drops the last 40-byte element by pulling the end back. It does nothing when the storage is
+    /// empty or missing, and no destructor runs.
+    /// </summary>
+    public static void bol(std.ai* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        if (data != 0u) {
+            int last = *(int*)((nint)i + 8);
+            if ((last - (int)data) / 40 != 0) {
+                *(int*)((nint)i + 8) = last - 40;
+            }
+        }
+    }
+
+    public static uint bom(std.ak* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = *(int*)((nint)i + 8) - (int)data >> 4;
+        }
+        return (uint)count;
+    }
+
+    public static void boo(std.ak* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        if (data != 0u) {
+            int last = *(int*)((nint)i + 8);
+            if (last - (int)data >> 4 != 0) {
+                *(int*)((nint)i + 8) = last - 16;
+            }
+        }
+    }
+
+    public static uint bop(std.eq* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = (*(int*)((nint)i + 8) - (int)data) / 44;
+        }
+        return (uint)count;
+    }
+
+    /// <summary>
+    /// Frees the storage and zeroes all three pointers, leaving an empty vector that can be freed
+    /// again safely.
+    /// </summary>
+    public static void bos(std.eq* i)
+    {
+        uint node = (uint)(*(int*)((nint)i + 4));
+        if (node != 0u) {
+            delete(node);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static uint bot(std.eu* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = *(int*)((nint)i + 8) - (int)data >> 3;
+        }
+        return (uint)count;
+    }
+
+    public static void bow(std.ex* i)
+    {
+        uint node = (uint)(*(int*)((nint)i + 4));
+        if (node != 0u) {
+            delete(node);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static uint box(std.ex* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = (*(int*)((nint)i + 8) - (int)data) / 6;
+        }
+        return (uint)count;
+    }
+
+    public static void boz(std.et* i)
+    {
+        uint node = (uint)(*(int*)((nint)i + 4));
+        if (node != 0u) {
+            delete(node);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static uint bpa(std.et* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int count;
+        if (data == 0u) {
+            count = 0;
+        }
+        else {
+            count = (*(int*)((nint)i + 8) - (int)data) / 144;
+        }
+        return (uint)count;
+    }
+
+    /// <summary>
+    /// Fills _Count elements starting at _Ptr and returns the pointer just past them, _Ptr plus
+    /// _Count * 40 bytes.
+    /// </summary>
+    public static CImage.measDat* bpf(std.ai* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqr(_Ptr, _Count, _Val, (std.ah*)i, tag);
+        return (CImage.measDat*)((nint)_Ptr + (int)(_Count * 40u));
+    }
+
+    public static CImage.chinaDat* bpi(std.ak* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqs(_Ptr, _Count, _Val, (std.aj*)i, tag);
+        return (CImage.chinaDat*)((nint)_Ptr + (int)(_Count * 16u));
+    }
+
+    public static CPetCTViewerView.myBookMark* bpl(std.eq* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqt(_Ptr, _Count, _Val, (std.fc*)i, tag);
+        return (CPetCTViewerView.myBookMark*)((nint)_Ptr + (int)(_Count * 44u));
+    }
+
+    public static CPoint* bpo(std.eu* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqu(_Ptr, _Count, _Val, (std.ev*)i, tag);
+        return (CPoint*)((nint)_Ptr + (int)(_Count * 8u));
+    }
+
+    public static svPnt1* bpr(std.ex* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqv(_Ptr, _Count, _Val, (std.ew*)i, tag);
+        return (svPnt1*)((nint)_Ptr + (int)(_Count * 6u));
+    }
+
+    public static roiStoreDat* bpu(std.et* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        bqw(_Ptr, _Count, _Val, (std.ey*)i, tag);
+        return (roiStoreDat*)((nint)_Ptr + (int)(_Count * 144u));
+    }
+
+    public static CImage.measDat* bqi(std.ai* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return brd(_First, _Last, _Ptr, (std.ah*)i, tag);
+    }
+
+    public static CImage.chinaDat* bqj(std.ak* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return bre(_First, _Last, _Ptr, (std.aj*)i, tag);
+    }
+
+    public static CPetCTViewerView.myBookMark* bqk(std.eq* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return brf(_First, _Last, _Ptr, (std.fc*)i, tag);
+    }
+
+    public static CPoint* bql(std.eu* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return brg(_First, _Last, _Ptr, (std.ev*)i, tag);
+    }
+
+    public static svPnt1* bqm(std.ex* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return brh(_First, _Last, _Ptr, (std.ew*)i, tag);
+    }
+
+    public static roiStoreDat* bqn(std.et* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
+    {
+        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+        return bri(_First, _Last, _Ptr, (std.ey*)i, tag);
+    }
+
+    /// <summary>
+    /// Releases the pixel buffer and both owned vectors, then resets the geometry and scale fields.
+    /// Both scale factors go back to 1 rather than 0, so later scaling multiplies by 1.
+    /// </summary>
+    public static void brw(CImage* i)
+    {
+        uint buf = (uint)(*(int*)((nint)i + 4));
+        if (buf != 0u) {
+            csz(buf);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)i + 16) = 0;
+        *(int*)((nint)i + 20) = 0;
+        *(float*)((nint)i + 48) = 0f;
+        *(float*)((nint)i + 52) = 0f;
+        *(ushort*)((nint)i + 8) = 0;
+        *(float*)((nint)i + 24) = 0f;
+        *(float*)((nint)i + 28) = 0f;
+        *(float*)((nint)i + 32) = 0f;
+        *(float*)((nint)i + 112) = 1f;
+        *(float*)((nint)i + 100) = 1f;
+        *(int*)((nint)i + 44) = 0;
+        *(int*)((nint)i + 40) = 0;
+        *(int*)((nint)i + 36) = 0;
+        uint histData = (uint)(*(int*)((nint)i + 56 + 4));
+        if (histData != 0u) {
+            delete(histData);
+        }
+        *(int*)((nint)i + 56 + 4) = 0;
+        *(int*)((nint)i + 56 + 8) = 0;
+        *(int*)((nint)i + 56 + 12) = 0;
+        uint satData = (uint)(*(int*)((nint)i + 72 + 4));
+        if (satData != 0u) {
+            delete(satData);
+        }
+        *(int*)((nint)i + 72 + 4) = 0;
+        *(int*)((nint)i + 72 + 8) = 0;
+        *(int*)((nint)i + 72 + 12) = 0;
+        atu((r*)((nint)i + 88));
+    }
+
+    public static float brx(CImage* i)
+    {
+        return *(float*)((nint)i + 48);
+    }
+
+    public static float bry(CImage* i)
+    {
+        return *(float*)((nint)i + 52);
+    }
+
+    /// <summary>
+    /// Divides the depth by the count only when the count is positive; otherwise the raw depth is
+    /// returned unchanged.
+    /// </summary>
+    public static int bsl(CDicomImage* i)
+    {
+        int depth = *(int*)((nint)i + 20);
+        int count = *(int*)((nint)i + 272);
+        if (count > 0) {
+            depth = depth / count;
+        }
+        return depth;
+    }
+
+    public static void bsz(COverrangePet* i, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 1125, (float*)((nint)i + 112));
+        DDX_Text(pDX, 1193, (float*)((nint)i + 116));
+    }
+
+    /// <summary>
+    /// Ends the dialog with result 6, which is IDYES.
+    /// </summary>
+    public static void btb(COverrangePet* i)
+    {
+        cwc((CDialog*)i, 6);
+    }
+
+    /// <summary>
+    /// Returning 0 keeps the dialog from placing default focus, since focus goes to control 2
+    /// (IDCANCEL) here.
+    /// </summary>
+    public static int btc(COverrangePet* i)
+    {
+        ctd((CDialog*)i);
+        cwd(ctu((CWnd*)i, 2));
+        return 0;
+    }
+
+    public static void btd(std.ai* i)
+    {
+        uint facetData = (uint)(*(int*)((nint)i + 4));
+        if (facetData != 0u) {
+            delete(facetData);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static void bte(std.ak* i)
+    {
+        uint slotData = (uint)(*(int*)((nint)i + 4));
+        if (slotData != 0u) {
+            delete(slotData);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static void btf(std.am* i)
+    {
+        uint indexData = (uint)(*(int*)((nint)i + 4));
+        if (indexData != 0u) {
+            delete(indexData);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static uint btg(std.am* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int diff;
+        if (data == 0u) {
+            diff = 0;
+        }
+        else {
+            diff = (*(int*)((nint)i + 8)) - (int)data >> 2;
+        }
+        return (uint)diff;
+    }
+
+    public static void bth(std.au* i)
+    {
+        uint wordData = (uint)(*(int*)((nint)i + 4));
+        if (wordData != 0u) {
+            delete(wordData);
+        }
+        *(int*)((nint)i + 4) = 0;
+        *(int*)((nint)i + 8) = 0;
+        *(int*)((nint)i + 12) = 0;
+    }
+
+    public static uint btr(std.au* i)
+    {
+        uint data = (uint)(*(int*)((nint)i + 4));
+        int diff;
+        if (data == 0u) {
+            diff = 0;
+        }
+        else {
+            diff = (*(int*)((nint)i + 8)) - (int)data >> 1;
+        }
+        return (uint)diff;
+    }
+
+    public static byte** btv(std.am* i, byte** _Ptr, uint _Count, byte** _Val)
+    {
+        std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
+        bug(_Ptr, _Count, _Val, (std.al*)i, tag);
+        return (byte**)((nint)_Ptr + (int)(_Count * 4u));
+    }
+
+    public static ushort* btw(std.au* i, ushort* _Ptr, uint _Count, ushort* _Val)
+    {
+        std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
+        buh(_Ptr, _Count, _Val, (std.at*)i, tag);
+        return (ushort*)((nint)_Ptr + (int)(_Count * 2u));
+    }
+
+    public static byte** btx(std.am* i, byte** _First, byte** _Last, byte** _Ptr)
+    {
+        std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
+        return bui(_First, _Last, _Ptr, (std.al*)i, tag);
+    }
+
+    public static ushort* bty(std.au* i, ushort* _First, ushort* _Last, ushort* _Ptr)
+    {
+        std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
+        return buj(_First, _Last, _Ptr, (std.at*)i, tag);
+    }
+
+    public static byte** btz(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        // The count is rounded down to whole 4-byte elements. memmove tolerates overlapping
+        // ranges, and the result points just past the copied bytes at the destination.
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
+        return (byte**)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    /// <summary>
+    /// Copies backward, treating _Dest as the end of the target range, and returns the new start of
+    /// the copied block.
+    /// </summary>
+    public static byte** bua(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
+        return (byte**)memmove((void*)((nint)_Dest - (int)count), _First, count);
+    }
+
+    public static int* bub(int* _First, int* _Last, int* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
+        return (int*)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    public static float* buc(float* _First, float* _Last, float* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
+        return (float*)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    public static ushort* bud(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
+        return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    public static ushort* bue(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
+        return (ushort*)memmove((void*)((nint)_Dest - (int)count), _First, count);
+    }
+
+    /// <summary>
+    /// Writes *_Val into each of _Count slots. A count of 0 writes nothing.
+    /// </summary>
+    public static void bug(byte** _First, uint _Count, byte** _Val, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    {
+        byte** p = _First;
+        if (0u < _Count) {
+            checked {
+                uint n = _Count;
+                do {
+                    *(int*)p = *(int*)_Val;
+                    p = (byte**)((nint)p + 4);
+                    n -= 1u;
+                } while (n > 0u);
+            }
+        }
+    }
+
+    public static void buh(ushort* _First, uint _Count, ushort* _Val, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    {
+        ushort* p = _First;
+        if (0u < _Count) {
+            checked {
+                uint n = _Count;
+                do {
+                    *p = *_Val;
+                    p += 1;
+                    n -= 1u;
+                } while (n > 0u);
+            }
+        }
+    }
+
+    public static byte** bui(byte** _First, byte** _Last, byte** _Dest, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
+        return (byte**)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    public static ushort* buj(ushort* _First, ushort* _Last, ushort* _Dest, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    {
+        uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
+        return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);
+    }
+
+    /// <summary>
+    /// Swaps the first and third byte of every 3-byte pixel in place, turning RGB order into BGR
+    /// and back. Rows are packed at exactly widthPix * 3 bytes with no padding, so a buffer with
+    /// aligned rows would drift. Returns 0 only for a null buffer and 1 otherwise, including when
+    /// width or height is zero.
+    /// </summary>
+    public static int bum(byte* buf, uint widthPix, uint height)
+    {
+        if (buf == null) {
+            return 0;
+        }
+        if (0u < height) {
+            uint pixelsLeft;
+            uint rows;
+            byte* row = buf;
+            rows = height;
+            do {
+                if (0u < widthPix) {
+                    byte* p = row;
+                    pixelsLeft = widthPix;
+                    do {
+                        checked {
+                            // The middle byte stays put, so applying this twice gives back the
+                            // original buffer.
+                            byte first = *p;
+                            *p = p[2];
+                            p[2] = first;
+                            p += 3;
+                            pixelsLeft -= 1u;
+                        }
+                    } while (pixelsLeft > 0u);
+                }
+                // widthPix << 1 plus widthPix is widthPix * 3; for a width of 100 the next row
+                // starts 300 bytes on.
+                row += (int)(widthPix << 1) + (int)widthPix;
+                rows -= 1u;
+            } while (rows > 0u);
+        }
+        return 1;
+    }
+}
