@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+
+internal unsafe partial class Module
+{
+    /// <summary>The view, as the tool pages reach it.</summary>
+    public static CWnd* xy;
+
+    /// <summary>The shared check flags of the tool pages: yb on top, yc the min and yd the mean shown.</summary>
+    public static int yb;
+    public static int yc;
+    public static int yd;
+
+    /// <summary>Set while the volume page may not change frames.</summary>
+    public static int wm;
+
+    static CMainFrame* mainFrame;
+
+    /// <summary>
+    /// The program's virtual functions, as the host calls them through an object's class:
+    /// DoDataExchange, OnInitDialog, OnOK, OnDraw, OnTimer.
+    /// </summary>
+    internal static readonly Dictionary<Type, string[]> vtbl = new Dictionary<Type, string[]> {
+        [typeof(CPetCTViewerView)] = new[] { null, null, null, nameof(ViewOnDraw), nameof(ViewOnTimer) },
+        [typeof(CMeasure)] = new[] { null, nameof(bjm) },
+        [typeof(CMyBookmark)] = new[] { nameof(bjz) },
+        [typeof(CChinaMarker)] = new[] { nameof(blg), nameof(bli) },
+        [typeof(CFloatText)] = new[] { nameof(bmf) },
+        [typeof(CVolume)] = new[] { nameof(VolumeDoDataExchange), nameof(bnv) },
+        [typeof(CSaveGraphics)] = new[] { nameof(bks) },
+        [typeof(COverrangePet)] = new[] { nameof(bsz), nameof(btc) },
+        [typeof(CTeachingDB)] = new[] { nameof(TeachingDbDoDataExchange), nameof(TeachingDbInitDialog) },
+        [typeof(CMultipleDB)] = new[] { nameof(MultipleDbDoDataExchange), nameof(MultipleDbOnInitDialog), nameof(MultipleDbOnOK) },
+        [typeof(CPatientDataDlg)] = new[] { nameof(PatientDataDoDataExchange) },
+        [typeof(CAboutDlg)] = new[] { nameof(AboutDlgDoDataExchange) },
+    };
+
+    /// <summary>
+    /// Creates the document, the main frame with its view and the five tool pages, hands the files
+    /// named on the command line to the document and opens them, and sizes the view.
+    /// </summary>
+    public static int AppInitInstance(CPetCTViewerApp* self)
+    {
+        *(sbyte**)((byte*)self + 168) = CStr("Settings");
+        CPetCTViewerDoc* doc = (CPetCTViewerDoc*)@new((uint)sizeof(CPetCTViewerDoc));
+        DocOnNewDocument(doc);
+        mainFrame = (CMainFrame*)@new((uint)sizeof(CMainFrame));
+        WndCreate((CWnd*)mainFrame, typeof(CMainFrame), null, 0, 512, 512);
+        CPetCTViewerView* view = (CPetCTViewerView*)@new((uint)sizeof(CPetCTViewerView));
+        *(CPetCTViewerDoc**)((byte*)view + 80) = doc;
+        WndCreate((CWnd*)view, typeof(CPetCTViewerView), (CWnd*)mainFrame, 0, 512, 512);
+        xy = (CWnd*)view;
+        *(int*)((byte*)view + 15704) = 4;
+        *(int*)((byte*)view + 15696) = 1;
+        *(int*)((byte*)view + 15712) = 2;
+        *(int*)((byte*)view + 22740) = 1;
+        for (int v = 0; v < 3; v++) {
+            *(float*)((byte*)view + 22536 + v * 8) = 1f;
+        }
+        for (int palette = 1; palette >= 0; palette--) {
+            *(int*)((byte*)view + 22568) = palette;
+            ViewResetGrayPalette(view);
+        }
+        SetTimer(*(HWND__**)((byte*)view + 28), 1, 100);
+        DialogCreate((CDialog*)@new((uint)sizeof(CMeasure)), typeof(CMeasure), (CWnd*)mainFrame);
+        DialogCreate((CDialog*)@new((uint)sizeof(CMyBookmark)), typeof(CMyBookmark), (CWnd*)mainFrame);
+        CChinaMarker* marker = (CChinaMarker*)@new((uint)sizeof(CChinaMarker));
+        *(int*)((byte*)marker + 168) = 1;
+        DialogCreate((CDialog*)marker, typeof(CChinaMarker), (CWnd*)mainFrame);
+        DialogCreate((CDialog*)@new((uint)sizeof(CFloatText)), typeof(CFloatText), (CWnd*)mainFrame);
+        DialogCreate((CDialog*)@new((uint)sizeof(CVolume)), typeof(CVolume), (CWnd*)mainFrame);
+        for (int n = 1; n < __argc; n++) {
+            att((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
+        }
+        bxo(doc);
+        *(int*)((byte*)view + 196) = 1;
+        *(int*)((byte*)view + 208) = 0;
+        ViewOnSize(view, 0u, 512, 512);
+        return 1;
+    }
+
+    public static CFrameWnd* gGetActiveFrame()
+    {
+        return (CFrameWnd*)mainFrame;
+    }
+
+    /// <summary>
+    /// Enables the frame's controls: 32771 the fusion layouts, 32772 frame stepping (more than one
+    /// frame), 32773 the second study, 32774 bookmark stepping (any bookmark).
+    /// </summary>
+    public static void buu(CMainFrame* i, int fusion, int frameCount, int secondStudy, int bookmarkCount)
+    {
+        cvn(ctu((CWnd*)i, 32771), fusion);
+        cvn(ctu((CWnd*)i, 32772), frameCount > 1 ? 1 : 0);
+        cvn(ctu((CWnd*)i, 32773), secondStudy);
+        cvn(ctu((CWnd*)i, 32774), bookmarkCount > 0 ? 1 : 0);
+    }
+}

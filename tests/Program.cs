@@ -1,0 +1,53 @@
+// Test helpers: start the program as its entry point does, with the lines a user would type.
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+internal static unsafe class Program
+{
+    /// <summary>
+    /// Starts the program in a fresh folder with the files named (made there by the caller) and the
+    /// lines it will read; gives the folder.
+    /// </summary>
+    public static string Start(string[] lines, params string[] files)
+    {
+        Module.windows.Clear();
+        Module.live.Clear();
+        Module.surfaces.Clear();
+        Module.log.Clear();
+        Module.modal = Module.lastDialog = null;
+        Module.input = new StringReader(string.Join("\n", lines));
+        Assert.Equal(1, Module.Start(files));
+        return Environment.CurrentDirectory;
+    }
+
+    /// <summary>Makes and enters a fresh working folder.</summary>
+    public static string Folder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "pet-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.CurrentDirectory = dir;
+        return dir;
+    }
+
+    /// <summary>Carries out the lines given at the start, as the message loop does.</summary>
+    public static void Run()
+    {
+        while (Module.Step()) {
+        }
+    }
+
+    public static CPetCTViewerView* View => (CPetCTViewerView*)Module.xy;
+    public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)Module.xy + 80);
+
+    public static T* Page<T>() where T : unmanaged => (T*)Module.live[typeof(T)];
+
+    public static int Int(void* p, int offset) => *(int*)((byte*)p + offset);
+    public static float Float(void* p, int offset) => *(float*)((byte*)p + offset);
+
+    /// <summary>The control of a window of the program, by id.</summary>
+    public static Module.Wnd Control(void* wnd, int id) => Module.WndOf(Module.ctu((CWnd*)wnd, id));
+}
