@@ -1082,18 +1082,18 @@ internal partial class Module
 	{
 	    if (up != 0)
 	    {
-	        *(int*)((byte*)self + 22736) = (*(int*)((byte*)self + 22736) + 1) % *(int*)((byte*)self + 22740);
+	        *(int*)((byte*)self + 22460) = (*(int*)((byte*)self + 22460) + 1) % *(int*)((byte*)self + 22740);
 	    }
 	    else
 	    {
-	        int frame = *(int*)((byte*)self + 22736);
+	        int frame = *(int*)((byte*)self + 22460);
 	        if (frame > 0)
 	        {
-	            *(int*)((byte*)self + 22736) = frame - 1;
+	            *(int*)((byte*)self + 22460) = frame - 1;
 	        }
 	        else
 	        {
-	            *(int*)((byte*)self + 22736) = *(int*)((byte*)self + 22740) - 1;
+	            *(int*)((byte*)self + 22460) = *(int*)((byte*)self + 22740) - 1;
 	        }
 	    }
 	    *(int*)((byte*)self + 208) = 1;

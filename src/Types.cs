@@ -41,7 +41,7 @@ internal struct CPetCTViewerDoc
 /// +17024 depth factor, +17036 render mode, +17068 overlay, +17072 + p * 4 palette set, +17084 the
 /// palettes (RGB, 256 a palette), +22460 frame, +22464 slice, +22468 second image's slice, +22516
 /// Ctrl held, +22532 + v * 8 the window (two fractions of the range) of view v, +22556 + v * 4
-/// blank saturated, +22568 palette, +22720 selected view, +22736 cine frame, +22740 frame count,
+/// blank saturated, +22568 palette, +22720 selected view, +22740 frame count,
 /// +22744 cine running, +22756 bookmarks (std.eq), +22830 patient name, +22856 patient id, +22874
 /// study date, +23000 key timer, +23008 projection image set.
 /// Added: +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
