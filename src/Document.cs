@@ -1,5 +1,7 @@
 using System;
-using Microsoft.VisualC;
+using System.Globalization;
+using System.IO;
+using System.Text;
 
 internal unsafe partial class Module
 {
@@ -29,12 +31,207 @@ internal unsafe partial class Module
         return end;
     }
 
-    public static void bxo(CPetCTViewerDoc* doc) { }
-    public static void bxl(CPetCTViewerDoc* doc, int next) { }
-    public static void bxy(CPetCTViewerDoc* doc) { }
-    public static int bxi(CPetCTViewerDoc* doc, int set) { return 0; }
-    public static void bym(CPetCTViewerDoc* doc, int set) { }
-    public static void bsa(CDicomImage* i) { }
+    /// <summary>
+    /// Reads an explicit VR little endian DICOM file with 16-bit pixels into img: 1, or 0 when the file
+    /// is missing or not such a file. Only the tags the program uses are read.
+    /// </summary>
+    public static int DicomImageLoad(CDicomImage* img, sbyte* path)
+    {
+        string name = new string(path);
+        byte[] data = File.Exists(name) ? File.ReadAllBytes(name) : new byte[0];
+        if (data.Length < 132 || Encoding.ASCII.GetString(data, 128, 4) != "DICM") {
+            return 0;
+        }
+        bsa(img);
+        *(float*)((byte*)img + 100) = 1f;
+        *(float*)((byte*)img + 112) = 1f;
+        *(int*)((byte*)img + 272) = 1;
+        int at = 132;
+        fixed (byte* file = data) {
+            while (at + 8 <= data.Length) {
+                int tag = *(ushort*)(file + at) << 16 | *(ushort*)(file + at + 2);
+                string vr = Encoding.ASCII.GetString(data, at + 4, 2);
+                int length;
+                if (vr == "OB" || vr == "OW" || vr == "OF" || vr == "SQ" || vr == "UT" || vr == "UN") {
+                    length = *(int*)(file + at + 8);
+                    at += 12;
+                }
+                else {
+                    length = *(ushort*)(file + at + 6);
+                    at += 8;
+                }
+                if (length < 0 || at + length > data.Length) {
+                    return 0;
+                }
+                string text = Encoding.ASCII.GetString(data, at, length).TrimEnd(' ', '\0');
+                byte* value = file + at;
+                switch (tag) {
+                    case 0x00080020: DicomText((byte*)img + 228, text, 16); break;
+                    case 0x00080060: DicomText((byte*)img + 244, text, 4); break;
+                    case 0x00100010: DicomText((byte*)img + 132, text, 64); break;
+                    case 0x00100020: DicomText((byte*)img + 196, text, 32); break;
+                    case 0x00280008: *(int*)((byte*)img + 20) = int.Parse(text); break;
+                    case 0x00280010: *(int*)((byte*)img + 16) = *(ushort*)value; break;
+                    case 0x00280011: *(int*)((byte*)img + 12) = *(ushort*)value; break;
+                    case 0x00280030: *(float*)((byte*)img + 28) = DicomNumber(text.Split('\\')[0]); *(float*)((byte*)img + 24) = DicomNumber(text.Split('\\')[1]); break;
+                    case 0x00180050: *(float*)((byte*)img + 32) = DicomNumber(text); break;
+                    case 0x00280100: *(ushort*)((byte*)img + 8) = *(ushort*)value; break;
+                    case 0x00281052: *(float*)((byte*)img + 104) = DicomNumber(text); break;
+                    case 0x00281053: *(float*)((byte*)img + 100) = DicomNumber(text); break;
+                    case 0x00540101: *(int*)((byte*)img + 272) = *(ushort*)value; break;
+                    case 0x7FE00010:
+                        *(void**)((byte*)img + 4) = @new((uint)length);
+                        memmove(*(void**)((byte*)img + 4), value, (uint)length);
+                        break;
+                }
+                at += length;
+            }
+        }
+        if (*(int*)((byte*)img + 20) == 0) {
+            *(int*)((byte*)img + 20) = 1;
+        }
+        int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
+        if (*(int*)((byte*)img + 4) == 0 || *(ushort*)((byte*)img + 8) != 16 || size * 2 > data.Length) {
+            bsa(img);
+            return 0;
+        }
+        return 1;
+    }
+
+    static void DicomText(byte* dest, string text, int size)
+    {
+        for (int n = 0; n < size; n++) {
+            dest[n] = n < text.Length && n < size - 1 ? (byte)text[n] : (byte)0;
+        }
+    }
+
+    static float DicomNumber(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Loads file n of the document into its set of the study (PT into set 0, CT into set 2, 3 on for
+    /// the second study); only into an empty set unless replace. Says so when it cannot be read.
+    /// </summary>
+    public static int DocLoadFile(CPetCTViewerDoc* doc, int n, int study, int replace)
+    {
+        sbyte* path = *(sbyte**)(*(byte**)((byte*)doc + 2544) + n * 4);
+        CDicomImage* img = (CDicomImage*)@new(280u);
+        int loaded = DicomImageLoad(img, path);
+        if (loaded == 0) {
+            sbyte* message = CStr("Cannot read " + new string(path) + " as a DICOM image.");
+            AfxMessageBox(message);
+            delete(message);
+        }
+        int set = study * 3 + (Str((byte*)img + 244) == "CT" ? 2 : 0);
+        CDicomImage* target = (CDicomImage*)((byte*)doc + 112 + set * 280);
+        if (loaded != 0 && (replace != 0 || bxi(doc, set) == 0)) {
+            bsa(target);
+            memmove(target, img, 280u);
+            *(int*)((byte*)img + 4) = 0;
+            *(int*)((byte*)target + 248) = n;
+            *(int*)((byte*)doc + 2556) = n;
+            if (study != 0) {
+                *(int*)((byte*)doc + 2560) = 1;
+            }
+            bym(doc, set);
+            DocUpdateView(doc, target);
+        }
+        bsa(img);
+        delete(img);
+        return loaded;
+    }
+
+    /// <summary>
+    /// Brings the view up to date after a load: frame count, patient name, id and study date, then a
+    /// render and a repaint.
+    /// </summary>
+    static void DocUpdateView(CPetCTViewerDoc* doc, CDicomImage* img)
+    {
+        CPetCTViewerView* view = (CPetCTViewerView*)xy;
+        *(int*)((byte*)view + 22740) = *(int*)((byte*)img + 272);
+        DicomText((byte*)view + 0x592E, Str((byte*)img + 132), 26);
+        DicomText((byte*)view + 0x5948, Str((byte*)img + 196), 18);
+        DicomText((byte*)view + 0x595A, Str((byte*)img + 228), 16);
+        ViewUpdateFrameControls(view);
+        bin(view);
+        *(int*)((byte*)view + 208) = 1;
+        InvalidateRect(*(HWND__**)((byte*)view + 28), null, 0);
+    }
+
+    /// <summary>
+    /// Opens the document's files, each into its set while that set is empty.
+    /// </summary>
+    public static void bxo(CPetCTViewerDoc* doc)
+    {
+        int count = *(int*)((byte*)doc + 2548) - *(int*)((byte*)doc + 2544) >> 2;
+        for (int n = 0; n < count; n++) {
+            DocLoadFile(doc, n, 0, 0);
+        }
+    }
+
+    /// <summary>
+    /// Loads the next (1) or previous (0) file, wrapping, into the first study, or into the second
+    /// while the flag at 2564 is set.
+    /// </summary>
+    public static void bxl(CPetCTViewerDoc* doc, int next)
+    {
+        int count = *(int*)((byte*)doc + 2548) - *(int*)((byte*)doc + 2544) >> 2;
+        if (count > 0) {
+            int n = (*(int*)((byte*)doc + 2556) + (next != 0 ? 1 : count - 1)) % count;
+            DocLoadFile(doc, n, *(int*)((byte*)doc + 2564), 1);
+        }
+    }
+
+    /// <summary>
+    /// Loads again the file of every set that holds an image.
+    /// </summary>
+    public static void bxy(CPetCTViewerDoc* doc)
+    {
+        for (int set = 0; set < 6; set++) {
+            if (bxi(doc, set) != 0) {
+                DocLoadFile(doc, *(int*)((byte*)doc + 112 + set * 280 + 248), set / 3, 1);
+            }
+        }
+    }
+
+    public static int bxi(CPetCTViewerDoc* doc, int set)
+    {
+        return *(int*)((byte*)doc + 112 + set * 280 + 4) != 0 ? 1 : 0;
+    }
+
+    /// <summary>
+    /// Works out the min and max value of a set; an empty set is skipped.
+    /// </summary>
+    public static void bym(CPetCTViewerDoc* doc, int set)
+    {
+        CImage* img = (CImage*)((byte*)doc + 112 + set * 280);
+        if (bxi(doc, set) == 0) {
+            return;
+        }
+        short* pixels = *(short**)((byte*)img + 4);
+        int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
+        float min = float.MaxValue;
+        float max = float.MinValue;
+        for (int n = 0; n < size; n++) {
+            float value = (pixels[n] * *(float*)((byte*)img + 100) + *(float*)((byte*)img + 104)) * *(float*)((byte*)img + 112);
+            min = Math.Min(min, value);
+            max = Math.Max(max, value);
+        }
+        *(float*)((byte*)img + 48) = min;
+        *(float*)((byte*)img + 52) = max;
+    }
+
+    /// <summary>
+    /// ~CDicomImage: releases the image through brw and its float texts.
+    /// </summary>
+    public static void bsa(CDicomImage* i)
+    {
+        brw((CImage*)i);
+        boz((std.et*)((byte*)i + 116));
+    }
+
     /// <summary>
     /// Writes *_Val into each of _Count elements from _Ptr.
     /// </summary>

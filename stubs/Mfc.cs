@@ -120,9 +120,15 @@ internal unsafe partial class Module
 
     static void DdxFail(string message)
     {
-        Console.WriteLine("message: " + message);
-        Log("message: " + message);
+        AfxMessageBox(CStr(message));
         throw new DdxFailed();
+    }
+
+    /// <summary>Shows a message to the user; OK (1).</summary>
+    public static int AfxMessageBox(sbyte* text)
+    {
+        Log("message: " + Str(text));
+        return 1;
     }
 
     /// <summary>GetDlgItem: the control, made on first use.</summary>
