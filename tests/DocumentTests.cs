@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using Xunit;
+
+public unsafe class DocumentTests
+{
+    static byte* Set(int set) => (byte*)Program.Doc + 112 + set * 280;
+    static string Patient(int set) => Module.Str(Set(set) + 132);
+
+    static string[] ThreeFiles()
+    {
+        Program.Folder();
+        return new[] {
+            Dicom.Write("a.dcm", "PT", 2, 2, 1, (x, y, z) => 1, patient: "A"),
+            Dicom.Write("b.dcm", "PT", 2, 2, 1, (x, y, z) => 2, patient: "B"),
+            Dicom.Write("c.dcm", "PT", 2, 2, 1, (x, y, z) => 3, patient: "C"),
+        };
+    }
+
+    [Fact]
+    public void LoadsNextAndPreviousWrappingAndTheSecondStudyWhenFlagged()
+    {
+        Program.Start(new[] { "DocOnLoadNext", "DocOnLoadNext", "DocOnLoadNext" }, ThreeFiles());
+        Assert.Equal("A", Patient(0));
+        Assert.Equal("A", Module.Str((byte*)Program.View + 0x592E));
+        Program.Run();
+        Assert.Equal("A", Patient(0));
+        Module.DocOnLoadPrevious(Program.Doc);
+        Assert.Equal("C", Patient(0));
+        Module.DocOnLoadPreviousFlagged(Program.Doc);
+        Assert.Equal("B", Patient(3));
+        Assert.Equal("C", Patient(0));
+        Assert.Equal(new[] { 0, 1 }, new[] { Program.Int(Program.Doc, 2564), Program.Int(Program.Doc, 2560) });
+        Module.DocOnLoadNextFlagged(Program.Doc);
+        Assert.Equal("C", Patient(3));
+    }
+
+    [Fact]
+    public void ReloadShowsTheFileAsItIsNow()
+    {
+        Program.Folder();
+        string ct = Dicom.Write("ct.dcm", "CT", 2, 2, 1, (x, y, z) => 5);
+        Program.Start(new string[0], ct);
+        Dicom.Write("ct.dcm", "CT", 2, 2, 1, (x, y, z) => 9);
+        Module.DocOnReload(Program.Doc);
+        Assert.Equal(9, *(*(short**)(Set(2) + 4) + 3));
+        Assert.Equal(0, Module.bxi(Program.Doc, 0));
+    }
+
+    [Fact]
+    public void OpensOnlyWhileSetFourIsEmpty()
+    {
+        Program.Start(new string[0], ThreeFiles());
+        Module.brw((CImage*)Set(0));
+        *(int*)(Set(4) + 4) = 1;
+        Module.DocOnOpenIfNotLoaded(Program.Doc);
+        Assert.Equal(0, Module.bxi(Program.Doc, 0));
+        *(int*)(Set(4) + 4) = 0;
+        Module.DocOnOpenIfNotLoaded(Program.Doc);
+        Assert.Equal("A", Patient(0));
+    }
+
+    [Fact]
+    public void ProcessesTheSetsOfTheStudyInUse()
+    {
+        Program.Start(new string[0], ThreeFiles());
+        for (int set = 0; set < 6; set++) {
+            *(short**)(Set(set) + 4) = (short*)Module.@new(2);
+            **(short**)(Set(set) + 4) = (short)(set + 10);
+            *(int*)(Set(set) + 12) = *(int*)(Set(set) + 16) = *(int*)(Set(set) + 20) = 1;
+            *(float*)(Set(set) + 52) = -1f;
+            *(float*)(Set(set) + 100) = *(float*)(Set(set) + 112) = 1f;
+        }
+        Module.DocProcessImageSets(Program.Doc);
+        Assert.Equal(new[] { 10f, -1f, 12f, -1f }, new[] { Program.Float(Set(0), 52), Program.Float(Set(1), 52), Program.Float(Set(2), 52), Program.Float(Set(3), 52) });
+        *(int*)((byte*)Program.Doc + 2560) = 1;
+        *(int*)((byte*)Program.Doc + 2568) = 1;
+        Module.DocProcessImageSets(Program.Doc);
+        Assert.Equal(new[] { 13f, 14f, 15f }, new[] { Program.Float(Set(3), 52), Program.Float(Set(4), 52), Program.Float(Set(5), 52) });
+    }
+
+    [Fact]
+    public void ImagesReleaseAndReportTheirFramesAndRange()
+    {
+        Program.Folder();
+        string pt = Dicom.Write("a.dcm", "PT", 2, 2, 6, (x, y, z) => x - z, frames: 2);
+        Program.Start(new string[0], pt);
+        CImage* img = (CImage*)Set(0);
+        Assert.Equal(new[] { -5f, 1f }, new[] { Module.brx(img), Module.bry(img) });
+        Assert.Equal(3, Module.bsl((CDicomImage*)img));
+        *(int*)((byte*)img + 272) = 0;
+        Assert.Equal(6, Module.bsl((CDicomImage*)img));
+        Module.PetViewImageDestruct((CPetViewImage*)img);
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { Program.Int(img, 4), Program.Int(img, 12), Program.Int(img, 20) });
+        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { Program.Float(img, 100), Program.Float(img, 112), Module.bry(img) });
+        byte[] rgb = { 1, 2, 3, 4, 5, 6 };
+        fixed (byte* p = rgb) {
+            Assert.Equal(1, Module.bum(p, 2, 1));
+            Assert.Equal(new byte[] { 3, 2, 1, 6, 5, 4 }, rgb);
+            Module.bum(p, 2, 1);
+            Assert.Equal(0, Module.bum(null, 2, 1));
+        }
+        Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, rgb);
+    }
+
+    [Fact]
+    public void AFileThatIsNotDicomOrMissingLeavesTheDocumentAsItWas()
+    {
+        string[] files = ThreeFiles();
+        File.WriteAllText(files[1], "not an image");
+        File.Delete(files[2]);
+        TextWriter console = Console.Out;
+        var said = new StringWriter();
+        Console.SetOut(said);
+        Program.Start(new[] { "DocOnLoadNext", "DocOnLoadNext" }, files);
+        Program.Run();
+        Console.SetOut(console);
+        Assert.Equal("A", Patient(0));
+        Assert.Contains("message: Cannot read " + files[1], said.ToString());
+        Assert.Contains("message: Cannot read " + files[2], said.ToString());
+    }
+}
