@@ -1,4 +1,8 @@
 using Xunit;
+using Meas = CImage.measDat;
+using China = CImage.chinaDat;
+using Mark = CPetCTViewerView.myBookMark;
+using InDat = CPetCTViewerDoc.inDat1;
 
 public unsafe class ContainerTests
 {
@@ -13,24 +17,23 @@ public unsafe class ContainerTests
     }
 
     static byte* Begin(byte* v) => *(byte**)(v + 4);
+    static byte* Dest(int size) => (byte*)Module.@new((uint)(3 * size));
 
-    /// <summary>Fills two elements with a copy of the first, then copies three into a new block.</summary>
-    static byte* FillAndCopy(byte* v, int size, delegate*<byte*, byte*, uint, byte*, byte*> fill, delegate*<byte*, byte*, byte*, byte*, byte*> copy)
+    /// <summary>
+    /// After fill(v, begin + size, 2, begin) and copy(v, begin, begin + 3 * size, dest): both ends are
+    /// right and the copies hold the first element.
+    /// </summary>
+    static void Filled(byte* v, int size, void* filled, byte* dest, void* copied)
     {
-        Assert.True(Begin(v) + 3 * size == fill(v, Begin(v) + size, 2, Begin(v)));
-        Assert.Equal(1, Begin(v)[2 * size]);
-        byte* dest = (byte*)Module.@new((uint)(3 * size));
-        Assert.True(dest + 3 * size == copy(v, Begin(v), Begin(v) + 3 * size, dest));
-        Assert.Equal(1, dest[size]);
-        return dest;
+        Assert.True(Begin(v) + 3 * size == filled && dest + 3 * size == copied);
+        Assert.Equal(new byte[] { 1, 1 }, new[] { Begin(v)[2 * size], dest[size] });
     }
 
     [Fact]
     public void ElementVectorsCountPopClearFillAndCopy()
     {
-        byte* m = Vector(40, 3);
-        Assert.Equal(3u, Module.boj((std.ai*)m));
-        FillAndCopy(m, 40, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.ai*, CImage.measDat*, uint, CImage.measDat*, CImage.measDat*>)&Module.bpf, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.ai*, CImage.measDat*, CImage.measDat*, CImage.measDat*, CImage.measDat*>)&Module.bqi);
+        byte* m = Vector(40, 3), d = Dest(40);
+        Filled(m, 40, Module.bpf((std.ai*)m, (Meas*)(Begin(m) + 40), 2, (Meas*)Begin(m)), d, Module.bqi((std.ai*)m, (Meas*)Begin(m), (Meas*)Begin(m) + 3, (Meas*)d));
         Module.bol((std.ai*)m);
         Assert.Equal(2u, Module.boj((std.ai*)m));
         Module.btd((std.ai*)m);
@@ -38,39 +41,41 @@ public unsafe class ContainerTests
         Assert.Equal(0u, Module.boj((std.ai*)m));
 
         byte* c = Vector(16, 3);
-        FillAndCopy(c, 16, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.ak*, CImage.chinaDat*, uint, CImage.chinaDat*, CImage.chinaDat*>)&Module.bpi, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.ak*, CImage.chinaDat*, CImage.chinaDat*, CImage.chinaDat*, CImage.chinaDat*>)&Module.bqj);
+        Filled(c, 16, Module.bpi((std.ak*)c, (China*)(Begin(c) + 16), 2, (China*)Begin(c)), d, Module.bqj((std.ak*)c, (China*)Begin(c), (China*)Begin(c) + 3, (China*)d));
         Module.boo((std.ak*)c);
         Assert.Equal(2u, Module.bom((std.ak*)c));
         Module.bte((std.ak*)c);
         Assert.Equal(0u, Module.bom((std.ak*)c));
 
         byte* b = Vector(44, 3);
-        FillAndCopy(b, 44, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.eq*, CPetCTViewerView.myBookMark*, uint, CPetCTViewerView.myBookMark*, CPetCTViewerView.myBookMark*>)&Module.bpl, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.eq*, CPetCTViewerView.myBookMark*, CPetCTViewerView.myBookMark*, CPetCTViewerView.myBookMark*, CPetCTViewerView.myBookMark*>)&Module.bqk);
+        d = Dest(44);
+        Filled(b, 44, Module.bpl((std.eq*)b, (Mark*)(Begin(b) + 44), 2, (Mark*)Begin(b)), d, Module.bqk((std.eq*)b, (Mark*)Begin(b), (Mark*)Begin(b) + 3, (Mark*)d));
         Assert.Equal(3u, Module.bop((std.eq*)b));
         Module.bos((std.eq*)b);
         Assert.Equal(0u, Module.bop((std.eq*)b));
 
         byte* p = Vector(8, 3);
-        FillAndCopy(p, 8, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.eu*, CPoint*, uint, CPoint*, CPoint*>)&Module.bpo, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.eu*, CPoint*, CPoint*, CPoint*, CPoint*>)&Module.bql);
+        Filled(p, 8, Module.bpo((std.eu*)p, (CPoint*)(Begin(p) + 8), 2, (CPoint*)Begin(p)), d, Module.bql((std.eu*)p, (CPoint*)Begin(p), (CPoint*)Begin(p) + 3, (CPoint*)d));
         Assert.Equal(3u, Module.bot((std.eu*)p));
 
         byte* s = Vector(6, 3);
-        FillAndCopy(s, 6, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.ex*, svPnt1*, uint, svPnt1*, svPnt1*>)&Module.bpr, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.ex*, svPnt1*, svPnt1*, svPnt1*, svPnt1*>)&Module.bqm);
+        Filled(s, 6, Module.bpr((std.ex*)s, (svPnt1*)(Begin(s) + 6), 2, (svPnt1*)Begin(s)), d, Module.bqm((std.ex*)s, (svPnt1*)Begin(s), (svPnt1*)Begin(s) + 3, (svPnt1*)d));
         Assert.Equal(3u, Module.box((std.ex*)s));
         Module.bow((std.ex*)s);
         Assert.Equal(0u, Module.box((std.ex*)s));
 
         byte* r = Vector(144, 3);
-        FillAndCopy(r, 144, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.et*, roiStoreDat*, uint, roiStoreDat*, roiStoreDat*>)&Module.bpu, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.et*, roiStoreDat*, roiStoreDat*, roiStoreDat*, roiStoreDat*>)&Module.bqn);
+        d = Dest(144);
+        Filled(r, 144, Module.bpu((std.et*)r, (roiStoreDat*)(Begin(r) + 144), 2, (roiStoreDat*)Begin(r)), d, Module.bqn((std.et*)r, (roiStoreDat*)Begin(r), (roiStoreDat*)Begin(r) + 3, (roiStoreDat*)d));
         Assert.Equal(3u, Module.bpa((std.et*)r));
         Module.boz((std.et*)r);
         Assert.Equal(0u, Module.bpa((std.et*)r));
 
-        byte* d = Vector(8, 6);
-        FillAndCopy(d, 8, (delegate*<byte*, byte*, uint, byte*, byte*>)(delegate*<std.gp*, CPetCTViewerDoc.inDat1*, uint, CPetCTViewerDoc.inDat1*, CPetCTViewerDoc.inDat1*>)&Module.InDatVectorFill, (delegate*<byte*, byte*, byte*, byte*, byte*>)(delegate*<std.gp*, CPetCTViewerDoc.inDat1*, CPetCTViewerDoc.inDat1*, CPetCTViewerDoc.inDat1*, CPetCTViewerDoc.inDat1*>)&Module.InDatVectorCopy);
-        Assert.Equal(6u, Module.InDatVectorSize((std.gp*)d));
-        Module.InDatVectorTidy((std.gp*)d);
-        Assert.Equal(0u, Module.InDatVectorSize((std.gp*)d));
+        byte* n = Vector(8, 6);
+        Filled(n, 8, Module.InDatVectorFill((std.gp*)n, (InDat*)(Begin(n) + 8), 2, (InDat*)Begin(n)), d, Module.InDatVectorCopy((std.gp*)n, (InDat*)Begin(n), (InDat*)Begin(n) + 3, (InDat*)d));
+        Assert.Equal(6u, Module.InDatVectorSize((std.gp*)n));
+        Module.InDatVectorTidy((std.gp*)n);
+        Assert.Equal(0u, Module.InDatVectorSize((std.gp*)n));
     }
 
     [Fact]

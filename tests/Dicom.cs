@@ -6,7 +6,7 @@ using System.Text;
 internal static class Dicom
 {
     public static string Write(string name, string modality, int nx, int ny, int nz, Func<int, int, int, int> pixel,
-        int frames = 1, string patient = "DOE^JOHN", string id = "ID1", string date = "20260101")
+        int frames = 1, string patient = "DOE^JOHN", string id = "ID1", string date = "20260101", string folder = null)
     {
         var o = new MemoryStream();
         var w = new BinaryWriter(o);
@@ -57,7 +57,7 @@ internal static class Dicom
                 }
             }
         }
-        string path = Path.Combine(Environment.CurrentDirectory, name);
+        string path = Path.Combine(folder ?? Environment.CurrentDirectory, name);
         File.WriteAllBytes(path, o.ToArray());
         return path;
     }

@@ -1,14 +1,101 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
 using Xunit;
 
 public unsafe class HostTests
 {
     [Fact]
-    public void StartsAndExitsWithExitInstanceValue()
+    public void StartsOnAFileTakesALineAndExitsWithExitInstanceValue()
+    {
+        string pt = Dicom.Write("a.dcm", "PT", 8, 8, 2, (x, y, z) => x * y, folder: Program.Folder());
+        var run = Process.Start(new ProcessStartInfo("/opt/mono32/bin/mono", $"\"{typeof(Module).Assembly.Location}\" \"{pt}\"") {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false });
+        run.StandardInput.WriteLine("ViewOnRotateNext");
+        run.StandardInput.Close();
+        string said = run.StandardOutput.ReadToEnd();
+        run.WaitForExit();
+        Assert.Equal(0, run.ExitCode);
+        Assert.Contains("painted screen.bmp", said);
+        Assert.True(new FileInfo("screen.bmp").Length > 512 * 512 * 3);
+
+        Program.Start(new string[0]);
+        *(int*)((byte*)Module.theApp + 164) = 7;
+        Assert.Equal(0, Module.AppExitInstance(Module.theApp));
+        Assert.Contains("handle 7 closed", Module.log);
+        Module.log.Clear();
+        *(int*)((byte*)Module.theApp + 164) = 0;
+        Module.AppExitInstance(Module.theApp);
+        Assert.Empty(Module.log);
+    }
+
+    [Fact]
+    public void SettingsComeBackAlsoAfterARestart()
     {
         Program.Folder();
-        Program.Start(new[] { "ViewOnRotateNext" });
+        Program.Start(new[] { "AppWriteProfileString name dicom", "AppWriteProfileInt size 5", "AppWriteProfileInt size 6" });
         Program.Run();
-        Assert.Equal(1, Program.Int(Program.View, 17008));
-        Assert.Equal(0, Module.AppExitInstance(Module.theApp));
+        Program.Start(new string[0]);
+        ATL.l value;
+        Module.AppGetProfileString(Module.theApp, &value, Module.CStr("name"), Module.CStr("x"));
+        Assert.Equal("dicom", Module.Str(*(void**)&value));
+        Assert.Equal(6, Module.AppGetProfileInt(Module.theApp, Module.CStr("size"), 1));
+        Assert.Equal(1, Module.AppGetProfileInt(Module.theApp, Module.CStr("other"), 1));
+        Module.AppGetProfileString(Module.theApp, &value, Module.CStr("other"), Module.CStr("x"));
+        Assert.Equal("x", Module.Str(*(void**)&value));
+    }
+
+    [Fact]
+    public void StringsAndDates()
+    {
+        IntPtr bstr = Marshal.StringToBSTR("text");
+        Module.ComBstrDestruct((ATL.CComBSTR*)&bstr);
+
+        long time = new DateTimeOffset(2026, 3, 4, 5, 6, 7, TimeSpan.Zero).ToUnixTimeSeconds();
+        short* st = stackalloc short[8];
+        Assert.True(Module.TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
+        DateTime local = DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
+        Assert.Equal(new short[] { 2026, 3, (short)local.DayOfWeek, (short)local.Day, (short)local.Hour, 6, 7, 0 },
+            new[] { st[0], st[1], st[2], st[3], st[4], st[5], st[6], st[7] });
+        time = -1;
+        Assert.False(Module.TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
+
+        double* a = stackalloc double[2], b = stackalloc double[2], span = stackalloc double[2];
+        *a = 1.5;
+        *b = -1.25;
+        Module.OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
+        Assert.Equal(2.25, *span);
+        Assert.Equal(0, *(int*)(span + 1));
+        *a = 3615898.0;
+        *b = 0;
+        Module.OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
+        Assert.Equal(1, *(int*)(span + 1));
+    }
+
+    [Fact]
+    public void ProgressControlAndSafeHandle()
+    {
+        Program.Start(new string[0]);
+        CProgressCtrl* bar = (CProgressCtrl*)Module.ctu(Module.xy, 1200);
+        Module.ProgressSetRange(bar, 0, 25);
+        Assert.Equal(10, Module.ProgressSetStep(bar, 10));
+        Assert.Equal(0, Module.ProgressStepIt(bar));
+        Assert.Equal(10, Module.ProgressStepIt(bar));
+        Module.ProgressStepIt(bar);
+        Assert.Equal(5, Module.WndOf(bar).pos);
+        Assert.True(Module.WindowGetSafeHwnd((CWnd*)bar) == (HWND__*)Module.WndOf(bar).handle);
+        Assert.True(Module.WindowGetSafeHwnd(null) == null);
+    }
+
+    [Fact]
+    public void ModifiedFlagIsClearedByANewDocument()
+    {
+        Program.Start(new string[0]);
+        CDocument* doc = (CDocument*)Program.Doc;
+        Module.DocumentSetModifiedFlag(doc, 1);
+        Assert.Equal(1, Module.DocumentIsModified(doc));
+        Assert.Equal(1, Module.DocOnNewDocument(Program.Doc));
+        Assert.Equal(0, Module.DocumentIsModified(doc));
     }
 }
