@@ -2,21 +2,240 @@ using System;
 
 internal unsafe partial class Module
 {
-    public static void bjn(CMeasure* i) { }
-    public static void bjv(CMeasure* i, int max, int mean, int min) { }
-    public static void bjh(CMeasure* i, int n) { }
-    public static void bkg(CMyBookmark* i) { }
-    public static void bkk(CMyBookmark* i, int n) { }
-    public static void bkl(CMyBookmark* i) { }
-    public static void bkm(CWnd* view, int dir, int wrap) { }
-    public static void blw(CChinaMarker* i) { }
-    public static void blz(CChinaMarker* i, int n) { }
-    public static void bmj(CFloatText* i) { }
-    public static void bmh(CFloatText* i, int n) { }
-    public static void VolumeDoDataExchange(CVolume* i, CDataExchange* pDX) { }
-    public static void bnj(CVolume* i) { }
-    public static void boe(CVolume* i) { }
-    public static void bvg(CMultipleDB* i) { }
-    public static void bvc(CMultipleDB* i) { }
-    public static void bvd(CMultipleDB* i) { }
+    /// <summary>The view's current image: set 15708 of its document.</summary>
+    static byte* PageCurrentImage()
+    {
+        return (byte*)*(CPetCTViewerDoc**)((byte*)xy + 80) + 112 + *(int*)((byte*)xy + 15708) * 280;
+    }
+
+    public static void bjn(CMeasure* i)
+    {
+        *(CMeasure**)((byte*)xy + 23048) = i;
+    }
+
+    /// <summary>Shows max, mean and min in controls 1114, 1115 and 1116.</summary>
+    public static void bjv(CMeasure* i, int max, int mean, int min)
+    {
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1114, (uint)max, 1);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1115, (uint)mean, 1);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1116, (uint)min, 1);
+    }
+
+    /// <summary>0 removes the current image's last measurement, -1 all.</summary>
+    public static void bjh(CMeasure* i, int n)
+    {
+        std.ai* meas = (std.ai*)(PageCurrentImage() + 56);
+        if (n == 0) {
+            bol(meas);
+        }
+        else {
+            btd(meas);
+        }
+        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+    }
+
+    /// <summary>Appends the view's slice, frame, image, rotation, three windows and layout as a bookmark.</summary>
+    public static void bkg(CMyBookmark* i)
+    {
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView.myBookMark mark;
+        byte* m = (byte*)&mark;
+        *(int*)m = *(int*)((byte*)v + 22464);
+        *(int*)(m + 4) = *(int*)((byte*)v + 22460);
+        *(int*)(m + 8) = *(int*)((byte*)v + 15708);
+        *(int*)(m + 12) = *(int*)((byte*)v + 17008);
+        memmove(m + 16, (byte*)v + 22532, 24u);
+        *(int*)(m + 40) = *(int*)((byte*)v + 15704);
+        bpl((std.eq*)((byte*)v + 22756), (CPetCTViewerView.myBookMark*)VectorAppend((byte*)v + 22756, 44), 1u, &mark);
+    }
+
+    /// <summary>Removes bookmark n (-1 the current one, 23104) when there is one.</summary>
+    public static void bkk(CMyBookmark* i, int n)
+    {
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        std.eq* marks = (std.eq*)((byte*)v + 22756);
+        if (n == -1) {
+            n = *(int*)((byte*)v + 23104);
+        }
+        if (n < (int)bop(marks)) {
+            CPetCTViewerView.myBookMark* at = (CPetCTViewerView.myBookMark*)(*(byte**)((byte*)marks + 4) + n * 44);
+            bqk(marks, (CPetCTViewerView.myBookMark*)((byte*)at + 44), *(CPetCTViewerView.myBookMark**)((byte*)marks + 8), at);
+            *(int*)((byte*)marks + 8) -= 44;
+        }
+        bkl(i);
+        InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
+    }
+
+    /// <summary>
+    /// Shows the view's windows (bko) and the bookmark count (control 1108), and brings the frame's
+    /// bookmark stepping up to date.
+    /// </summary>
+    public static void bkl(CMyBookmark* i)
+    {
+        bko(i);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, bop((std.eq*)((byte*)xy + 22756)), 0);
+        ViewUpdateFrameControls((CPetCTViewerView*)xy);
+    }
+
+    /// <summary>Goes to the previous (-1) or next (1) bookmark, wrapping, and puts its values back into the view.</summary>
+    public static void bkm(CWnd* view, int dir, int wrap)
+    {
+        std.eq* marks = (std.eq*)((byte*)view + 22756);
+        int count = (int)bop(marks);
+        if (count == 0) {
+            return;
+        }
+        int n = (*(int*)((byte*)view + 23104) + dir + count) % count;
+        *(int*)((byte*)view + 23104) = n;
+        byte* m = *(byte**)((byte*)marks + 4) + n * 44;
+        *(int*)((byte*)view + 22464) = *(int*)m;
+        *(int*)((byte*)view + 22460) = *(int*)(m + 4);
+        *(int*)((byte*)view + 15708) = *(int*)(m + 8);
+        *(int*)((byte*)view + 17008) = *(int*)(m + 12);
+        memmove((byte*)view + 22532, m + 16, 24u);
+        *(int*)((byte*)view + 15704) = *(int*)(m + 40);
+        *(int*)((byte*)view + 204) = 1;
+        bin((CPetCTViewerView*)view);
+        *(int*)((byte*)view + 208) = 1;
+        InvalidateRect(*(int*)((byte*)view + 28), 0, 0);
+    }
+
+    public static void blw(CChinaMarker* i)
+    {
+        *(CChinaMarker**)((byte*)xy + 23052) = i;
+        bln(i, *(int*)((byte*)i + 164));
+    }
+
+    /// <summary>0 removes the current image's last marker, -1 all.</summary>
+    public static void blz(CChinaMarker* i, int n)
+    {
+        std.ak* marks = (std.ak*)(PageCurrentImage() + 72);
+        if (n == 0) {
+            boo(marks);
+        }
+        else {
+            bte(marks);
+        }
+        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+    }
+
+    /// <summary>Hands the page to the view and takes the typed text into +132, which the view places.</summary>
+    public static void bmj(CFloatText* i)
+    {
+        *(CFloatText**)((byte*)xy + 23056) = i;
+        ctc((CWnd*)i, 1);
+    }
+
+    /// <summary>0 removes the current image's last float text, -1 all.</summary>
+    public static void bmh(CFloatText* i, int n)
+    {
+        std.et* texts = (std.et*)(PageCurrentImage() + 116);
+        if (n == 0) {
+            if (bpa(texts) != 0) {
+                *(int*)((byte*)texts + 8) -= 144;
+            }
+        }
+        else {
+            boz(texts);
+        }
+        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+    }
+
+    /// <summary>Moves the image index (1180, +144), the frames (1179, +148) and the depth factor (1175, +152).</summary>
+    public static void VolumeDoDataExchange(CVolume* i, CDataExchange* pDX)
+    {
+        DDX_Text(pDX, 1180, (int*)((byte*)i + 144));
+        DDX_Text(pDX, 1179, (int*)((byte*)i + 148));
+        DDX_Text(pDX, 1175, (float*)((byte*)i + 152));
+    }
+
+    /// <summary>Hands the click kind and the depth factor to the view and renders the projection.</summary>
+    public static void bnj(CVolume* i)
+    {
+        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        *(int*)((byte*)v + 23060) = *(int*)((byte*)i + 176);
+        *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
+        cio(v);
+        *(int*)((byte*)v + 208) = 1;
+        InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
+    }
+
+    /// <summary>Shows the view's projection image set and depth factor on the page.</summary>
+    public static void boe(CVolume* i)
+    {
+        *(int*)((byte*)i + 144) = *(int*)((byte*)xy + 23008);
+        *(float*)((byte*)i + 152) = *(float*)((byte*)xy + 17024);
+        ctc((CWnd*)i, 0);
+    }
+
+    /// <summary>Adds the entries "1" to "4" to the combo box.</summary>
+    public static void bvg(CMultipleDB* i)
+    {
+        sbyte* name = stackalloc sbyte[2];
+        name[1] = 0;
+        for (int n = 1; n <= 4; n++) {
+            name[0] = (sbyte)(48 + n);
+            SendMessageA(*(HWND__**)((byte*)i + 156), 323u, 0u, (int)name);
+        }
+    }
+
+    /// <summary>Shows entry +124 (four entries of 16 bytes from +212: three CStrings and a check) in the fields.</summary>
+    public static void bvc(CMultipleDB* i)
+    {
+        byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
+        atu((ATL.r*)((byte*)i + 112));
+        ats((ATL.r*)((byte*)i + 112), (ATL.r*)e);
+        *(int*)((byte*)i + 116) = *(int*)(e + 4);
+        atu((ATL.r*)((byte*)i + 120));
+        ats((ATL.r*)((byte*)i + 120), (ATL.r*)(e + 8));
+        atu((ATL.r*)((byte*)i + 208));
+        ats((ATL.r*)((byte*)i + 208), (ATL.r*)(e + 12));
+        ctc((CWnd*)i, 0);
+    }
+
+    /// <summary>Stores the fields into entry +124.</summary>
+    public static void bvd(CMultipleDB* i)
+    {
+        ctc((CWnd*)i, 1);
+        byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
+        atu((ATL.r*)e);
+        ats((ATL.r*)e, (ATL.r*)((byte*)i + 112));
+        *(int*)(e + 4) = *(int*)((byte*)i + 116);
+        atu((ATL.r*)(e + 8));
+        ats((ATL.r*)(e + 8), (ATL.r*)((byte*)i + 120));
+        atu((ATL.r*)(e + 12));
+        ats((ATL.r*)(e + 12), (ATL.r*)((byte*)i + 208));
+    }
+
+    public static int AppOnAbout(CPetCTViewerApp* self)
+    {
+        return DialogDoModal((CDialog*)@new((uint)sizeof(CAboutDlg)), typeof(CAboutDlg));
+    }
+
+    public static int ViewOnPatientData(CPetCTViewerView* self)
+    {
+        return DialogDoModal((CDialog*)@new((uint)sizeof(CPatientDataDlg)), typeof(CPatientDataDlg));
+    }
+
+    public static int ViewOnSaveGraphics(CPetCTViewerView* self)
+    {
+        return DialogDoModal((CDialog*)@new((uint)sizeof(CSaveGraphics)), typeof(CSaveGraphics));
+    }
+
+    public static int ViewOnOverrangePet(CPetCTViewerView* self)
+    {
+        return DialogDoModal((CDialog*)@new((uint)sizeof(COverrangePet)), typeof(COverrangePet));
+    }
+
+    public static int ViewOnTeachingDb(CPetCTViewerView* self)
+    {
+        CTeachingDB* dlg = (CTeachingDB*)@new((uint)sizeof(CTeachingDB));
+        *(CPetCTViewerView**)((byte*)dlg + 0x84) = self;
+        return DialogDoModal((CDialog*)dlg, typeof(CTeachingDB));
+    }
+
+    public static int ViewOnMultipleDb(CPetCTViewerView* self)
+    {
+        return DialogDoModal((CDialog*)@new((uint)sizeof(CMultipleDB)), typeof(CMultipleDB));
+    }
 }

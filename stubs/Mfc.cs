@@ -492,4 +492,13 @@ internal unsafe partial class Module
     {
         return ProfileSet(ProfileKey(section, entry), value.ToString());
     }
+
+    /// <summary>SetDlgItemInt: the value as the text of control id of the dialog.</summary>
+    public static int SetDlgItemInt(HWND__* hDlg, int id, uint value, int signed)
+    {
+        Wnd w = WndOf(ctu((CWnd*)WndOf((int)hDlg).obj, id));
+        w.text = signed != 0 ? ((int)value).ToString() : value.ToString();
+        Log($"{w} of {WndOf((int)hDlg)} text \"{w.text}\"");
+        return 1;
+    }
 }
