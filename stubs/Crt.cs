@@ -135,4 +135,17 @@ internal unsafe partial class Module
         }
         return p;
     }
+
+    /// <summary>QueryPerformanceCounter, through Stopwatch.</summary>
+    public static int QueryPerformanceCounter(_LARGE_INTEGER* count)
+    {
+        *(long*)count = System.Diagnostics.Stopwatch.GetTimestamp();
+        return 1;
+    }
+
+    public static int QueryPerformanceFrequency(_LARGE_INTEGER* frequency)
+    {
+        *(long*)frequency = System.Diagnostics.Stopwatch.Frequency;
+        return 1;
+    }
 }
