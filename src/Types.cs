@@ -45,8 +45,9 @@ internal struct CPetCTViewerDoc
 /// +22744 cine running, +22756 bookmarks (std.eq), +22830 patient name, +22856 patient id, +22874
 /// study date, +23000 key timer, +23008 projection image set.
 /// Added: +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
-/// +23060 the volume page, +23064 pane width, +23068 pane height, +23072 measuring start (CPoint),
-/// +23080 band filter min1 and +23084 max1 of each of views 0-2 (8 bytes a view).
+/// +23060 the volume page's click kind, +23064 pane width, +23068 pane height, +23072 measuring
+/// start (x, y), +23080 + v * 8 band filter min1 and +23084 + v * 8 max1 of view v (0-2), +23104 the
+/// current bookmark.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 23112)]
 [NativeCppClass]
@@ -87,7 +88,7 @@ internal struct CImage
 
 /// <summary>
 /// A DICOM image: a CImage, then +132 patient name (64 chars), +196 patient id (32), +228 study
-/// date (16), +244 modality (4), +272 frames.
+/// date (16), +244 modality (4), +248 the document's file it came from, +272 frames.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 280)]
 [NativeCppClass]
@@ -128,6 +129,10 @@ internal struct CChinaMarker { }
 [NativeCppClass]
 internal struct CFloatText { }
 
+/// <summary>
+/// The volume page: +132 in setup, +144 projection image set, +148 frames, +152 depth factor,
+/// +176 click kind.
+/// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 192)]
 [NativeCppClass]
 internal struct CVolume { }
@@ -144,6 +149,10 @@ internal struct COverrangePet { }
 [NativeCppClass]
 internal struct CTeachingDB { }
 
+/// <summary>
+/// +112, +116, +120, +208 the fields of entry +124; +212 + n * 16 the four entries (three CStrings
+/// and the check).
+/// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 276)]
 [NativeCppClass]
 internal struct CMultipleDB { }

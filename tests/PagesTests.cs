@@ -15,7 +15,6 @@ public unsafe class PagesTests
     static void* Start(string[] lines)
     {
         Program.Folder();
-        Module.yb = Module.yc = Module.yd = Module.wm = 0;
         Program.Start(lines, Dicom.Write("pt.dcm", "PT", 64, 64, 4, (x, y, z) => 100));
         return Program.View;
     }

@@ -19,6 +19,7 @@ internal static unsafe class Program
         Module.surfaces.Clear();
         Module.log.Clear();
         Module.modal = Module.lastDialog = null;
+        Module.yb = Module.yc = Module.yd = Module.wm = 0;
         Module.input = new StringReader(string.Join("\n", lines));
         Assert.Equal(1, Module.Start(files));
         return Environment.CurrentDirectory;
