@@ -112,7 +112,8 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Loads file n of the document into its set of the study (PT into set 0, CT into set 2, 3 on for
-    /// the second study); only into an empty set unless replace. Says so when it cannot be read.
+    /// the second study): replace 0 only into an empty set, 1 in place of what is there, 2 also as the
+    /// current image of the first study. Says so when it cannot be read.
     /// </summary>
     public static int DocLoadFile(CPetCTViewerDoc* doc, int n, int study, int replace)
     {
@@ -136,6 +137,9 @@ internal unsafe partial class Module
                 *(int*)((byte*)doc + 2560) = 1;
             }
             bym(doc, set);
+            if (replace == 2 && study == 0) {
+                *(int*)((byte*)xy + 15708) = set;
+            }
             DocUpdateView(doc, target);
         }
         bsa(img);
@@ -169,6 +173,7 @@ internal unsafe partial class Module
         for (int n = 0; n < count; n++) {
             DocLoadFile(doc, n, 0, 0);
         }
+        *(int*)((byte*)doc + 2556) = 0;
     }
 
     /// <summary>
@@ -180,7 +185,7 @@ internal unsafe partial class Module
         int count = *(int*)((byte*)doc + 2548) - *(int*)((byte*)doc + 2544) >> 2;
         if (count > 0) {
             int n = (*(int*)((byte*)doc + 2556) + (next != 0 ? 1 : count - 1)) % count;
-            DocLoadFile(doc, n, *(int*)((byte*)doc + 2564), 1);
+            DocLoadFile(doc, n, *(int*)((byte*)doc + 2564), 2);
         }
     }
 

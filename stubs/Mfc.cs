@@ -59,8 +59,8 @@ internal unsafe partial class Module
         *(int*)((byte*)self + 28) = w.handle;
         if (cls != null) {
             live[cls] = (nint)self;
+            Log($"created {w}");
         }
-        Log($"created {w}");
         return w.handle;
     }
 
@@ -142,6 +142,15 @@ internal unsafe partial class Module
             w = WndOf(c);
         }
         return (CWnd*)w.obj;
+    }
+
+    /// <summary>Sets a control's text, logging a change.</summary>
+    internal static void SetText(Wnd w, string text)
+    {
+        if (w.text != text) {
+            w.text = text;
+            Log($"{w} of {WndOf(w.parent)} text \"{text}\"");
+        }
     }
 
     static Wnd Control(CDataExchange* pDX, int id)
@@ -288,7 +297,7 @@ internal unsafe partial class Module
     {
         Wnd w = Control(pDX, id);
         if (!Saving(pDX)) {
-            w.text = (*value).ToString();
+            SetText(w, (*value).ToString());
         }
         else if (!int.TryParse(w.text.Trim(), out *value)) {
             DdxFail("Please enter an integer.");
@@ -299,7 +308,7 @@ internal unsafe partial class Module
     {
         Wnd w = Control(pDX, id);
         if (!Saving(pDX)) {
-            w.text = (*value).ToString("G6", CultureInfo.InvariantCulture);
+            SetText(w, (*value).ToString("G6", CultureInfo.InvariantCulture));
         }
         else if (!float.TryParse(w.text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out *value)) {
             DdxFail("Please enter a number.");
@@ -310,7 +319,7 @@ internal unsafe partial class Module
     {
         Wnd w = Control(pDX, id);
         if (!Saving(pDX)) {
-            w.text = Str(*(void**)value);
+            SetText(w, Str(*(void**)value));
         }
         else {
             sbyte* s = CStr(w.text);
@@ -497,8 +506,7 @@ internal unsafe partial class Module
     public static int SetDlgItemInt(HWND__* hDlg, int id, uint value, int signed)
     {
         Wnd w = WndOf(ctu((CWnd*)WndOf((int)hDlg).obj, id));
-        w.text = signed != 0 ? ((int)value).ToString() : value.ToString();
-        Log($"{w} of {WndOf((int)hDlg)} text \"{w.text}\"");
+        SetText(w, signed != 0 ? ((int)value).ToString() : value.ToString());
         return 1;
     }
 }

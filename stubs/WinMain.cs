@@ -59,10 +59,9 @@ internal unsafe partial class Module
         try {
             if (words[0] == "type") {
                 Wnd c = WndOf(ctu((CWnd*)dlg.obj, int.Parse(words[1])));
-                c.text = string.Join(" ", words.Skip(2));
+                SetText(c, string.Join(" ", words.Skip(2)));
                 int sel = c.items.IndexOf(c.text);
                 c.cursel = sel >= 0 ? sel : c.cursel;
-                Log($"{c} of {dlg} text \"{c.text}\"");
             }
             else if (words[0] == "ok") {
                 if (Virtual(modal.obj, 2) == null) {
