@@ -12,7 +12,7 @@ public unsafe class DocumentTests
         Program.Folder();
         return new[] {
             Dicom.Write("a.dcm", "PT", 2, 2, 1, (x, y, z) => 1, patient: "A"),
-            Dicom.Write("b.dcm", "PT", 2, 2, 1, (x, y, z) => 2, patient: "B"),
+            Dicom.Write("b.dcm", "CT", 2, 2, 1, (x, y, z) => 2, patient: "B"),
             Dicom.Write("c.dcm", "PT", 2, 2, 1, (x, y, z) => 3, patient: "C"),
         };
     }
@@ -20,16 +20,19 @@ public unsafe class DocumentTests
     [Fact]
     public void LoadsNextAndPreviousWrappingAndTheSecondStudyWhenFlagged()
     {
-        Program.Start(new[] { "DocOnLoadNext", "DocOnLoadNext", "DocOnLoadNext" }, ThreeFiles());
-        Assert.Equal("A", Patient(0));
-        Assert.Equal("A", Module.Str((byte*)Program.View + 0x592E));
+        Program.Start(new[] { "DocOnLoadNext" }, ThreeFiles());
+        Assert.Equal(new[] { "A", "B", "" }, new[] { Patient(0), Patient(2), Patient(3) });
         Program.Run();
+        Assert.Equal(2, Program.Int(Program.View, 15708));
+        Assert.Equal("B", Module.Str((byte*)Program.View + 0x592E));
+        Module.DocOnLoadNext(Program.Doc);
+        Module.DocOnLoadNext(Program.Doc);
         Assert.Equal("A", Patient(0));
+        Assert.Equal(0, Program.Int(Program.View, 15708));
         Module.DocOnLoadPrevious(Program.Doc);
         Assert.Equal("C", Patient(0));
         Module.DocOnLoadPreviousFlagged(Program.Doc);
-        Assert.Equal("B", Patient(3));
-        Assert.Equal("C", Patient(0));
+        Assert.Equal(new[] { "C", "B" }, new[] { Patient(0), Patient(5) });
         Assert.Equal(new[] { 0, 1 }, new[] { Program.Int(Program.Doc, 2564), Program.Int(Program.Doc, 2560) });
         Module.DocOnLoadNextFlagged(Program.Doc);
         Assert.Equal("C", Patient(3));
