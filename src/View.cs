@@ -375,7 +375,8 @@ internal unsafe partial class Module
         else if (mode == 3)
         {
             byte* page = *(byte**)((byte*)i + 23056);
-            sbyte* text = page != null ? *(sbyte**)(page + 132) : null;
+            // The text typed on the page, taken in through its UpdateData.
+            sbyte* text = page != null && ctc((CWnd*)page, 1) != 0 ? *(sbyte**)(page + 132) : null;
             if (text != null)
             {
                 memmove(d + 4, text, Math.Min(strlen(text), 127u));

@@ -20,7 +20,7 @@ internal unsafe partial class Module
         public nint obj;
         public Type cls;
         public string text = "";
-        public bool invalid;
+        public bool invalid, dialog;
         public List<string> items = new List<string>();
         public override string ToString() => $"{(cls != null ? cls.Name : "control " + id)} (window {handle})";
     }
@@ -69,6 +69,7 @@ internal unsafe partial class Module
     {
         WndCreate((CWnd*)self, cls, parent, 0, 0, 0);
         lastDialog = WndOf(self);
+        lastDialog.dialog = true;
         return Virtual((nint)self, 1) is int r ? r : DefaultInit(self);
     }
 

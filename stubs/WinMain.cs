@@ -121,7 +121,7 @@ internal unsafe partial class Module
             }
         }
         Wnd target = ps.Length > 0 ? WndOf((void*)(IntPtr)args[0]) : null;
-        if (target != null && target.parent != 0 && modal == null) {
+        if (target != null && target.dialog && modal == null) {
             lastDialog = target;
         }
         object r = m.Invoke(null, args);
@@ -131,22 +131,19 @@ internal unsafe partial class Module
     /// <summary>Prints what changed, repaints and writes screen.bmp.</summary>
     internal static void Flush(string said)
     {
+        Wnd main = windows.FirstOrDefault(w => w.parent == 0 && w.cls != null);
+        CDC* screen = main == null ? null : DcCreate(main.cx, main.cy);
+        bool painted = false;
+        foreach (Wnd w in windows.Where(w => w.invalid && screen != null)) {
+            w.invalid = false;
+            painted |= Virtual(w.obj, 3, (IntPtr)screen) != null;
+        }
         foreach (string s in log) {
             Console.WriteLine("  " + s);
         }
         log.Clear();
         if (said != "") {
             Console.WriteLine(said);
-        }
-        Wnd main = windows.FirstOrDefault(w => w.parent == 0 && w.cls != null);
-        if (main == null) {
-            return;
-        }
-        CDC* screen = DcCreate(main.cx, main.cy);
-        bool painted = false;
-        foreach (Wnd w in windows.Where(w => w.invalid)) {
-            w.invalid = false;
-            painted |= Virtual(w.obj, 3, (IntPtr)screen) != null;
         }
         if (painted) {
             WriteBmp(SurfaceOf(screen), "screen.bmp");
