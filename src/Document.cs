@@ -238,150 +238,84 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
+    /// Writes the size bytes at val into each of count elements from ptr: the fill of every element
+    /// vector below. Their copies go through bud, as every element size is even.
     /// </summary>
+    static void VectorFill(void* ptr, uint count, void* val, int size)
+    {
+        for (uint n = 0; n < count; n++) {
+            memmove((byte*)ptr + n * size, val, (uint)size);
+        }
+    }
+
     public static void bqr(CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        CImage.measDat* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 40);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static CImage.measDat* brd(CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Dest, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (CImage.measDat*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (CImage.measDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bqs(CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        CImage.chinaDat* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 16);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static CImage.chinaDat* bre(CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Dest, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (CImage.chinaDat*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (CImage.chinaDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bqt(CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        CPetCTViewerView.myBookMark* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 44);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static CPetCTViewerView.myBookMark* brf(CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Dest, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (CPetCTViewerView.myBookMark*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (CPetCTViewerView.myBookMark*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bqu(CPoint* _Ptr, uint _Count, CPoint* _Val, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        CPoint* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static CPoint* brg(CPoint* _First, CPoint* _Last, CPoint* _Dest, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (CPoint*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (CPoint*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bqv(svPnt1* _Ptr, uint _Count, svPnt1* _Val, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        svPnt1* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 6);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static svPnt1* brh(svPnt1* _First, svPnt1* _Last, svPnt1* _Dest, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (svPnt1*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (svPnt1*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bqw(roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        roiStoreDat* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 144);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static roiStoreDat* bri(roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Dest, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (roiStoreDat*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (roiStoreDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    /// <summary>
-    /// Writes *_Val into each of _Count elements from _Ptr.
-    /// </summary>
     public static void bzn(CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        CPetCTViewerDoc.inDat1* p = _Ptr;
-        for (uint n = _Count; n > 0u; n -= 1u) {
-            *p = *_Val;
-            p += 1;
-        }
+        VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    /// <summary>
-    /// Copies [_First, _Last) to _Dest and returns the end of the copy.
-    /// </summary>
     public static CPetCTViewerDoc.inDat1* bzp(CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Dest, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        uint count = (uint)((nint)_Last - (nint)_First);
-        return (CPetCTViewerDoc.inDat1*)((nint)memmove(_Dest, _First, count) + (int)count);
+        return (CPetCTViewerDoc.inDat1*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
     /// <summary>
