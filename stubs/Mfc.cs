@@ -121,7 +121,9 @@ internal unsafe partial class Module
 
     static void DdxFail(string message)
     {
-        AfxMessageBox(CStr(message));
+        sbyte* text = CStr(message);
+        AfxMessageBox(text);
+        delete(text);
         throw new DdxFailed();
     }
 
