@@ -43,8 +43,6 @@ internal unsafe partial class Module
             return 0;
         }
         bsa(img);
-        *(float*)((byte*)img + 100) = 1f;
-        *(float*)((byte*)img + 112) = 1f;
         *(int*)((byte*)img + 272) = 1;
         int at = 132;
         fixed (byte* file = data) {
@@ -215,12 +213,12 @@ internal unsafe partial class Module
         if (bxi(doc, set) == 0) {
             return;
         }
-        short* pixels = *(short**)((byte*)img + 4);
         int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
         float min = float.MaxValue;
         float max = float.MinValue;
         for (int n = 0; n < size; n++) {
-            float value = (pixels[n] * *(float*)((byte*)img + 100) + *(float*)((byte*)img + 104)) * *(float*)((byte*)img + 112);
+            // Pixel (n, 0, 0) is the n-th of the buffer.
+            float value = ViewGetPixelValue((byte*)img, n, 0, 0);
             min = Math.Min(min, value);
             max = Math.Max(max, value);
         }

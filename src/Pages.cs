@@ -5,7 +5,7 @@ internal unsafe partial class Module
     /// <summary>The view's current image: set 15708 of its document.</summary>
     static byte* PageCurrentImage()
     {
-        return (byte*)*(CPetCTViewerDoc**)((byte*)xy + 80) + 112 + *(int*)((byte*)xy + 15708) * 280;
+        return ViewGetImage((CPetCTViewerView*)xy, *(int*)((byte*)xy + 15708));
     }
 
     public static void bjn(CMeasure* i)
