@@ -109,9 +109,10 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Loads file n of the document into its set of the study (PT into set 0, CT into set 2, 3 on for
-    /// the second study): replace 0 only into an empty set, 1 in place of what is there, 2 also as the
-    /// current image of the first study. Says so when it cannot be read.
+    /// Loads file n of the document into its set of the study (PT into set 0, or into set 1 while set 0
+    /// holds another file, CT into set 2, 3 on for the second study): replace 0 only into an empty
+    /// set, 1 in place of what is there, 2 also as the current image of the first study. Says so when
+    /// it cannot be read.
     /// </summary>
     public static int DocLoadFile(CPetCTViewerDoc* doc, int n, int study, int replace)
     {
@@ -124,13 +125,17 @@ internal unsafe partial class Module
             delete(message);
         }
         int set = study * 3 + (Str((byte*)img + 244) == "CT" ? 2 : 0);
+        if (set % 3 == 0 && bxi(doc, set) != 0 && *(int*)((byte*)doc + 112 + set * 280 + 248) != n) {
+            set++;
+        }
         CDicomImage* target = (CDicomImage*)((byte*)doc + 112 + set * 280);
+        *(int*)((byte*)doc + 2556) = n;
         if (loaded != 0 && (replace != 0 || bxi(doc, set) == 0)) {
             bsa(target);
             memmove(target, img, 280u);
             *(int*)((byte*)img + 4) = 0;
             *(int*)((byte*)target + 248) = n;
-            *(int*)((byte*)doc + 2556) = n;
+            *(int*)((byte*)doc + 2568) |= set % 3 == 1 ? 1 : 0;
             if (study != 0) {
                 *(int*)((byte*)doc + 2560) = 1;
             }
@@ -138,7 +143,7 @@ internal unsafe partial class Module
             if (replace == 2 && study == 0) {
                 *(int*)((byte*)xy + 15708) = set;
             }
-            DocUpdateView(doc, target);
+            DocUpdateView(doc);
         }
         bsa(img);
         delete(img);
@@ -146,24 +151,21 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Brings the view up to date after a load: frame count, patient name, id and study date, then a
-    /// render and a repaint.
+    /// Brings the view up to date after a load: a render, which takes the current image's frames and
+    /// patient fields (see ViewRenderPanes), the frame's controls and a repaint.
     /// </summary>
-    static void DocUpdateView(CPetCTViewerDoc* doc, CDicomImage* img)
+    static void DocUpdateView(CPetCTViewerDoc* doc)
     {
         CPetCTViewerView* view = (CPetCTViewerView*)xy;
-        *(int*)((byte*)view + 22740) = *(int*)((byte*)img + 272);
-        DicomText((byte*)view + 0x592E, Str((byte*)img + 132), 26);
-        DicomText((byte*)view + 0x5948, Str((byte*)img + 196), 18);
-        DicomText((byte*)view + 0x595A, Str((byte*)img + 228), 16);
-        ViewUpdateFrameControls(view);
         bin(view);
+        ViewUpdateFrameControls(view);
         *(int*)((byte*)view + 208) = 1;
         InvalidateRect(*(HWND__**)((byte*)view + 28), null, 0);
     }
 
     /// <summary>
-    /// Opens the document's files, each into its set while that set is empty.
+    /// Opens the document's files, each into its set while that set is empty; without a PT, the CT
+    /// is the current image.
     /// </summary>
     public static void bxo(CPetCTViewerDoc* doc)
     {
@@ -172,6 +174,10 @@ internal unsafe partial class Module
             DocLoadFile(doc, n, 0, 0);
         }
         *(int*)((byte*)doc + 2556) = 0;
+        if (bxi(doc, 0) == 0 && bxi(doc, 2) != 0) {
+            *(int*)((byte*)xy + 15708) = 2;
+            DocUpdateView(doc);
+        }
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ internal struct CMainFrame { }
 /// <summary>
 /// The document. +68 modified flag (CDocument). +112 + set * 280 the six image sets (CPetViewImage),
 /// 0-2 the first study and 3-5 the second. +2540 the files named at the start (a vector of CString,
-/// std.dm), +2556 the index of the file loaded last, +2560 second study loaded, +2564 load into the
+/// std.dm), +2556 the index of the file read last, +2560 second study loaded, +2564 load into the
 /// second study, +2568 middle set in use.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2576)]

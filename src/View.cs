@@ -115,9 +115,19 @@ internal unsafe partial class Module
         }
     }
 
-    /// <summary>The shown panes, pane 2 only with projection; pane 1 at the second image's slice.</summary>
+    /// <summary>
+    /// The shown panes, pane 2 only with projection; pane 1 at the second image's slice. The view
+    /// first takes the current image's frame count (at least 1, the frame below it), patient name,
+    /// id and study date.
+    /// </summary>
     static void ViewRenderPanes(CPetCTViewerView* i, int projection)
     {
+        byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
+        *(int*)((byte*)i + 22740) = Math.Max(*(int*)(img + 272), 1);
+        *(int*)((byte*)i + 22460) = Math.Min(*(int*)((byte*)i + 22460), *(int*)((byte*)i + 22740) - 1);
+        DicomText((byte*)i + 0x592E, Str(img + 132), 26);
+        DicomText((byte*)i + 0x5948, Str(img + 196), 18);
+        DicomText((byte*)i + 0x595A, Str(img + 228), 16);
         int second = ViewRoundSlicePosition(i);
         for (int pane = 0; pane < 4; pane++)
         {

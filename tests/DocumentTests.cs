@@ -1,17 +1,18 @@
-using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public unsafe class DocumentTests
 {
     static byte* Set(int set) => (byte*)Program.Doc + 112 + set * 280;
     static string Patient(int set) => Module.Str(Set(set) + 132);
+    static int View(int offset) => Program.Int(Program.View, offset);
 
     static string[] ThreeFiles()
     {
         Program.Folder();
         return new[] {
-            Dicom.Write("a.dcm", "PT", 2, 2, 1, (x, y, z) => 1, patient: "A"),
+            Dicom.Write("a.dcm", "PT", 2, 2, 2, (x, y, z) => 1, 2, "A"),
             Dicom.Write("b.dcm", "CT", 2, 2, 1, (x, y, z) => 2, patient: "B"),
             Dicom.Write("c.dcm", "PT", 2, 2, 1, (x, y, z) => 3, patient: "C"),
         };
@@ -20,22 +21,24 @@ public unsafe class DocumentTests
     [Fact]
     public void LoadsNextAndPreviousWrappingAndTheSecondStudyWhenFlagged()
     {
-        Program.Start(new[] { "DocOnLoadNext" }, ThreeFiles());
-        Assert.Equal(new[] { "A", "B", "" }, new[] { Patient(0), Patient(2), Patient(3) });
+        // The second PT, read last, opens into set 1; the view follows the current image, A.
+        Program.Start(new[] { "ViewOnFrameNext", "DocOnLoadNext" }, ThreeFiles());
+        Assert.Equal(new[] { "A", "C", "B", "" }, new[] { Patient(0), Patient(1), Patient(2), Patient(3) });
+        Assert.Equal(new[] { 2, 1 }, new[] { View(22740), Program.Int(Program.Doc, 2568) });
         Program.Run();
-        Assert.Equal(2, Program.Int(Program.View, 15708));
+        Assert.Equal(new[] { 2, 0, 1 }, new[] { View(15708), View(22460), View(22740) });
         Assert.Equal("B", Module.Str((byte*)Program.View + 0x592E));
         Module.DocOnLoadNext(Program.Doc);
         Module.DocOnLoadNext(Program.Doc);
-        Assert.Equal("A", Patient(0));
-        Assert.Equal(0, Program.Int(Program.View, 15708));
+        Assert.Equal(0, View(15708));
         Module.DocOnLoadPrevious(Program.Doc);
-        Assert.Equal("C", Patient(0));
+        Assert.Equal(1, View(15708));
         Module.DocOnLoadPreviousFlagged(Program.Doc);
-        Assert.Equal(new[] { "C", "B" }, new[] { Patient(0), Patient(5) });
+        Assert.Equal("B", Patient(5));
         Assert.Equal(new[] { 0, 1 }, new[] { Program.Int(Program.Doc, 2564), Program.Int(Program.Doc, 2560) });
         Module.DocOnLoadNextFlagged(Program.Doc);
-        Assert.Equal("C", Patient(3));
+        Module.DocOnLoadNextFlagged(Program.Doc);
+        Assert.Equal(new[] { "C", "A", "C" }, new[] { Patient(3), Patient(4), Module.Str((byte*)Program.View + 0x592E) });
     }
 
     [Fact]
@@ -48,6 +51,7 @@ public unsafe class DocumentTests
         Module.DocOnReload(Program.Doc);
         Assert.Equal(9, *(*(short**)(Set(2) + 4) + 3));
         Assert.Equal(0, Module.bxi(Program.Doc, 0));
+        Assert.Equal(2, View(15708));
     }
 
     [Fact]
@@ -66,7 +70,7 @@ public unsafe class DocumentTests
     [Fact]
     public void ProcessesTheSetsOfTheStudyInUse()
     {
-        Program.Start(new string[0], ThreeFiles());
+        Program.Start(new string[0]);
         for (int set = 0; set < 6; set++) {
             *(short**)(Set(set) + 4) = (short*)Module.@new(2);
             **(short**)(Set(set) + 4) = (short)(set + 10);
@@ -109,17 +113,13 @@ public unsafe class DocumentTests
     [Fact]
     public void AFileThatIsNotDicomOrMissingLeavesTheDocumentAsItWas()
     {
-        string[] files = ThreeFiles();
+        string[] files = ThreeFiles().Append("none.dcm").ToArray();
         File.WriteAllText(files[1], "not an image");
-        File.Delete(files[2]);
-        TextWriter console = Console.Out;
-        var said = new StringWriter();
-        Console.SetOut(said);
-        Program.Start(new[] { "DocOnLoadNext", "DocOnLoadNext" }, files);
-        Program.Run();
-        Console.SetOut(console);
-        Assert.Equal("A", Patient(0));
-        Assert.Contains("message: Cannot read " + files[1], said.ToString());
-        Assert.Contains("message: Cannot read " + files[2], said.ToString());
+        Program.Start(new[] { "DocOnLoadNext", "DocOnLoadNext", "DocOnLoadNext" }, files);
+        string said = Program.RunPrinted();
+        Assert.Equal(new[] { "A", "" }, new[] { Patient(0), Patient(2) });
+        Assert.Equal(1, View(15708));
+        Assert.Contains("message: Cannot read " + files[1], said);
+        Assert.Contains("message: Cannot read none.dcm", said);
     }
 }

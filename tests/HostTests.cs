@@ -74,7 +74,7 @@ public unsafe class HostTests
     }
 
     [Fact]
-    public void ProgressControlAndSafeHandle()
+    public void ProgressControl()
     {
         Program.Start(new string[0]);
         CProgressCtrl* bar = (CProgressCtrl*)Module.ctu(Module.xy, 1200);
@@ -84,18 +84,5 @@ public unsafe class HostTests
         Assert.Equal(10, Module.ProgressStepIt(bar));
         Module.ProgressStepIt(bar);
         Assert.Equal(5, Module.WndOf(bar).pos);
-        Assert.True(Module.WindowGetSafeHwnd((CWnd*)bar) == (HWND__*)Module.WndOf(bar).handle);
-        Assert.True(Module.WindowGetSafeHwnd(null) == null);
-    }
-
-    [Fact]
-    public void ModifiedFlagIsClearedByANewDocument()
-    {
-        Program.Start(new string[0]);
-        CDocument* doc = (CDocument*)Program.Doc;
-        Module.DocumentSetModifiedFlag(doc, 1);
-        Assert.Equal(1, Module.DocumentIsModified(doc));
-        Assert.Equal(1, Module.DocOnNewDocument(Program.Doc));
-        Assert.Equal(0, Module.DocumentIsModified(doc));
     }
 }

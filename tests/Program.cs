@@ -41,6 +41,17 @@ internal static unsafe class Program
         }
     }
 
+    /// <summary>Runs the lines given at the start and gives what the program printed.</summary>
+    public static string RunPrinted()
+    {
+        TextWriter console = Console.Out;
+        var said = new StringWriter();
+        Console.SetOut(said);
+        Run();
+        Console.SetOut(console);
+        return said.ToString();
+    }
+
     public static CPetCTViewerView* View => (CPetCTViewerView*)Module.xy;
     public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)Module.xy + 80);
 
