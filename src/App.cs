@@ -54,6 +54,7 @@ internal unsafe partial class Module
         *(int*)((byte*)view + 15696) = 1;
         *(int*)((byte*)view + 15712) = 2;
         *(int*)((byte*)view + 22740) = 1;
+        *(int*)((byte*)view + 23072) = -1;
         for (int v = 0; v < 3; v++) {
             *(float*)((byte*)view + 22536 + v * 8) = 1f;
         }
@@ -68,7 +69,9 @@ internal unsafe partial class Module
         *(int*)((byte*)marker + 168) = 1;
         DialogCreate((CDialog*)marker, typeof(CChinaMarker), (CWnd*)mainFrame);
         DialogCreate((CDialog*)@new((uint)sizeof(CFloatText)), typeof(CFloatText), (CWnd*)mainFrame);
-        DialogCreate((CDialog*)@new((uint)sizeof(CVolume)), typeof(CVolume), (CWnd*)mainFrame);
+        CVolume* volume = (CVolume*)@new((uint)sizeof(CVolume));
+        *(int*)((byte*)volume + 148) = 1;
+        DialogCreate((CDialog*)volume, typeof(CVolume), (CWnd*)mainFrame);
         for (int n = 1; n < __argc; n++) {
             att((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
         }

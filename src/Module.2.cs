@@ -23,9 +23,9 @@ internal partial class Module
 	public unsafe static int MultipleDbOnInitDialog(CMultipleDB* self)
 	{
 	    ctd((CDialog*)self);
+	    bvg(self);
 	    // Message 334 with index 0 selects the first combo box entry.
 	    SendMessageA(*(HWND__**)((byte*)self + 156), 334u, 0u, 0);
-	    bvg(self);
 	    bvc(self);
 	    return 1;
 	}
@@ -434,7 +434,7 @@ internal partial class Module
 	    // into the view.
 	    if (*(float*)((byte*)self + 22532 + view * 8) == *(float*)((byte*)self + 22536 + view * 8))
 	    {
-	        *(float*)((byte*)self + 22536 + view * 8) = (float)(range * 0.0001) + *(float*)((byte*)self + 22536 + view * 8);
+	        *(float*)((byte*)self + 22536 + view * 8) = 0.0001f + *(float*)((byte*)self + 22536 + view * 8);
 	    }
 	    double lower;
 	    double upper;
@@ -496,7 +496,7 @@ internal partial class Module
 	    float range = max - min;
 	    if (*(float*)((byte*)self + 22532 + level * 8) == *(float*)((byte*)self + 22536 + level * 8))
 	    {
-	        *(float*)((byte*)self + 22536 + level * 8) = range * 0.0001f + *(float*)((byte*)self + 22536 + level * 8);
+	        *(float*)((byte*)self + 22536 + level * 8) = 0.0001f + *(float*)((byte*)self + 22536 + level * 8);
 	    }
 	    float lower;
 	    float upper;

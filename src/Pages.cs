@@ -67,17 +67,21 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Shows the view's windows (bko) and the bookmark count (control 1108), and brings the frame's
-    /// bookmark stepping up to date.
+    /// Keeps the current bookmark within the bookmarks, shows the view's windows (bko) and the
+    /// bookmark count (control 1108), and brings the frame's bookmark stepping up to date.
     /// </summary>
     public static void bkl(CMyBookmark* i)
     {
+        *(int*)((byte*)xy + 23104) = Math.Min(*(int*)((byte*)xy + 23104), Math.Max((int)bop((std.eq*)((byte*)xy + 22756)) - 1, 0));
         bko(i);
         SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, bop((std.eq*)((byte*)xy + 22756)), 0);
         ViewUpdateFrameControls((CPetCTViewerView*)xy);
     }
 
-    /// <summary>Goes to the previous (-1) or next (1) bookmark, wrapping, and puts its values back into the view.</summary>
+    /// <summary>
+    /// Goes to the previous (-1) or next (1) bookmark, wrapping, and puts its values back into the
+    /// view: its layout through that layout's handler (a fusion layout keeps the panel count).
+    /// </summary>
     public static void bkm(CWnd* view, int dir, int wrap)
     {
         std.eq* marks = (std.eq*)((byte*)view + 22756);
@@ -93,7 +97,16 @@ internal unsafe partial class Module
         *(int*)((byte*)view + 15708) = *(int*)(m + 8);
         *(int*)((byte*)view + 17008) = *(int*)(m + 12);
         memmove((byte*)view + 22532, m + 16, 24u);
-        *(int*)((byte*)view + 15704) = *(int*)(m + 40);
+        if (*(int*)(m + 40) == 4) {
+            ViewOnSingleLayout((CPetCTViewerView*)view);
+        }
+        else if (*(int*)((byte*)view + 15696) == 4) {
+            ViewOnFusionLayoutFour((CPetCTViewerView*)view);
+        }
+        else {
+            ViewOnFusionLayout((CPetCTViewerView*)view);
+        }
+        ViewUpdateFrameControls((CPetCTViewerView*)view);
         *(int*)((byte*)view + 204) = 1;
         bin((CPetCTViewerView*)view);
         *(int*)((byte*)view + 208) = 1;
@@ -141,19 +154,28 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
     }
 
-    /// <summary>Moves the image index (1180, +144), the frames (1179, +148) and the depth factor (1175, +152).</summary>
+    /// <summary>
+    /// Moves the image index (1180, +144, a set 0-5), the frames (1179, +148, 1-10 as the spin 1105
+    /// gives them) and the depth factor (1175, +152, 0-10 as the spin 1079 gives it). The fields take
+    /// the values only when all of them hold, so a rejected number changes nothing.
+    /// </summary>
     public static void VolumeDoDataExchange(CVolume* i, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1180, (int*)((byte*)i + 144));
-        DDX_Text(pDX, 1179, (int*)((byte*)i + 148));
-        DDX_Text(pDX, 1175, (float*)((byte*)i + 152));
+        int* values = stackalloc int[3];
+        memmove(values, (byte*)i + 144, 12u);
+        DDX_Text(pDX, 1180, values);
+        DDV_MinMaxInt(pDX, values[0], 0, 5);
+        DDX_Text(pDX, 1179, values + 1);
+        DDV_MinMaxInt(pDX, values[1], 1, 10);
+        DDX_Text(pDX, 1175, (float*)(values + 2));
+        DDV_MinMaxFloat(pDX, (float*)(values + 2), 0f, 10f);
+        memmove((byte*)i + 144, values, 12u);
     }
 
-    /// <summary>Hands the click kind and the depth factor to the view and renders the projection.</summary>
+    /// <summary>Hands the depth factor to the view and renders the projection.</summary>
     public static void bnj(CVolume* i)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
-        *(int*)((byte*)v + 23060) = *(int*)((byte*)i + 176);
         *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
         cio(v);
         *(int*)((byte*)v + 208) = 1;
@@ -209,7 +231,10 @@ internal unsafe partial class Module
 
     public static int AppOnAbout(CPetCTViewerApp* self)
     {
-        return DialogDoModal((CDialog*)@new((uint)sizeof(CAboutDlg)), typeof(CAboutDlg));
+        CAboutDlg* dlg = (CAboutDlg*)@new((uint)sizeof(CAboutDlg));
+        int result = DialogDoModal((CDialog*)dlg, typeof(CAboutDlg));
+        AboutDlgDestruct(dlg);
+        return result;
     }
 
     public static int ViewOnPatientData(CPetCTViewerView* self)

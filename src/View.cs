@@ -162,11 +162,16 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The paint: the shown panes through the palette, then while the overlay is on the current
-    /// image's measurements, markers and texts of this slice over pane 0.
+    /// The paint: the shown panes, rendered first while a redraw is pending, through the palette;
+    /// then with cursor info the current image's value at the point last pressed, and while the
+    /// overlay is on the current image's measurements, markers and texts of this slice over pane 0.
     /// </summary>
     public static void ViewOnDraw(CPetCTViewerView* self, CDC* pDC)
     {
+        if (*(int*)((byte*)self + 208) != 0)
+        {
+            ViewRenderPanes(self, 1);
+        }
         *(int*)((byte*)self + 208) = 0;
         int w = *(int*)((byte*)self + 23064);
         int ox = ViewGetHorizontalMargin(self);
@@ -185,6 +190,14 @@ internal unsafe partial class Module
         int ny = *(int*)(img + 16);
         int slice = *(int*)((byte*)self + 22464);
         int frame = *(int*)((byte*)self + 22460);
+        int x = *(int*)((byte*)self + 23072);
+        int y = *(int*)((byte*)self + 23076);
+        if (*(int*)((byte*)self + 22524) != 0 && x >= 0 && y >= 0 && x < nx && y < ny)
+        {
+            sbyte* text = CStr(ViewGetPixelValue(img, x, y, frame * bsl((CDicomImage*)img) + slice).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            TextOutA(pDC, ox + x * w / nx, y * w / ny, text, (int)strlen(text), 0x00FFFF);
+            delete(text);
+        }
         if (*(int*)((byte*)self + 17068) == 0)
         {
             return;
@@ -318,7 +331,8 @@ internal unsafe partial class Module
 
     /// <summary>
     /// The main button on the current image (the point through the pane's place) by mouse mode:
-    /// 1 measures from down to up, 2 places a marker, 3 a float text.
+    /// 1 measures from down to up, 2 places a marker, 3 a float text. A press keeps its point (23072)
+    /// for measuring and cursor info.
     /// </summary>
     public static void cah(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
     {
@@ -339,10 +353,13 @@ internal unsafe partial class Module
         {
             return;
         }
-        if (mode == 1 && down != 0)
+        if (down != 0)
         {
             *(int*)((byte*)i + 23072) = x;
             *(int*)((byte*)i + 23076) = y;
+        }
+        if (mode == 1 && down != 0)
+        {
             return;
         }
         if (mode == 1)

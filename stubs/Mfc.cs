@@ -302,7 +302,10 @@ internal unsafe partial class Module
         if (!Saving(pDX)) {
             SetText(w, (*value).ToString());
         }
-        else if (!int.TryParse(w.text.Trim(), out *value)) {
+        else if (int.TryParse(w.text.Trim(), out int v)) {
+            *value = v;
+        }
+        else {
             DdxFail("Please enter an integer.");
         }
     }
@@ -313,7 +316,10 @@ internal unsafe partial class Module
         if (!Saving(pDX)) {
             SetText(w, (*value).ToString("G6", CultureInfo.InvariantCulture));
         }
-        else if (!float.TryParse(w.text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out *value)) {
+        else if (float.TryParse(w.text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float v)) {
+            *value = v;
+        }
+        else {
             DdxFail("Please enter a number.");
         }
     }

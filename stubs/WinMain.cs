@@ -1,7 +1,8 @@
 // Stand-in for the host's entry point and message loop. Main calls the program's AppInitInstance,
 // then reads standard input, one message a line, as a user would act on the window:
 //   NAME [int ...]   calls Module.NAME on the live object of its first parameter's type, the
-//                    rest of the line filling the other parameters (a CPoint* takes two ints)
+//                    rest of the line filling the other parameters (a CPoint* takes two ints,
+//                    a CString result none: its text is printed after the call)
 //   type ID TEXT     types TEXT into control ID of the open dialog or page
 //   ok, cancel       presses those buttons of the open dialog
 //   timer            delivers one timer tick
@@ -92,6 +93,7 @@ internal unsafe partial class Module
         MethodInfo m = typeof(Module).GetMethod(words[0], BindingFlags.Public | BindingFlags.Static);
         ParameterInfo[] ps = m.GetParameters();
         var args = new object[ps.Length];
+        ATL.l* text = null;
         int word = 1;
         for (int n = 0; n < ps.Length; n++) {
             Type t = ps[n].ParameterType;
@@ -103,6 +105,11 @@ internal unsafe partial class Module
             }
             else if (t == typeof(sbyte*)) {
                 args[n] = (IntPtr)CStr(words[word++]);
+            }
+            else if (t == typeof(ATL.l*)) {
+                // A CString of its own for a result, whose text is printed after the call.
+                text = (ATL.l*)@new(4);
+                args[n] = (IntPtr)text;
             }
             else if (t.IsPointer) {
                 Type e = t.GetElementType();
@@ -125,6 +132,9 @@ internal unsafe partial class Module
             lastDialog = target;
         }
         object r = m.Invoke(null, args);
+        if (text != null) {
+            return $"=> {Str(*(void**)text)}";
+        }
         return r == null ? "" : r is Pointer ? $"=> {(int)Pointer.Unbox(r)}" : $"=> {r}";
     }
 

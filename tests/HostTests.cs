@@ -36,14 +36,8 @@ public unsafe class HostTests
         Program.Folder();
         Program.Start(new[] { "AppWriteProfileString name dicom", "AppWriteProfileInt size 5", "AppWriteProfileInt size 6" });
         Program.Run();
-        Program.Start(new string[0]);
-        ATL.l value;
-        Module.AppGetProfileString(Module.theApp, &value, Module.CStr("name"), Module.CStr("x"));
-        Assert.Equal("dicom", Module.Str(*(void**)&value));
-        Assert.Equal(6, Module.AppGetProfileInt(Module.theApp, Module.CStr("size"), 1));
-        Assert.Equal(1, Module.AppGetProfileInt(Module.theApp, Module.CStr("other"), 1));
-        Module.AppGetProfileString(Module.theApp, &value, Module.CStr("other"), Module.CStr("x"));
-        Assert.Equal("x", Module.Str(*(void**)&value));
+        Program.Start(new[] { "AppGetProfileString name x", "AppGetProfileInt size 1", "AppGetProfileInt other 1", "AppGetProfileString other x" });
+        Assert.Contains("=> dicom\n=> 6\n=> 1\n=> x\n", Program.RunPrinted());
     }
 
     [Fact]

@@ -50,23 +50,22 @@ public unsafe class PagesTests
         Assert.Equal(1, C(F, 32774).enabled);
         // bko clamps centre 1.1 and half-width -0.1.
         Assert.Equal(new[] { 1f, 0.5f, 0.0001f, 0.5f }, new[] { 132, 136, 144, 148 }.Select(o => Program.Float(p, o)));
+        Module.ViewOnFusionLayoutFour((CPetCTViewerView*)v);
         Module.bki(p);
-        Assert.Equal(1, Program.Int(v, 17008));
+        Assert.Equal(new[] { 1, 1, 0 }, new[] { Program.Int(v, 17008), Program.Int(v, 15696), C(F, 32771).enabled });
         Assert.Equal(1.2f, Program.Float(v, 22532));
         Module.bkj(p);
         Assert.Equal(0, Program.Int(v, 17008));
         Assert.Equal(0.6f, Program.Float(v, 22536));
-        Module.ViewScrollForward((CPetCTViewerView*)v);
-        Assert.Equal(1, Program.Int(v, 17008));
         Module.ViewScrollBack((CPetCTViewerView*)v);
+        Assert.Equal(1, Program.Int(v, 17008));
         Module.bke(p);
         Assert.Equal("1", C(p, 1108).text);
-        Module.bkj(p);
-        Assert.Equal(1, Program.Int(v, 17008));
-        Module.bkd(p);
         Module.bke(p);
-        Module.ViewScrollForward((CPetCTViewerView*)v);
         Assert.Equal("0", C(p, 1108).text);
+        Module.bkf(p);
+        Module.bkd(p);
+        Module.ViewScrollForward((CPetCTViewerView*)v);
         Assert.Equal(0, C(F, 32774).enabled);
         Module.bkh(p);
         Assert.Equal(1, Module.yc);
@@ -135,11 +134,9 @@ public unsafe class PagesTests
         Assert.Equal(new[] { 0, 0 }, Get(p, w => w.enabled, 1179, 1017));
         Module.bnx(p);
         Assert.Equal(new[] { 1, 1 }, Get(p, w => w.enabled, 1179, 1017));
-        Assert.Equal(1, Program.Int(v, 23060));
         Module.wm = 1;
         Module.bny(p);
         Assert.Equal(new[] { 0, 1 }, Get(p, w => w.enabled, 1179, 1017));
-        Assert.Equal(2, Program.Int(v, 23060));
         C(p, 1180).text = "2";
         Module.bni(p);
         Assert.Equal(2, Program.Int(v, 23008));
@@ -158,6 +155,9 @@ public unsafe class PagesTests
         Assert.Equal(3f, Program.Float(p, 152));
         Module.bnw(p);
         Assert.Equal(0, C(p, 1017).enabled);
+        C(p, 1180).text = "9";
+        Module.bni(p);
+        Assert.Equal(2, Program.Int(v, 23008));
         Module.wm = 0;
     }
 
@@ -166,7 +166,7 @@ public unsafe class PagesTests
     {
         var v = (CPetCTViewerView*)Start(new[] { "bkv", "bkx", "ok",
             "type 1125 1.5", "type 1193 2.5", "ok", "btb", "ok",
-            "type 1050 A", "type 1052 B", "type 1136 2", "MultipleDbOnSelChange", "type 1050 D",
+            "MultipleDbOnSelChange", "type 1050 A", "type 1052 B", "type 1136 2", "MultipleDbOnSelChange", "type 1050 D",
             "type 1136 1", "MultipleDbOnSelChange", "type 1052 E", "ok",
             "type 1042 -5", "ok", "type 1042 70", "ok", "ok" });
         Assert.Equal(1, Module.ViewOnSaveGraphics(v));

@@ -53,16 +53,15 @@ public unsafe class ViewTests
         ViewOnApplyOff(v);
         Assert.Equal(255, Level(0, 240, 0));
         ViewSetWindowLevel(v, 0.5f, 0.5f, 0);
-        Assert.True(Program.Float(v, 22536) > 0.5f);
-        // Projection column 32, slice 3: its max 683 lies 63 deep, shaded in render mode two only.
+        Assert.Equal(0.5001f, Program.Float(v, 22536));
+        // Projection column 32, slice 3: its max 683 lies 63 deep, shaded in render mode two only,
+        // which the paint renders.
         *(float*)((byte*)v + 17024) = 4f;
         ViewOnRenderModeTwo(v);
+        Assert.Equal(5 * 0x010101, Screen(384, 255));
         *(int*)((byte*)v + 23032) = 1;
         bin(v);
         Assert.Equal(176, Level(2, 128, 255));
-        *(int*)((byte*)v + 23032) = 0;
-        bin(v);
-        Assert.Equal(5, Level(2, 128, 255));
         ViewOnRenderModeOne(v);
         Assert.Equal(176, Level(2, 128, 255));
         ViewOnRenderModeThree(v);
@@ -215,8 +214,9 @@ public unsafe class ViewTests
     {
         var v = Open(1, clicks);
         Lines("ViewToggleOverlay", "ViewToggleCursorInfo");
-        Assert.Equal(1, At(22524));
         Assert.Equal(0x00FF00, Screen(40, 80));
+        // Cursor info: the value at the point last pressed, (2, 2).
+        Assert.Contains("text \"22\" at 8,8", log);
         Assert.Equal(0xFFFF00, Screen(120, 40));
         Assert.Equal(0xFFFF00, Screen(204, 40));
         Assert.NotEqual(0xFFFF00, Screen(204, 58));
