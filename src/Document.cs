@@ -151,16 +151,13 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Brings the view up to date after a load: a render, which takes the current image's frames and
-    /// patient fields (see ViewRenderPanes), the frame's controls and a repaint.
+    /// Brings the view up to date after a load: a render and a repaint (bin), which take the current
+    /// image's frames and patient fields (see ViewRenderPanes), then the frame's controls.
     /// </summary>
     static void DocUpdateView(CPetCTViewerDoc* doc)
     {
-        CPetCTViewerView* view = (CPetCTViewerView*)xy;
-        bin(view);
-        ViewUpdateFrameControls(view);
-        *(int*)((byte*)view + 208) = 1;
-        InvalidateRect(*(HWND__**)((byte*)view + 28), null, 0);
+        bin((CPetCTViewerView*)xy);
+        ViewUpdateFrameControls((CPetCTViewerView*)xy);
     }
 
     /// <summary>

@@ -80,7 +80,8 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Goes to the previous (-1) or next (1) bookmark, wrapping, and puts its values back into the
-    /// view: its layout through that layout's handler (a fusion layout keeps the panel count).
+    /// view: its layout through that layout's handler (a fusion layout keeps the panel count), which
+    /// renders and repaints.
     /// </summary>
     public static void bkm(CWnd* view, int dir, int wrap)
     {
@@ -108,9 +109,6 @@ internal unsafe partial class Module
         }
         ViewUpdateFrameControls((CPetCTViewerView*)view);
         *(int*)((byte*)view + 204) = 1;
-        bin((CPetCTViewerView*)view);
-        *(int*)((byte*)view + 208) = 1;
-        InvalidateRect(*(int*)((byte*)view + 28), 0, 0);
     }
 
     public static void blw(CChinaMarker* i)
@@ -178,7 +176,6 @@ internal unsafe partial class Module
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
         cio(v);
-        *(int*)((byte*)v + 208) = 1;
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
     }
 

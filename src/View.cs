@@ -194,7 +194,7 @@ internal unsafe partial class Module
         int y = *(int*)((byte*)self + 23076);
         if (*(int*)((byte*)self + 22524) != 0 && x >= 0 && y >= 0 && x < nx && y < ny)
         {
-            sbyte* text = CStr(ViewGetPixelValue(img, x, y, frame * bsl((CDicomImage*)img) + slice).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            sbyte* text = CStr(ViewGetPixelValue(img, x, y, cbf(self, *(int*)((byte*)self + 15708), frame)).ToString(System.Globalization.CultureInfo.InvariantCulture));
             TextOutA(pDC, ox + x * w / nx, y * w / ny, text, (int)strlen(text), 0x00FFFF);
             delete(text);
         }
@@ -258,7 +258,6 @@ internal unsafe partial class Module
         *(float*)((byte*)i + 23080 + v * 8) = min + *(float*)((byte*)i + 22532 + v * 8) * range;
         *(float*)((byte*)i + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)i + 22536 + v * 8) * range : -1f;
         bin(i);
-        *(int*)((byte*)i + 208) = 1;
     }
 
     /// <summary>The second image's slice at the current image's slice position.</summary>
@@ -279,7 +278,6 @@ internal unsafe partial class Module
         int count = bsl((CDicomImage*)ViewGetImage(i, *(int*)((byte*)i + 15708)));
         *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464) + step, count - 1), 0);
         bio(i);
-        *(int*)((byte*)i + 208) = 1;
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
 
@@ -379,7 +377,7 @@ internal unsafe partial class Module
                 int py = d[1] + (y - d[1]) * n / steps;
                 if (px >= 0 && py >= 0 && px < nx && py < *(int*)(img + 16))
                 {
-                    float value = ViewGetPixelValue(img, px, py, frame * bsl((CDicomImage*)img) + slice);
+                    float value = ViewGetPixelValue(img, px, py, cbf(i, *(int*)((byte*)i + 15708), frame));
                     v[6] = count == 0 || value > v[6] ? value : v[6];
                     v[8] = count == 0 || value < v[8] ? value : v[8];
                     v[7] += value;
@@ -410,7 +408,6 @@ internal unsafe partial class Module
             }
             bpu((std.et*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
         }
-        *(int*)((byte*)i + 208) = 1;
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
 
