@@ -36,8 +36,9 @@ internal unsafe partial class Module
     };
 
     /// <summary>
-    /// Creates the document, the main frame with its view and the five tool pages, hands the files
-    /// named on the command line to the document and opens them, and sizes the view.
+    /// Creates the document, the main frame with its view and four tool pages, hands the files named
+    /// on the command line to the document and opens them, then creates the volume page, which shows
+    /// the projection set they give, and sizes the view.
     /// </summary>
     public static int AppInitInstance(CPetCTViewerApp* self)
     {
@@ -69,13 +70,13 @@ internal unsafe partial class Module
         *(int*)((byte*)marker + 168) = 1;
         DialogCreate((CDialog*)marker, typeof(CChinaMarker), (CWnd*)mainFrame);
         DialogCreate((CDialog*)@new((uint)sizeof(CFloatText)), typeof(CFloatText), (CWnd*)mainFrame);
-        CVolume* volume = (CVolume*)@new((uint)sizeof(CVolume));
-        *(int*)((byte*)volume + 148) = 1;
-        DialogCreate((CDialog*)volume, typeof(CVolume), (CWnd*)mainFrame);
         for (int n = 1; n < __argc; n++) {
             att((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
         }
         bxo(doc);
+        CVolume* volume = (CVolume*)@new((uint)sizeof(CVolume));
+        *(int*)((byte*)volume + 148) = 1;
+        DialogCreate((CDialog*)volume, typeof(CVolume), (CWnd*)mainFrame);
         *(int*)((byte*)view + 196) = 1;
         *(int*)((byte*)view + 208) = 0;
         ViewOnSize(view, 0u, 512, 512);

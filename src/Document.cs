@@ -143,7 +143,7 @@ internal unsafe partial class Module
             if (replace == 2 && study == 0) {
                 *(int*)((byte*)xy + 15708) = set;
             }
-            DocUpdateView(doc);
+            bin((CPetCTViewerView*)xy);
         }
         bsa(img);
         delete(img);
@@ -151,18 +151,8 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Brings the view up to date after a load: a render and a repaint (bin), which take the current
-    /// image's frames and patient fields (see ViewRenderPanes), then the frame's controls.
-    /// </summary>
-    static void DocUpdateView(CPetCTViewerDoc* doc)
-    {
-        bin((CPetCTViewerView*)xy);
-        ViewUpdateFrameControls((CPetCTViewerView*)xy);
-    }
-
-    /// <summary>
     /// Opens the document's files, each into its set while that set is empty; without a PT, the CT
-    /// is the current image.
+    /// is the current image and the projection set.
     /// </summary>
     public static void bxo(CPetCTViewerDoc* doc)
     {
@@ -173,7 +163,8 @@ internal unsafe partial class Module
         *(int*)((byte*)doc + 2556) = 0;
         if (bxi(doc, 0) == 0 && bxi(doc, 2) != 0) {
             *(int*)((byte*)xy + 15708) = 2;
-            DocUpdateView(doc);
+            *(int*)((byte*)xy + 15716) = *(int*)((byte*)xy + 23008) = 2;
+            bin((CPetCTViewerView*)xy);
         }
     }
 

@@ -107,7 +107,6 @@ internal unsafe partial class Module
         else {
             ViewOnFusionLayout((CPetCTViewerView*)view);
         }
-        ViewUpdateFrameControls((CPetCTViewerView*)view);
         *(int*)((byte*)view + 204) = 1;
     }
 

@@ -53,9 +53,17 @@ internal unsafe partial class Module
         }
     }
 
-    /// <summary>Renders a pane's levels: a slice, or pane 2's projection; black for no image.</summary>
+    /// <summary>
+    /// Renders a pane's levels: a slice, or pane 2's projection, always of the projection set at the
+    /// view's frame; black for no image.
+    /// </summary>
     public static void cax(CPetCTViewerView* i, int pane, int image, int slice, int frame)
     {
+        if (pane == 2)
+        {
+            image = *(int*)((byte*)i + 15716);
+            frame = *(int*)((byte*)i + 22460);
+        }
         CDC* dc = *(CDC**)((byte*)i + 15676 + pane * 4);
         if (dc == null)
         {
@@ -117,14 +125,15 @@ internal unsafe partial class Module
 
     /// <summary>
     /// The shown panes, pane 2 only with projection; pane 1 at the second image's slice. The view
-    /// first takes the current image's frame count (at least 1, the frame below it), patient name,
-    /// id and study date.
+    /// first takes the current image's frame count (at least 1, the frame below it, and the frame's
+    /// controls), patient name, id and study date.
     /// </summary>
     static void ViewRenderPanes(CPetCTViewerView* i, int projection)
     {
         byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
         *(int*)((byte*)i + 22740) = Math.Max(*(int*)(img + 272), 1);
         *(int*)((byte*)i + 22460) = Math.Min(*(int*)((byte*)i + 22460), *(int*)((byte*)i + 22740) - 1);
+        ViewUpdateFrameControls(i);
         DicomText((byte*)i + 0x592E, Str(img + 132), 26);
         DicomText((byte*)i + 0x5948, Str(img + 196), 18);
         DicomText((byte*)i + 0x595A, Str(img + 228), 16);
@@ -133,7 +142,7 @@ internal unsafe partial class Module
         {
             if (ViewGetPanePosition(i, pane) >= 0 && (pane != 2 || projection != 0))
             {
-                cax(i, pane, pane == 2 ? *(int*)((byte*)i + 15716) : ViewGetImageForView(i, pane), pane == 1 ? second : *(int*)((byte*)i + 22464), pane == 1 ? 0 : *(int*)((byte*)i + 22460));
+                cax(i, pane, ViewGetImageForView(i, pane), pane == 1 ? second : *(int*)((byte*)i + 22464), pane == 1 ? 0 : *(int*)((byte*)i + 22460));
             }
         }
     }

@@ -51,7 +51,8 @@ public unsafe class DocumentTests
         Module.DocOnReload(Program.Doc);
         Assert.Equal(9, *(*(short**)(Set(2) + 4) + 3));
         Assert.Equal(0, Module.bxi(Program.Doc, 0));
-        Assert.Equal(2, View(15708));
+        Assert.Equal(new[] { 2, 2 }, new[] { View(15708), View(15716) });
+        Assert.Equal("2", Program.Control(Program.Page<CVolume>(), 1180).text);
     }
 
     [Fact]

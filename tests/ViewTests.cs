@@ -123,8 +123,9 @@ public unsafe class ViewTests
     [Fact]
     public void ImagesAndSwap()
     {
-        var v = Open(1, "ViewOnSelectSecondImage");
+        var v = Open(2, "ViewOnSelectSecondImage");
         Assert.Equal(0, Level(0, 80, 0));
+        Assert.Equal(0, Program.Control(gGetActiveFrame(), 32772).enabled);
         ViewOnSelectFirstImage(v);
         Assert.Equal(51, Level(0, 80, 0));
         Assert.Equal(2, ViewGetImageForView(v, 1));
@@ -141,13 +142,14 @@ public unsafe class ViewTests
     [Fact]
     public void Rotation()
     {
-        var v = Open(1, "ViewOnRotatePrevious");
+        var v = Open(2, "ViewOnFramePrevious", "ViewOnRotatePrevious");
         Assert.Equal(31, At(17008));
         ViewOnRotateNext(v);
         int flat = Level(2, 64, 255);
         ViewOnRotateQuarter(v);
         Assert.True(Level(2, 64, 255) > flat + 50);
         ViewOnRotateReset(v);
+        bin(v);
         Assert.Equal(flat, Level(2, 64, 255));
         Lines("ViewOnStopRotation", "timer", "ViewOnStartRotation", "timer", "timer");
         Assert.Equal(2, At(17008));
