@@ -45,6 +45,7 @@ internal unsafe partial class Module
         bsa(img);
         *(int*)((byte*)img + 272) = 1;
         int at = 132;
+        int pixels = 0;
         fixed (byte* file = data) {
             while (at + 8 <= data.Length) {
                 int tag = *(ushort*)(file + at) << 16 | *(ushort*)(file + at + 2);
@@ -78,6 +79,7 @@ internal unsafe partial class Module
                     case 0x00281053: *(float*)((byte*)img + 100) = DicomNumber(text); break;
                     case 0x00540101: *(int*)((byte*)img + 272) = *(ushort*)value; break;
                     case 0x7FE00010:
+                        pixels = length;
                         *(void**)((byte*)img + 4) = @new((uint)length);
                         memmove(*(void**)((byte*)img + 4), value, (uint)length);
                         break;
@@ -89,7 +91,7 @@ internal unsafe partial class Module
             *(int*)((byte*)img + 20) = 1;
         }
         int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
-        if (*(int*)((byte*)img + 4) == 0 || *(ushort*)((byte*)img + 8) != 16 || size * 2 > data.Length) {
+        if (*(int*)((byte*)img + 4) == 0 || *(ushort*)((byte*)img + 8) != 16 || size * 2 > pixels) {
             bsa(img);
             return 0;
         }

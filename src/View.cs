@@ -55,7 +55,7 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Renders a pane's levels: a slice, or pane 2's projection, always of the projection set at the
-    /// view's frame; black for no image.
+    /// view's frame; black for no image, or a slice or frame that the image does not hold.
     /// </summary>
     public static void cax(CPetCTViewerView* i, int pane, int image, int slice, int frame)
     {
@@ -74,7 +74,7 @@ internal unsafe partial class Module
         int nx = *(int*)(img + 12);
         int ny = *(int*)(img + 16);
         int n = bsl((CDicomImage*)img);
-        int z = frame * n + slice;
+        int z = frame * n + (pane == 2 ? n - 1 : slice);
         int view = pane % 3;
         float min = brx((CImage*)img);
         float max = bry((CImage*)img);
@@ -83,7 +83,7 @@ internal unsafe partial class Module
         int size = Math.Max(nx, ny);
         double cos = Math.Cos(*(int*)((byte*)i + 17008) * Math.PI / 16.0);
         double sin = Math.Sin(*(int*)((byte*)i + 17008) * Math.PI / 16.0);
-        bool shown = *(int*)(img + 4) != 0 && (pane == 2 || z >= 0 && z < *(int*)(img + 20));
+        bool shown = *(int*)(img + 4) != 0 && z >= 0 && z < *(int*)(img + 20);
         for (int py = 0; py < w; py++)
         {
             for (int px = 0; px < w; px++)
@@ -126,13 +126,14 @@ internal unsafe partial class Module
     /// <summary>
     /// The shown panes, pane 2 only with projection; pane 1 at the second image's slice. The view
     /// first takes the current image's frame count (at least 1, the frame below it, and the frame's
-    /// controls), patient name, id and study date.
+    /// controls), the slice below its slice count, patient name, id and study date.
     /// </summary>
     static void ViewRenderPanes(CPetCTViewerView* i, int projection)
     {
         byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
         *(int*)((byte*)i + 22740) = Math.Max(*(int*)(img + 272), 1);
         *(int*)((byte*)i + 22460) = Math.Min(*(int*)((byte*)i + 22460), *(int*)((byte*)i + 22740) - 1);
+        *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464), bsl((CDicomImage*)img) - 1), 0);
         ViewUpdateFrameControls(i);
         DicomText((byte*)i + 0x592E, Str(img + 132), 26);
         DicomText((byte*)i + 0x5948, Str(img + 196), 18);

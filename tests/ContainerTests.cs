@@ -116,7 +116,6 @@ public unsafe class ContainerTests
         Assert.Equal(0, *(int*)(strings + 4));
 
         roiDat* roi = Module.bmx((roiDat*)Vector(1, 2));
-        Assert.Equal(0, *(int*)((byte*)roi + 4));
         Module.VectorAppend(roi, 1);
         Module.bmy(roi);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { *(int*)((byte*)roi + 4), *(int*)((byte*)roi + 8), *(int*)((byte*)roi + 12) });

@@ -53,6 +53,11 @@ public unsafe class DocumentTests
         Assert.Equal(0, Module.bxi(Program.Doc, 0));
         Assert.Equal(new[] { 2, 2 }, new[] { View(15708), View(15716) });
         Assert.Equal("2", Program.Control(Program.Page<CVolume>(), 1180).text);
+        byte[] d = File.ReadAllBytes(ct);
+        d[232] = 57;
+        File.WriteAllBytes(ct, d);
+        Module.DocOnReload(Program.Doc);
+        Assert.Equal(1, Program.Int(Set(2), 20));
     }
 
     [Fact]

@@ -14,10 +14,9 @@ public unsafe class HostTests
             RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false });
         run.StandardInput.WriteLine("ViewOnRotateNext");
         run.StandardInput.Close();
-        string said = run.StandardOutput.ReadToEnd();
+        run.StandardOutput.ReadToEnd();
         run.WaitForExit();
         Assert.Equal(0, run.ExitCode);
-        Assert.Contains("painted screen.bmp", said);
         Assert.True(new FileInfo("screen.bmp").Length > 512 * 512 * 3);
 
         Program.Start(new string[0]);

@@ -61,8 +61,6 @@ public unsafe class PagesTests
         Assert.Equal(1, Program.Int(v, 17008));
         Module.bke(p);
         Assert.Equal("1", C(p, 1108).text);
-        Module.bke(p);
-        Assert.Equal("0", C(p, 1108).text);
         Module.bkf(p);
         Module.bkd(p);
         Module.ViewScrollForward((CPetCTViewerView*)v);

@@ -161,10 +161,15 @@ public unsafe class ViewTests
         var v = Open(2, "ViewOnFramePrevious");
         Assert.Equal(1, At(22460));
         Assert.Equal(103, Level(0, 80, 0));
+        *(int*)((byte*)v + 23008) = 2;
+        cio(v);
+        Assert.Equal(0, Level(2, 128, 128));
         Lines("timer", "ViewToggleCine", "timer", "ViewToggleSync");
         Assert.Equal(0, At(22460));
         Assert.Equal(51, Level(0, 80, 0));
         Assert.Equal(1, At(22732));
+        Lines("DocOnLoadNext", "DocOnLoadNext", "ViewOnKeyDown 40 3 0", "DocOnLoadNext");
+        Assert.Equal(1, At(22464));
     }
 
     [Fact]
