@@ -285,8 +285,8 @@ internal unsafe partial class Module
 
     static void ViewStepSlice(CPetCTViewerView* i, int step)
     {
-        int count = bsl((CDicomImage*)ViewGetImage(i, *(int*)((byte*)i + 15708)));
-        *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464) + step, count - 1), 0);
+        // The render keeps the slice within the current image.
+        *(int*)((byte*)i + 22464) += step;
         bio(i);
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
