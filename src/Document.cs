@@ -64,6 +64,10 @@ internal unsafe partial class Module
                 }
                 string text = Encoding.ASCII.GetString(data, at, length).TrimEnd(' ', '\0');
                 byte* value = file + at;
+                if (length == 0) {
+                    // An empty value (allowed for slice thickness, name, id, date) leaves the field as if absent.
+                    continue;
+                }
                 switch (tag) {
                     case 0x00080020: DicomText((byte*)img + 228, text, 16); break;
                     case 0x00080060: DicomText((byte*)img + 244, text, 4); break;

@@ -422,9 +422,9 @@ internal partial class Module
 	/// </summary>
 	public unsafe static byte ViewMapValueToByte(CPetCTViewerView* self, int view, float val, float min, float max, int type, float min1, float max1)
 	{
-	    // A negative max1 turns the band filter off. Otherwise any value outside [min1, max1] is
+	    // A max1 below min1 turns the band filter off. Otherwise any value outside [min1, max1] is
 	    // drawn black.
-	    if (max1 >= 0f && (val < min1 || val > max1))
+	    if (max1 >= min1 && (val < min1 || val > max1))
 	    {
 	        return 0;
 	    }

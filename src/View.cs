@@ -46,7 +46,7 @@ internal unsafe partial class Module
             if (*slot == null && pane < 3)
             {
                 // The band filter starts off.
-                *(float*)((byte*)i + 23084 + pane * 8) = -1f;
+                *(float*)((byte*)i + 23084 + pane * 8) = float.NegativeInfinity;
             }
             DcDelete(*slot);
             *slot = DcCreate(size, size);
@@ -266,7 +266,7 @@ internal unsafe partial class Module
         float min = brx((CImage*)img);
         float range = bry((CImage*)img) - min;
         *(float*)((byte*)i + 23080 + v * 8) = min + *(float*)((byte*)i + 22532 + v * 8) * range;
-        *(float*)((byte*)i + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)i + 22536 + v * 8) * range : -1f;
+        *(float*)((byte*)i + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)i + 22536 + v * 8) * range : float.NegativeInfinity;
         bin(i);
     }
 

@@ -6,7 +6,7 @@ using System.Text;
 internal static class Dicom
 {
     public static string Write(string name, string modality, int nx, int ny, int nz, Func<int, int, int, int> pixel,
-        int frames = 1, string patient = "DOE^JOHN", string id = "ID1", string date = "20260101", string folder = null)
+        int frames = 1, string patient = "DOE^JOHN", string id = "ID1", string date = "20260101", string folder = null, string thickness = "2")
     {
         var o = new MemoryStream();
         var w = new BinaryWriter(o);
@@ -36,7 +36,7 @@ internal static class Dicom
         Text(8, 0x60, "CS", modality);
         Text(0x10, 0x10, "PN", patient);
         Text(0x10, 0x20, "LO", id);
-        Text(0x18, 0x50, "DS", "2");
+        Text(0x18, 0x50, "DS", thickness);
         Text(0x28, 8, "IS", nz.ToString());
         Short(0x28, 0x10, ny);
         Short(0x28, 0x11, nx);

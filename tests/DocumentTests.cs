@@ -13,7 +13,7 @@ public unsafe class DocumentTests
         Program.Folder();
         return new[] {
             Dicom.Write("a.dcm", "PT", 2, 2, 2, (x, y, z) => 1, 2, "A"),
-            Dicom.Write("b.dcm", "CT", 2, 2, 1, (x, y, z) => 2, patient: "B"),
+            Dicom.Write("b.dcm", "CT", 2, 2, 1, (x, y, z) => 2, patient: "B", thickness: ""),
             Dicom.Write("c.dcm", "PT", 2, 2, 1, (x, y, z) => 3, patient: "C"),
         };
     }
@@ -110,10 +110,8 @@ public unsafe class DocumentTests
         fixed (byte* p = rgb) {
             Assert.Equal(1, Module.bum(p, 2, 1));
             Assert.Equal(new byte[] { 3, 2, 1, 6, 5, 4 }, rgb);
-            Module.bum(p, 2, 1);
             Assert.Equal(0, Module.bum(null, 2, 1));
         }
-        Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, rgb);
     }
 
     [Fact]

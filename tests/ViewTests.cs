@@ -13,7 +13,7 @@ public unsafe class ViewTests
     static CPetCTViewerView* Open(int frames, params string[] lines)
     {
         Program.Folder();
-        Program.Start(lines, Dicom.Write("ct.dcm", "CT", 64, 64, 4, (x, y, z) => y * 10), Dicom.Write("pt.dcm", "PT", 64, 64, 4, (x, y, z) => x * 10 + y + z * 100, frames));
+        Program.Start(lines, Dicom.Write("ct.dcm", "CT", 64, 64, 4, (x, y, z) => y * 10 - 630), Dicom.Write("pt.dcm", "PT", 64, 64, 4, (x, y, z) => x * 10 + y + z * 100, frames));
         Program.Run();
         return V;
     }
@@ -75,6 +75,8 @@ public unsafe class ViewTests
     {
         var v = Open(1, "ViewOnFusionLayoutFour", "ViewOnOtherButtonDown 300 10 1", "ViewOnPreset4");
         Assert.Equal(255, Level(1, 0, 128));
+        cep(v, 1, 1);
+        Assert.Equal(0, Level(1, 0, 128));
         Assert.Equal(51, Level(0, 80, 0));
         ViewOnSelectCommand(v);
         ViewOnPreset3(v);
