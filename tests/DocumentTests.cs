@@ -1,11 +1,12 @@
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Module;
 
 public unsafe class DocumentTests
 {
     static byte* Set(int set) => (byte*)Program.Doc + 112 + set * 280;
-    static string Patient(int set) => Module.Str(Set(set) + 132);
+    static string Patient(int set) => Str(Set(set) + 132);
     static int View(int offset) => Program.Int(Program.View, offset);
 
     static string[] ThreeFiles()
@@ -27,18 +28,18 @@ public unsafe class DocumentTests
         Assert.Equal(new[] { 2, 1 }, new[] { View(22740), Program.Int(Program.Doc, 2568) });
         Program.Run();
         Assert.Equal(new[] { 2, 0, 1 }, new[] { View(15708), View(22460), View(22740) });
-        Assert.Equal("B", Module.Str((byte*)Program.View + 0x592E));
-        Module.DocOnLoadNext(Program.Doc);
-        Module.DocOnLoadNext(Program.Doc);
+        Assert.Equal("B", Str((byte*)Program.View + 0x592E));
+        DocOnLoadNext(Program.Doc);
+        DocOnLoadNext(Program.Doc);
         Assert.Equal(0, View(15708));
-        Module.DocOnLoadPrevious(Program.Doc);
+        DocOnLoadPrevious(Program.Doc);
         Assert.Equal(1, View(15708));
-        Module.DocOnLoadPreviousFlagged(Program.Doc);
+        DocOnLoadPreviousFlagged(Program.Doc);
         Assert.Equal("B", Patient(5));
         Assert.Equal(new[] { 0, 1 }, new[] { Program.Int(Program.Doc, 2564), Program.Int(Program.Doc, 2560) });
-        Module.DocOnLoadNextFlagged(Program.Doc);
-        Module.DocOnLoadNextFlagged(Program.Doc);
-        Assert.Equal(new[] { "C", "A", "C" }, new[] { Patient(3), Patient(4), Module.Str((byte*)Program.View + 0x592E) });
+        DocOnLoadNextFlagged(Program.Doc);
+        DocOnLoadNextFlagged(Program.Doc);
+        Assert.Equal(new[] { "C", "A", "C" }, new[] { Patient(3), Patient(4), Str((byte*)Program.View + 0x592E) });
     }
 
     [Fact]
@@ -48,15 +49,15 @@ public unsafe class DocumentTests
         string ct = Dicom.Write("ct.dcm", "CT", 2, 2, 1, (x, y, z) => 5);
         Program.Start(new string[0], ct);
         Dicom.Write("ct.dcm", "CT", 2, 2, 1, (x, y, z) => 9);
-        Module.DocOnReload(Program.Doc);
+        DocOnReload(Program.Doc);
         Assert.Equal(9, *(*(short**)(Set(2) + 4) + 3));
-        Assert.Equal(0, Module.bxi(Program.Doc, 0));
+        Assert.Equal(0, bxi(Program.Doc, 0));
         Assert.Equal(new[] { 2, 2 }, new[] { View(15708), View(15716) });
         Assert.Equal("2", Program.Control(Program.Page<CVolume>(), 1180).text);
         byte[] d = File.ReadAllBytes(ct);
         d[232] = 57;
         File.WriteAllBytes(ct, d);
-        Module.DocOnReload(Program.Doc);
+        DocOnReload(Program.Doc);
         Assert.Equal(1, Program.Int(Set(2), 20));
     }
 
@@ -64,12 +65,12 @@ public unsafe class DocumentTests
     public void OpensOnlyWhileSetFourIsEmpty()
     {
         Program.Start(new string[0], ThreeFiles());
-        Module.brw((CImage*)Set(0));
+        brw((CImage*)Set(0));
         *(int*)(Set(4) + 4) = 1;
-        Module.DocOnOpenIfNotLoaded(Program.Doc);
-        Assert.Equal(0, Module.bxi(Program.Doc, 0));
+        DocOnOpenIfNotLoaded(Program.Doc);
+        Assert.Equal(0, bxi(Program.Doc, 0));
         *(int*)(Set(4) + 4) = 0;
-        Module.DocOnOpenIfNotLoaded(Program.Doc);
+        DocOnOpenIfNotLoaded(Program.Doc);
         Assert.Equal("A", Patient(0));
     }
 
@@ -78,17 +79,17 @@ public unsafe class DocumentTests
     {
         Program.Start(new string[0]);
         for (int set = 0; set < 6; set++) {
-            *(short**)(Set(set) + 4) = (short*)Module.@new(2);
+            *(short**)(Set(set) + 4) = (short*)@new(2);
             **(short**)(Set(set) + 4) = (short)(set + 10);
             *(int*)(Set(set) + 12) = *(int*)(Set(set) + 16) = *(int*)(Set(set) + 20) = 1;
             *(float*)(Set(set) + 52) = -1f;
             *(float*)(Set(set) + 100) = *(float*)(Set(set) + 112) = 1f;
         }
-        Module.DocProcessImageSets(Program.Doc);
+        DocProcessImageSets(Program.Doc);
         Assert.Equal(new[] { 10f, -1f, 12f, -1f }, new[] { Program.Float(Set(0), 52), Program.Float(Set(1), 52), Program.Float(Set(2), 52), Program.Float(Set(3), 52) });
         *(int*)((byte*)Program.Doc + 2560) = 1;
         *(int*)((byte*)Program.Doc + 2568) = 1;
-        Module.DocProcessImageSets(Program.Doc);
+        DocProcessImageSets(Program.Doc);
         Assert.Equal(new[] { 13f, 14f, 15f }, new[] { Program.Float(Set(3), 52), Program.Float(Set(4), 52), Program.Float(Set(5), 52) });
     }
 
@@ -99,18 +100,18 @@ public unsafe class DocumentTests
         string pt = Dicom.Write("a.dcm", "PT", 2, 2, 6, (x, y, z) => x - z, frames: 2);
         Program.Start(new string[0], pt);
         CImage* img = (CImage*)Set(0);
-        Assert.Equal(new[] { -5f, 1f }, new[] { Module.brx(img), Module.bry(img) });
-        Assert.Equal(3, Module.bsl((CDicomImage*)img));
+        Assert.Equal(new[] { -5f, 1f }, new[] { brx(img), bry(img) });
+        Assert.Equal(3, bsl((CDicomImage*)img));
         *(int*)((byte*)img + 272) = 0;
-        Assert.Equal(6, Module.bsl((CDicomImage*)img));
-        Module.PetViewImageDestruct((CPetViewImage*)img);
+        Assert.Equal(6, bsl((CDicomImage*)img));
+        PetViewImageDestruct((CPetViewImage*)img);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { Program.Int(img, 4), Program.Int(img, 12), Program.Int(img, 20) });
-        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { Program.Float(img, 100), Program.Float(img, 112), Module.bry(img) });
+        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { Program.Float(img, 100), Program.Float(img, 112), bry(img) });
         byte[] rgb = { 1, 2, 3, 4, 5, 6 };
         fixed (byte* p = rgb) {
-            Assert.Equal(1, Module.bum(p, 2, 1));
+            Assert.Equal(1, bum(p, 2, 1));
             Assert.Equal(new byte[] { 3, 2, 1, 6, 5, 4 }, rgb);
-            Assert.Equal(0, Module.bum(null, 2, 1));
+            Assert.Equal(0, bum(null, 2, 1));
         }
     }
 

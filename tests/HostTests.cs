@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using Xunit;
+using static Module;
 
 public unsafe class HostTests
 {
@@ -20,13 +21,13 @@ public unsafe class HostTests
         Assert.True(new FileInfo("screen.bmp").Length > 512 * 512 * 3);
 
         Program.Start(new string[0]);
-        *(int*)((byte*)Module.theApp + 164) = 7;
-        Assert.Equal(0, Module.AppExitInstance(Module.theApp));
-        Assert.Contains("handle 7 closed", Module.log);
-        Module.log.Clear();
-        *(int*)((byte*)Module.theApp + 164) = 0;
-        Module.AppExitInstance(Module.theApp);
-        Assert.Empty(Module.log);
+        *(int*)((byte*)theApp + 164) = 7;
+        Assert.Equal(0, AppExitInstance(theApp));
+        Assert.Contains("handle 7 closed", log);
+        log.Clear();
+        *(int*)((byte*)theApp + 164) = 0;
+        AppExitInstance(theApp);
+        Assert.Empty(log);
     }
 
     [Fact]
@@ -43,26 +44,26 @@ public unsafe class HostTests
     public void StringsAndDates()
     {
         IntPtr bstr = Marshal.StringToBSTR("text");
-        Module.ComBstrDestruct((ATL.CComBSTR*)&bstr);
+        ComBstrDestruct((ATL.CComBSTR*)&bstr);
 
         long time = new DateTimeOffset(2026, 3, 4, 5, 6, 7, TimeSpan.Zero).ToUnixTimeSeconds();
         short* st = stackalloc short[8];
-        Assert.True(Module.TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
+        Assert.True(TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
         DateTime local = DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
         Assert.Equal(new short[] { 2026, 3, (short)local.DayOfWeek, (short)local.Day, (short)local.Hour, 6, 7, 0 },
             new[] { st[0], st[1], st[2], st[3], st[4], st[5], st[6], st[7] });
         time = -1;
-        Assert.False(Module.TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
+        Assert.False(TimeGetAsSystemTime((ATL.CTime*)&time, (_SYSTEMTIME*)st));
 
         double* a = stackalloc double[2], b = stackalloc double[2], span = stackalloc double[2];
         *a = 1.5;
         *b = -1.25;
-        Module.OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
+        OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
         Assert.Equal(2.25, *span);
         Assert.Equal(0, *(int*)(span + 1));
         *a = 3615898.0;
         *b = 0;
-        Module.OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
+        OleDateTimeSubtract((ATL.COleDateTime*)a, (ATL.COleDateTimeSpan*)span, (ATL.COleDateTime*)b);
         Assert.Equal(1, *(int*)(span + 1));
     }
 
@@ -70,12 +71,12 @@ public unsafe class HostTests
     public void ProgressControl()
     {
         Program.Start(new string[0]);
-        CProgressCtrl* bar = (CProgressCtrl*)Module.ctu(Module.xy, 1200);
-        Module.ProgressSetRange(bar, 0, 25);
-        Assert.Equal(10, Module.ProgressSetStep(bar, 10));
-        Assert.Equal(0, Module.ProgressStepIt(bar));
-        Assert.Equal(10, Module.ProgressStepIt(bar));
-        Module.ProgressStepIt(bar);
-        Assert.Equal(5, Module.WndOf(bar).pos);
+        CProgressCtrl* bar = (CProgressCtrl*)ctu(xy, 1200);
+        ProgressSetRange(bar, 0, 25);
+        Assert.Equal(10, ProgressSetStep(bar, 10));
+        Assert.Equal(0, ProgressStepIt(bar));
+        Assert.Equal(10, ProgressStepIt(bar));
+        ProgressStepIt(bar);
+        Assert.Equal(5, WndOf(bar).pos);
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Module;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -14,13 +15,13 @@ internal static unsafe class Program
     /// </summary>
     public static string Start(string[] lines, params string[] files)
     {
-        Module.windows.Clear();
-        Module.live.Clear();
-        Module.surfaces.Clear();
-        Module.log.Clear();
-        Module.modal = Module.lastDialog = null;
-        Module.yb = Module.yc = Module.yd = Module.wm = 0;
-        Module.input = new StringReader(string.Join("\n", lines));
+        windows.Clear();
+        live.Clear();
+        surfaces.Clear();
+        log.Clear();
+        modal = lastDialog = null;
+        yb = yc = yd = wm = 0;
+        input = new StringReader(string.Join("\n", lines));
         Assert.Equal(1, Module.Start(files));
         return Environment.CurrentDirectory;
     }
@@ -37,7 +38,7 @@ internal static unsafe class Program
     /// <summary>Carries out the lines given at the start, as the message loop does.</summary>
     public static void Run()
     {
-        while (Module.Step()) {
+        while (Step()) {
         }
     }
 
@@ -52,14 +53,14 @@ internal static unsafe class Program
         return said.ToString();
     }
 
-    public static CPetCTViewerView* View => (CPetCTViewerView*)Module.xy;
-    public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)Module.xy + 80);
+    public static CPetCTViewerView* View => (CPetCTViewerView*)xy;
+    public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)xy + 80);
 
-    public static T* Page<T>() where T : unmanaged => (T*)Module.live[typeof(T)];
+    public static T* Page<T>() where T : unmanaged => (T*)live[typeof(T)];
 
     public static int Int(void* p, int offset) => *(int*)((byte*)p + offset);
     public static float Float(void* p, int offset) => *(float*)((byte*)p + offset);
 
     /// <summary>The control of a window of the program, by id.</summary>
-    public static Module.Wnd Control(void* wnd, int id) => Module.WndOf(Module.ctu((CWnd*)wnd, id));
+    public static Wnd Control(void* wnd, int id) => WndOf(ctu((CWnd*)wnd, id));
 }

@@ -28,6 +28,8 @@ public unsafe class ViewTests
 
     static int At(int offset) => Program.Int(V, offset);
 
+    static void Set(int offset, int value) => *(int*)((byte*)V + offset) = value;
+
     static int Screen(int x, int y)
     {
         CDC* dc = DcCreate(512, 512);
@@ -43,10 +45,10 @@ public unsafe class ViewTests
         var v = Open(1, "ViewOnPreset2");
         Assert.Equal(103, Level(0, 80, 0));
         Assert.Equal(255, Level(0, 240, 0));
-        *(int*)((byte*)v + 22556) = 1;
+        Set(22556, 1);
         bin(v);
         Assert.Equal(0, Level(0, 240, 0));
-        *(int*)((byte*)v + 22556) = 0;
+        Set(22556, 0);
         ViewOnApplyOn(v);
         Assert.Equal(0, Level(0, 240, 0));
         Assert.Equal(103, Level(0, 80, 0));
@@ -59,7 +61,7 @@ public unsafe class ViewTests
         *(float*)((byte*)v + 17024) = 4f;
         ViewOnRenderModeTwo(v);
         Assert.Equal(5 * 0x010101, Screen(384, 255));
-        *(int*)((byte*)v + 23032) = 1;
+        Set(23032, 1);
         bin(v);
         Assert.Equal(176, Level(2, 128, 255));
         ViewOnRenderModeOne(v);
@@ -131,8 +133,8 @@ public unsafe class ViewTests
         ViewOnSelectFirstImage(v);
         Assert.Equal(51, Level(0, 80, 0));
         Assert.Equal(2, ViewGetImageForView(v, 1));
-        *(int*)((byte*)v + 22792) = 1;
-        *(int*)((byte*)v + 22724) = 3;
+        Set(22792, 1);
+        Set(22724, 3);
         Assert.Equal(5, ViewGetImageForView(v, 1));
         Assert.Equal(1, ViewSwapImageIndex(v, 4));
         Assert.Equal(0, ViewGetShiftedRow(v, 1, 64));
@@ -163,7 +165,7 @@ public unsafe class ViewTests
         var v = Open(2, "ViewOnFramePrevious");
         Assert.Equal(1, At(22460));
         Assert.Equal(103, Level(0, 80, 0));
-        *(int*)((byte*)v + 23008) = 2;
+        Set(23008, 2);
         cio(v);
         Assert.Equal(0, Level(2, 128, 128));
         Lines("timer", "ViewToggleCine", "timer", "ViewToggleSync");
@@ -181,18 +183,18 @@ public unsafe class ViewTests
         Assert.Equal(77, Level(0, 80, 0));
         Assert.Equal(1, At(22468));
         Assert.Equal(1, ViewGetImageValue(v, 0));
-        *(int*)((byte*)v + 22572) = 1;
+        Set(22572, 1);
         ViewOnPreviousIfEnabled(v);
         Assert.Equal(1, At(22464));
-        *(int*)((byte*)v + 22572) = 0;
+        Set(22572, 0);
         ViewOnKeyDown(v, 40, 2, 0);
         Assert.Equal(3, At(22464));
         ViewOnKeyDown(v, 17, 1, 0);
         ViewOnKeyDown(v, 38, 1, 0);
         Assert.Equal(0, At(22464));
         ViewOnKeyUp(v, 17, 1, 0);
-        *(int*)((byte*)v + 22952) = 1;
-        *(int*)((byte*)v + 22956) = 100000;
+        Set(22952, 1);
+        Set(22956, 100000);
         ViewOnKeyDown(v, 39, 5, 0);
         ViewOnKeyDown(v, 39, 5, 0);
         Assert.Equal(1, At(22464));
@@ -213,7 +215,7 @@ public unsafe class ViewTests
         Assert.Equal(new[] { 2, 2, 144 }, new[] { (*(int**)(img + 120))[0], (*(int**)(img + 120))[1], *(int*)(img + 124) - *(int*)(img + 120) });
         Lines("ViewOnOtherButtonDown 300 10 2", "ViewOnSelectCommand");
         Assert.Equal(0, At(22720));
-        *(int*)((byte*)v + 22520) = 1;
+        Set(22520, 1);
         Assert.Equal(1, ViewOnSetCursor(v, null, 1, 0));
         Assert.Equal(0, ViewOnSetCursor(v, null, 2, 0));
     }
@@ -234,7 +236,7 @@ public unsafe class ViewTests
         yc = 0;
         Lines("ViewToggleOverlay");
         Assert.Equal(30 * 0x010101, Screen(40, 80));
-        *(int*)((byte*)v + 22632) = 1;
+        Set(22632, 1);
         ViewOnSize(v, 0, 600, 400);
         Assert.Equal(0, At(22632));
         Assert.Equal(100, ViewGetHorizontalMargin(v));
