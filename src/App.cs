@@ -22,13 +22,13 @@ internal unsafe partial class Module
     /// </summary>
     internal static readonly Dictionary<Type, string[]> vtbl = new Dictionary<Type, string[]> {
         [typeof(CPetCTViewerView)] = new[] { null, null, null, nameof(ViewOnDraw), nameof(ViewOnTimer) },
-        [typeof(CMeasure)] = new[] { null, nameof(bjm) },
-        [typeof(CMyBookmark)] = new[] { nameof(bjz) },
-        [typeof(CChinaMarker)] = new[] { nameof(blg), nameof(bli) },
-        [typeof(CFloatText)] = new[] { nameof(bmf) },
-        [typeof(CVolume)] = new[] { nameof(VolumeDoDataExchange), nameof(bnv) },
-        [typeof(CSaveGraphics)] = new[] { nameof(bks) },
-        [typeof(COverrangePet)] = new[] { nameof(bsz), nameof(btc) },
+        [typeof(CMeasure)] = new[] { null, nameof(MeasureOnInitDialog) },
+        [typeof(CMyBookmark)] = new[] { nameof(BookmarkDoDataExchange) },
+        [typeof(CChinaMarker)] = new[] { nameof(MarkerDoDataExchange), nameof(MarkerOnInitDialog) },
+        [typeof(CFloatText)] = new[] { nameof(FloatTextDoDataExchange) },
+        [typeof(CVolume)] = new[] { nameof(VolumeDoDataExchange), nameof(VolumeOnInitDialog) },
+        [typeof(CSaveGraphics)] = new[] { nameof(SaveGraphicsDoDataExchange) },
+        [typeof(COverrangePet)] = new[] { nameof(OverrangePetDoDataExchange), nameof(OverrangePetOnInitDialog) },
         [typeof(CTeachingDB)] = new[] { nameof(TeachingDbDoDataExchange), nameof(TeachingDbInitDialog) },
         [typeof(CMultipleDB)] = new[] { nameof(MultipleDbDoDataExchange), nameof(MultipleDbOnInitDialog), nameof(MultipleDbOnOK) },
         [typeof(CPatientDataDlg)] = new[] { nameof(PatientDataDoDataExchange) },
@@ -71,9 +71,9 @@ internal unsafe partial class Module
         DialogCreate((CDialog*)marker, typeof(CChinaMarker), (CWnd*)mainFrame);
         DialogCreate((CDialog*)@new((uint)sizeof(CFloatText)), typeof(CFloatText), (CWnd*)mainFrame);
         for (int n = 1; n < __argc; n++) {
-            att((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
+            CStringSetString((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
         }
-        bxo(doc);
+        DocOpenFiles(doc);
         CVolume* volume = (CVolume*)@new((uint)sizeof(CVolume));
         *(int*)((byte*)volume + 148) = 1;
         DialogCreate((CDialog*)volume, typeof(CVolume), (CWnd*)mainFrame);
@@ -92,11 +92,11 @@ internal unsafe partial class Module
     /// Enables the frame's controls: 32771 the fusion layouts, 32772 frame stepping (more than one
     /// frame), 32773 the second study, 32774 bookmark stepping (any bookmark).
     /// </summary>
-    public static void buu(CMainFrame* i, int fusion, int frameCount, int secondStudy, int bookmarkCount)
+    public static void MainFrameEnableControls(CMainFrame* i, int fusion, int frameCount, int secondStudy, int bookmarkCount)
     {
-        cvn(ctu((CWnd*)i, 32771), fusion);
-        cvn(ctu((CWnd*)i, 32772), frameCount > 1 ? 1 : 0);
-        cvn(ctu((CWnd*)i, 32773), secondStudy);
-        cvn(ctu((CWnd*)i, 32774), bookmarkCount > 0 ? 1 : 0);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32771), fusion);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32772), frameCount > 1 ? 1 : 0);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32773), secondStudy);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32774), bookmarkCount > 0 ? 1 : 0);
     }
 }

@@ -42,7 +42,7 @@ internal unsafe partial class Module
         if (data.Length < 132 || Encoding.ASCII.GetString(data, 128, 4) != "DICM") {
             return 0;
         }
-        bsa(img);
+        DicomImageDestruct(img);
         *(int*)((byte*)img + 272) = 1;
         int at = 132;
         int pixels = 0;
@@ -96,7 +96,7 @@ internal unsafe partial class Module
         }
         int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
         if (*(int*)((byte*)img + 4) == 0 || *(ushort*)((byte*)img + 8) != 16 || size * 2 > pixels) {
-            bsa(img);
+            DicomImageDestruct(img);
             return 0;
         }
         return 1;
@@ -131,13 +131,13 @@ internal unsafe partial class Module
             delete(message);
         }
         int set = study * 3 + (Str((byte*)img + 244) == "CT" ? 2 : 0);
-        if (set % 3 == 0 && bxi(doc, set) != 0 && *(int*)((byte*)doc + 112 + set * 280 + 248) != n) {
+        if (set % 3 == 0 && DocHasImage(doc, set) != 0 && *(int*)((byte*)doc + 112 + set * 280 + 248) != n) {
             set++;
         }
         CDicomImage* target = (CDicomImage*)((byte*)doc + 112 + set * 280);
         *(int*)((byte*)doc + 2556) = n;
-        if (loaded != 0 && (replace != 0 || bxi(doc, set) == 0)) {
-            bsa(target);
+        if (loaded != 0 && (replace != 0 || DocHasImage(doc, set) == 0)) {
+            DicomImageDestruct(target);
             memmove(target, img, 280u);
             *(int*)((byte*)img + 4) = 0;
             *(int*)((byte*)target + 248) = n;
@@ -145,13 +145,13 @@ internal unsafe partial class Module
             if (study != 0) {
                 *(int*)((byte*)doc + 2560) = 1;
             }
-            bym(doc, set);
+            DocFindMinMax(doc, set);
             if (replace == 2 && study == 0) {
                 *(int*)((byte*)xy + 15708) = set;
             }
-            bin((CPetCTViewerView*)xy);
+            ViewRender((CPetCTViewerView*)xy);
         }
-        bsa(img);
+        DicomImageDestruct(img);
         delete(img);
         return loaded;
     }
@@ -160,17 +160,17 @@ internal unsafe partial class Module
     /// Opens the document's files, each into its set while that set is empty; without a PT, the CT
     /// is the current image and the projection set.
     /// </summary>
-    public static void bxo(CPetCTViewerDoc* doc)
+    public static void DocOpenFiles(CPetCTViewerDoc* doc)
     {
         int count = *(int*)((byte*)doc + 2548) - *(int*)((byte*)doc + 2544) >> 2;
         for (int n = 0; n < count; n++) {
             DocLoadFile(doc, n, 0, 0);
         }
         *(int*)((byte*)doc + 2556) = 0;
-        if (bxi(doc, 0) == 0 && bxi(doc, 2) != 0) {
+        if (DocHasImage(doc, 0) == 0 && DocHasImage(doc, 2) != 0) {
             *(int*)((byte*)xy + 15708) = 2;
             *(int*)((byte*)xy + 15716) = *(int*)((byte*)xy + 23008) = 2;
-            bin((CPetCTViewerView*)xy);
+            ViewRender((CPetCTViewerView*)xy);
         }
     }
 
@@ -178,7 +178,7 @@ internal unsafe partial class Module
     /// Loads the next (1) or previous (0) file, wrapping, into the first study, or into the second
     /// while the flag at 2564 is set.
     /// </summary>
-    public static void bxl(CPetCTViewerDoc* doc, int next)
+    public static void DocStepFile(CPetCTViewerDoc* doc, int next)
     {
         int count = *(int*)((byte*)doc + 2548) - *(int*)((byte*)doc + 2544) >> 2;
         if (count > 0) {
@@ -190,16 +190,16 @@ internal unsafe partial class Module
     /// <summary>
     /// Loads again the file of every set that holds an image.
     /// </summary>
-    public static void bxy(CPetCTViewerDoc* doc)
+    public static void DocReload(CPetCTViewerDoc* doc)
     {
         for (int set = 0; set < 6; set++) {
-            if (bxi(doc, set) != 0) {
+            if (DocHasImage(doc, set) != 0) {
                 DocLoadFile(doc, *(int*)((byte*)doc + 112 + set * 280 + 248), set / 3, 1);
             }
         }
     }
 
-    public static int bxi(CPetCTViewerDoc* doc, int set)
+    public static int DocHasImage(CPetCTViewerDoc* doc, int set)
     {
         return *(int*)((byte*)doc + 112 + set * 280 + 4) != 0 ? 1 : 0;
     }
@@ -207,10 +207,10 @@ internal unsafe partial class Module
     /// <summary>
     /// Works out the min and max value of a set; an empty set is skipped.
     /// </summary>
-    public static void bym(CPetCTViewerDoc* doc, int set)
+    public static void DocFindMinMax(CPetCTViewerDoc* doc, int set)
     {
         CImage* img = (CImage*)((byte*)doc + 112 + set * 280);
-        if (bxi(doc, set) == 0) {
+        if (DocHasImage(doc, set) == 0) {
             return;
         }
         int size = *(int*)((byte*)img + 12) * *(int*)((byte*)img + 16) * *(int*)((byte*)img + 20);
@@ -227,17 +227,17 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// ~CDicomImage: releases the image through brw and its float texts.
+    /// ~CDicomImage: releases the image through ImageRelease and its float texts.
     /// </summary>
-    public static void bsa(CDicomImage* i)
+    public static void DicomImageDestruct(CDicomImage* i)
     {
-        brw((CImage*)i);
-        boz((std.et*)((byte*)i + 116));
+        ImageRelease((CImage*)i);
+        RoiStoreDatVectorTidy((std.et*)((byte*)i + 116));
     }
 
     /// <summary>
     /// Writes the size bytes at val into each of count elements from ptr: the fill of every element
-    /// vector below. Their copies go through bud, as every element size is even.
+    /// vector below. Their copies go through CopyWords, as every element size is even.
     /// </summary>
     static void VectorFill(void* ptr, uint count, void* val, int size)
     {
@@ -246,83 +246,83 @@ internal unsafe partial class Module
         }
     }
 
-    public static void bqr(CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void MeasDatUninitFill(CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 40);
     }
 
-    public static CImage.measDat* brd(CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Dest, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CImage.measDat* MeasDatUninitCopy(CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Dest, std.ah* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (CImage.measDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (CImage.measDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bqs(CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void ChinaDatUninitFill(CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 16);
     }
 
-    public static CImage.chinaDat* bre(CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Dest, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CImage.chinaDat* ChinaDatUninitCopy(CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Dest, std.aj* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (CImage.chinaDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (CImage.chinaDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bqt(CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void BookMarkUninitFill(CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 44);
     }
 
-    public static CPetCTViewerView.myBookMark* brf(CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Dest, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPetCTViewerView.myBookMark* BookMarkUninitCopy(CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Dest, std.fc* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (CPetCTViewerView.myBookMark*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (CPetCTViewerView.myBookMark*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bqu(CPoint* _Ptr, uint _Count, CPoint* _Val, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void PointUninitFill(CPoint* _Ptr, uint _Count, CPoint* _Val, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    public static CPoint* brg(CPoint* _First, CPoint* _Last, CPoint* _Dest, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPoint* PointUninitCopy(CPoint* _First, CPoint* _Last, CPoint* _Dest, std.ev* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (CPoint*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (CPoint*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bqv(svPnt1* _Ptr, uint _Count, svPnt1* _Val, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void SvPntUninitFill(svPnt1* _Ptr, uint _Count, svPnt1* _Val, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 6);
     }
 
-    public static svPnt1* brh(svPnt1* _First, svPnt1* _Last, svPnt1* _Dest, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static svPnt1* SvPntUninitCopy(svPnt1* _First, svPnt1* _Last, svPnt1* _Dest, std.ew* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (svPnt1*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (svPnt1*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bqw(roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void RoiStoreDatUninitFill(roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 144);
     }
 
-    public static roiStoreDat* bri(roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Dest, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static roiStoreDat* RoiStoreDatUninitCopy(roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Dest, std.ey* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (roiStoreDat*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (roiStoreDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void bzn(CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void InDatUninitFill(CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    public static CPetCTViewerDoc.inDat1* bzp(CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Dest, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPetCTViewerDoc.inDat1* InDatUninitCopy(CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Dest, std.gq* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
-        return (CPetCTViewerDoc.inDat1*)bud((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
+        return (CPetCTViewerDoc.inDat1*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
     /// <summary>
     /// Destroys the CStrings in [_First, _Last).
     /// </summary>
-    public static void bhj(uint _First, int _Last, std.ee* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void DestroyStrings(uint _First, int _Last, std.ee* _param3, std._Nonscalar_ptr_iterator_tag _param4)
     {
         for (uint p = _First; p != (uint)_Last; p += 4u) {
-            atu((ATL.r*)p);
+            CStringEmpty((ATL.r*)p);
         }
     }
 }

@@ -15,25 +15,25 @@ internal partial class Module
 	
 	public unsafe static void MultipleDbOnSelChange(CMultipleDB* self)
 	{
-	    bvd(self);
+	    MultipleDbStoreEntry(self);
 	    *(int*)((byte*)self + 124) = SendMessageA(*(HWND__**)((byte*)self + 156), 327u, 0u, 0);
-	    bvc(self);
+	    MultipleDbShowEntry(self);
 	}
 	
 	public unsafe static int MultipleDbOnInitDialog(CMultipleDB* self)
 	{
-	    ctd((CDialog*)self);
-	    bvg(self);
+	    DialogOnInitDialog((CDialog*)self);
+	    MultipleDbFillCombo(self);
 	    // Message 334 with index 0 selects the first combo box entry.
 	    SendMessageA(*(HWND__**)((byte*)self + 156), 334u, 0u, 0);
-	    bvc(self);
+	    MultipleDbShowEntry(self);
 	    return 1;
 	}
 	
 	public unsafe static void MultipleDbOnOK(CMultipleDB* self)
 	{
-	    bvd(self);
-	    ctb((CDialog*)self);
+	    MultipleDbStoreEntry(self);
+	    DialogOnOK((CDialog*)self);
 	}
 	
 	public unsafe static void PatientDataDoDataExchange(CPatientDataDlg* self, CDataExchange* pDX)
@@ -58,33 +58,33 @@ internal partial class Module
 	    {
 	        CloseHandle((void*)handle);
 	    }
-	    return cww((CWinApp*)self);
+	    return WinAppExitInstance((CWinApp*)self);
 	}
 	
 	public unsafe static ATL.l* AppGetProfileString(CPetCTViewerApp* self, ATL.l* result, sbyte* lpszEntry, sbyte* lpszDefault)
 	{
-	    cxg((CWinApp*)self, result, *(int*)((byte*)self + 168), lpszEntry, lpszDefault);
+	    WinAppGetProfileString((CWinApp*)self, result, *(int*)((byte*)self + 168), lpszEntry, lpszDefault);
 	    return result;
 	}
 	
 	public unsafe static int AppGetProfileInt(CPetCTViewerApp* self, sbyte* lpszEntry, int defValue)
 	{
-	    return (int)cwx((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, defValue);
+	    return (int)WinAppGetProfileInt((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, defValue);
 	}
 	
 	public unsafe static int AppWriteProfileString(CPetCTViewerApp* self, sbyte* lpszEntry, sbyte* lpszValue)
 	{
-	    return cwy((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, lpszValue);
+	    return WinAppWriteProfileString((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, lpszValue);
 	}
 	
 	public unsafe static int AppWriteProfileInt(CPetCTViewerApp* self, sbyte* lpszEntry, int iValue)
 	{
-	    return cwz((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, iValue);
+	    return WinAppWriteProfileInt((CWinApp*)self, *(int*)((byte*)self + 168), lpszEntry, iValue);
 	}
 	
 	public unsafe static void AboutDlgDestruct(CAboutDlg* self)
 	{
-	    csy((CDialog*)self);
+	    DialogDestruct((CDialog*)self);
 	}
 	
 	public unsafe static void AboutDlgDoDataExchange(CAboutDlg* self, CDataExchange* pDX)
@@ -93,13 +93,13 @@ internal partial class Module
 	
 	public unsafe static void PetViewImageDestruct(CPetViewImage* self)
 	{
-	    bsa((CDicomImage*)self);
+	    DicomImageDestruct((CDicomImage*)self);
 	}
 	
 	public unsafe static int DocOnNewDocument(CPetCTViewerDoc* self)
 	{
 	    int result;
-	    if (cxt((CDocument*)self) != 0)
+	    if (DocumentOnNewDocument((CDocument*)self) != 0)
 	    {
 	        result = 1;
 	    }
@@ -116,24 +116,24 @@ internal partial class Module
 	
 	public unsafe static void DocOnLoadNext(CPetCTViewerDoc* self)
 	{
-	    bxl(self, 1);
+	    DocStepFile(self, 1);
 	}
 	
 	public unsafe static void DocOnLoadPrevious(CPetCTViewerDoc* self)
 	{
-	    bxl(self, 0);
+	    DocStepFile(self, 0);
 	}
 	
 	public unsafe static void DocOnReload(CPetCTViewerDoc* self)
 	{
-	    bxy(self);
+	    DocReload(self);
 	}
 	
 	public unsafe static void DocOnOpenIfNotLoaded(CPetCTViewerDoc* self)
 	{
-	    if (bxi(self, 4) == 0)
+	    if (DocHasImage(self, 4) == 0)
 	    {
-	        bxo(self);
+	        DocOpenFiles(self);
 	    }
 	}
 	
@@ -144,14 +144,14 @@ internal partial class Module
 	public unsafe static void DocOnLoadPreviousFlagged(CPetCTViewerDoc* self)
 	{
 	    *(int*)((byte*)self + 2564) = 1;
-	    bxl(self, 0);
+	    DocStepFile(self, 0);
 	    *(int*)((byte*)self + 2564) = 0;
 	}
 	
 	public unsafe static void DocOnLoadNextFlagged(CPetCTViewerDoc* self)
 	{
 	    *(int*)((byte*)self + 2564) = 1;
-	    bxl(self, 1);
+	    DocStepFile(self, 1);
 	    *(int*)((byte*)self + 2564) = 0;
 	}
 	
@@ -167,11 +167,11 @@ internal partial class Module
 	    {
 	        first = 3;
 	    }
-	    bym(self, first);
-	    bym(self, first + 2);
+	    DocFindMinMax(self, first);
+	    DocFindMinMax(self, first + 2);
 	    if (*(int*)((byte*)self + 2568) != 0)
 	    {
-	        bym(self, first + 1);
+	        DocFindMinMax(self, first + 1);
 	    }
 	}
 	
@@ -210,7 +210,7 @@ internal partial class Module
 	    if (first != 0)
 	    {
 	        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	        bhj(first, *(int*)((byte*)self + 8), (std.ee*)self, tag);
+	        DestroyStrings(first, *(int*)((byte*)self + 8), (std.ee*)self, tag);
 	        delete((void*)(*(int*)((byte*)self + 4)));
 	    }
 	    *(int*)((byte*)self + 4) = 0;
@@ -255,7 +255,7 @@ internal partial class Module
 	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorFill(std.gp* self, CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val)
 	{
 	    std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	    bzn(_Ptr, _Count, _Val, (std.gq*)self, tag);
+	    InDatUninitFill(_Ptr, _Count, _Val, (std.gq*)self, tag);
 	    // Returns the position just past the filled block, which is _Count elements of 8 bytes
 	    // each.
 	    return (CPetCTViewerDoc.inDat1*)((byte*)_Ptr + (int)(_Count * 8u));
@@ -264,7 +264,7 @@ internal partial class Module
 	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorCopy(std.gp* self, CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Ptr)
 	{
 	    std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	    return bzp(_First, _Last, _Ptr, (std.gq*)self, tag);
+	    return InDatUninitCopy(_First, _Last, _Ptr, (std.gq*)self, tag);
 	}
 	
 	/// <summary>
@@ -277,7 +277,7 @@ internal partial class Module
 	    {
 	        do
 	        {
-	            ats((ATL.r*)_Dest, (ATL.r*)_First);
+	            CStringCopyConstruct((ATL.r*)_Dest, (ATL.r*)_First);
 	            _Dest = (ATL.l*)((byte*)_Dest + 4);
 	            _First = (ATL.l*)((byte*)_First + 4);
 	        }
@@ -397,22 +397,22 @@ internal partial class Module
 	
 	public unsafe static void ViewOnButtonDown(CPetCTViewerView* self, CPoint* point, int indx)
 	{
-	    cah(self, point, indx, 1, *(int*)((byte*)self + 22460));
+	    ViewOnMainButton(self, point, indx, 1, *(int*)((byte*)self + 22460));
 	}
 	
 	public unsafe static void ViewOnButtonUp(CPetCTViewerView* self, CPoint* point, int indx)
 	{
-	    cah(self, point, indx, 0, *(int*)((byte*)self + 22460));
+	    ViewOnMainButton(self, point, indx, 0, *(int*)((byte*)self + 22460));
 	}
 	
 	public unsafe static void ViewOnOtherButtonUp(CPetCTViewerView* self, CPoint* point, int indx)
 	{
-	    cak(self, point, indx, 0, *(int*)((byte*)self + 22460));
+	    ViewOnOtherButton(self, point, indx, 0, *(int*)((byte*)self + 22460));
 	}
 	
 	public unsafe static void ViewOnOtherButtonDown(CPetCTViewerView* self, CPoint* point, int indx)
 	{
-	    cak(self, point, indx, 1, *(int*)((byte*)self + 22460));
+	    ViewOnOtherButton(self, point, indx, 1, *(int*)((byte*)self + 22460));
 	}
 	
 	/// <summary>
@@ -547,7 +547,7 @@ internal partial class Module
 	
 	public unsafe static int ViewGetImageValue(CPetCTViewerView* self, int index)
 	{
-	    return cbf(self, index, *(int*)((byte*)self + 22460));
+	    return ViewGetFrameSlice(self, index, *(int*)((byte*)self + 22460));
 	}
 	
 	/// <summary>
@@ -572,21 +572,21 @@ internal partial class Module
 	        level++;
 	    }
 	    while (level < 256);
-	    bin(self);
+	    ViewRender(self);
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
 	public unsafe static void ViewOnSelectCommand(CPetCTViewerView* self)
 	{
-	    cbs(self);
+	    ViewSelectNextView(self);
 	}
 	
 	public unsafe static void ViewOnPreviousIfEnabled(CPetCTViewerView* self)
 	{
 	    if (*(int*)((byte*)self + 22572) != 1)
 	    {
-	        cbu(self);
+	        ViewSlicePrevious(self);
 	    }
 	}
 	
@@ -594,7 +594,7 @@ internal partial class Module
 	{
 	    if (*(int*)((byte*)self + 22572) != 1)
 	    {
-	        cbw(self);
+	        ViewSliceNext(self);
 	    }
 	}
 	
@@ -609,8 +609,8 @@ internal partial class Module
 	        *(int*)((byte*)self + 15704) = 6;
 	    }
 	    *(int*)((byte*)self + 15696) = 1;
-	    cfw(self);
-	    bin(self);
+	    ViewPrepareFusion(self);
+	    ViewRender(self);
 	    ViewUpdateFrameControls(self);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 1);
 	}
@@ -623,9 +623,9 @@ internal partial class Module
 	        *(int*)((byte*)self + 15704) = 6;
 	    }
 	    *(int*)((byte*)self + 15696) = 4;
-	    cfw(self);
+	    ViewPrepareFusion(self);
 	    *(int*)((byte*)self + 204) = 1;
-	    bin(self);
+	    ViewRender(self);
 	    ViewUpdateFrameControls(self);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 1);
 	}
@@ -645,7 +645,7 @@ internal partial class Module
 	        ViewUpdateFrameControls(self);
 	    }
 	    *(int*)((byte*)self + 208) = 1;
-	    bio(self);
+	    ViewRenderSlices(self);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -654,8 +654,8 @@ internal partial class Module
 	    *(int*)((byte*)self + 17036) = 1;
 	    *(int*)((byte*)self + 17064) = 128;
 	    int image = *(int*)((byte*)self + 15708);
-	    int val = cbf(self, image, *(int*)((byte*)self + 22460));
-	    cax(self, 2, 0, val, *(int*)((byte*)self + 22460));
+	    int val = ViewGetFrameSlice(self, image, *(int*)((byte*)self + 22460));
+	    ViewRenderPane(self, 2, 0, val, *(int*)((byte*)self + 22460));
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
@@ -685,7 +685,7 @@ internal partial class Module
 	{
 	    *(int*)((byte*)self + 15708) = 0;
 	    *(int*)((byte*)self + 15712) = 2;
-	    bio(self);
+	    ViewRenderSlices(self);
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
@@ -694,14 +694,14 @@ internal partial class Module
 	{
 	    *(int*)((byte*)self + 15712) = 2;
 	    *(int*)((byte*)self + 15708) = 1;
-	    bio(self);
+	    ViewRenderSlices(self);
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
 	public unsafe static void ViewOnReset(CPetCTViewerView* self)
 	{
-	    cay(self, 0);
+	    ViewResetWindow(self, 0);
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
@@ -739,57 +739,57 @@ internal partial class Module
 	
 	public unsafe static void ViewOnPreset3(CPetCTViewerView* self)
 	{
-	    cgj(self, 3);
+	    ViewApplyPreset(self, 3);
 	}
 	
 	public unsafe static void ViewOnPreset4(CPetCTViewerView* self)
 	{
-	    cgj(self, 4);
+	    ViewApplyPreset(self, 4);
 	}
 	
 	public unsafe static void ViewOnPreset5(CPetCTViewerView* self)
 	{
-	    cgj(self, 5);
+	    ViewApplyPreset(self, 5);
 	}
 	
 	public unsafe static void ViewOnPreset0(CPetCTViewerView* self)
 	{
-	    cgj(self, 0);
+	    ViewApplyPreset(self, 0);
 	}
 	
 	public unsafe static void ViewOnPreset6(CPetCTViewerView* self)
 	{
-	    cgj(self, 6);
+	    ViewApplyPreset(self, 6);
 	}
 	
 	public unsafe static void ViewOnPreset7(CPetCTViewerView* self)
 	{
-	    cgj(self, 7);
+	    ViewApplyPreset(self, 7);
 	}
 	
 	public unsafe static void ViewOnPreset8(CPetCTViewerView* self)
 	{
-	    cgj(self, 8);
+	    ViewApplyPreset(self, 8);
 	}
 	
 	public unsafe static void ViewOnPreset2(CPetCTViewerView* self)
 	{
-	    cgj(self, 2);
+	    ViewApplyPreset(self, 2);
 	}
 	
 	public unsafe static void ViewOnPreset1(CPetCTViewerView* self)
 	{
-	    cgj(self, 1);
+	    ViewApplyPreset(self, 1);
 	}
 	
 	public unsafe static void ViewOnApplyOn(CPetCTViewerView* self)
 	{
-	    cep(self, 1, 0);
+	    ViewSetBandFilter(self, 1, 0);
 	}
 	
 	public unsafe static void ViewOnApplyOff(CPetCTViewerView* self)
 	{
-	    cep(self, 0, 0);
+	    ViewSetBandFilter(self, 0, 0);
 	}
 	
 	public unsafe static void ViewToggleCursorInfo(CPetCTViewerView* self)
@@ -810,7 +810,7 @@ internal partial class Module
 	
 	public unsafe static void ViewOnSize(CPetCTViewerView* self, uint nType, int cx, int cy)
 	{
-	    cyc((CWnd*)self);
+	    WindowDefault((CWnd*)self);
 	    // The message to the main frame is sent only once, because the flag is cleared right
 	    // after.
 	    if (*(int*)((byte*)self + 22632) != 0)
@@ -823,8 +823,8 @@ internal partial class Module
 	    // The view is rebuilt only when it is ready and has no redraw pending already.
 	    if (*(int*)((byte*)self + 196) != 0 && *(int*)((byte*)self + 208) == 0)
 	    {
-	        cfa(self, *(int*)((byte*)self + 80), cx, cy);
-	        bin(self);
+	        ViewLayoutPanes(self, *(int*)((byte*)self + 80), cx, cy);
+	        ViewRender(self);
 	        *(int*)((byte*)self + 208) = 1;
 	        InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	    }
@@ -836,7 +836,7 @@ internal partial class Module
 	    // flags are set.
 	    if (nHitTest != 1 || *(int*)((byte*)self + 196) == 0 || *(int*)((byte*)self + 22520) == 0)
 	    {
-	        return cyc((CWnd*)self);
+	        return WindowDefault((CWnd*)self);
 	    }
 	    SetCursor(*(HICON__**)((byte*)self + 22600));
 	    return 1;
@@ -853,7 +853,7 @@ internal partial class Module
 	    {
 	        *(int*)((byte*)self + 17008) = 31;
 	    }
-	    cax(self, 2, *(int*)((byte*)self + 15708), 0, 0);
+	    ViewRenderPane(self, 2, *(int*)((byte*)self + 15708), 0, 0);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -861,7 +861,7 @@ internal partial class Module
 	{
 	    *(int*)((byte*)self + 17016) = 1;
 	    *(int*)((byte*)self + 17008) = (*(int*)((byte*)self + 17008) + 1) % 32;
-	    cax(self, 2, *(int*)((byte*)self + 15708), 0, 0);
+	    ViewRenderPane(self, 2, *(int*)((byte*)self + 15708), 0, 0);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -869,7 +869,7 @@ internal partial class Module
 	{
 	    *(int*)((byte*)self + 17016) = 1;
 	    *(int*)((byte*)self + 17008) = 0;
-	    cax(self, 2, *(int*)((byte*)self + 15708), 0, 0);
+	    ViewRenderPane(self, 2, *(int*)((byte*)self + 15708), 0, 0);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -891,7 +891,7 @@ internal partial class Module
 	{
 	    *(int*)((byte*)self + 17016) = 1;
 	    *(int*)((byte*)self + 17008) = 8;
-	    cax(self, 2, *(int*)((byte*)self + 15708), 0, 0);
+	    ViewRenderPane(self, 2, *(int*)((byte*)self + 15708), 0, 0);
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -903,7 +903,7 @@ internal partial class Module
 	        *(int*)((byte*)self + 22516) = 0;
 	    }
 	    *(long*)((byte*)self + 23000) = 0L;
-	    cyc((CWnd*)self);
+	    WindowDefault((CWnd*)self);
 	}
 	
 	/// <summary>
@@ -930,13 +930,13 @@ internal partial class Module
 	    _LARGE_INTEGER* timer = (_LARGE_INTEGER*)((byte*)self + 23000);
 	    if (*(long*)timer == 0L)
 	    {
-	        byp(timer, 0);
+	        TimerElapsed(timer, 0);
 	        return 1;
 	    }
-	    double elapsed = byp(timer, 1);
+	    double elapsed = TimerElapsed(timer, 1);
 	    if (elapsed > (double)(*(int*)((byte*)self + 22952 + *(int*)((byte*)self + 22952) * 4)))
 	    {
-	        byp(timer, 0);
+	        TimerElapsed(timer, 0);
 	        return 1;
 	    }
 	    return 0;
@@ -976,7 +976,7 @@ internal partial class Module
 	        value = 0;
 	    }
 	    *flag = value;
-	    bin(self);
+	    ViewRender(self);
 	}
 	
 	/// <summary>
@@ -1046,7 +1046,7 @@ internal partial class Module
 	    *(float*)((byte*)self + 22532 + *(int*)((byte*)self + 22720) * 8) = lower;
 	    *(float*)((byte*)self + 22536 + *(int*)((byte*)self + 22720) * 8) = upper;
 	    *(int*)((byte*)self + 204) = 1;
-	    bin(self);
+	    ViewRender(self);
 	    *(int*)((byte*)self + 208) = 1;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	    if (*(int*)((byte*)self + 22720) == 1)
@@ -1097,17 +1097,17 @@ internal partial class Module
 	        }
 	    }
 	    *(int*)((byte*)self + 208) = 1;
-	    cax(self, 0, *(int*)((byte*)self + 15708), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
+	    ViewRenderPane(self, 0, *(int*)((byte*)self + 15708), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
 	    // The second view is refreshed too in layout 4, and the four-panel view is refreshed when
 	    // 4 panels are shown.
 	    if (*(int*)((byte*)self + 15704) == 4)
 	    {
-	        cax(self, 2, *(int*)((byte*)self + 15716), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
+	        ViewRenderPane(self, 2, *(int*)((byte*)self + 15716), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
 	    }
 	    else if (*(int*)((byte*)self + 15696) == 4)
 	    {
 	        *(int*)((byte*)self + 204) = 1;
-	        cax(self, 3, *(int*)((byte*)self + 15708), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
+	        ViewRenderPane(self, 3, *(int*)((byte*)self + 15708), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
 	    }
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
@@ -1131,7 +1131,7 @@ internal partial class Module
 	{
 	    // Rounds by adding 0.5 and truncating, and stores the result. This is exact only for
 	    // non-negative positions.
-	    int result = (int)(chg(self, *(int*)((byte*)self + 22464)) + 0.5);
+	    int result = (int)(ViewGetSecondSlice(self, *(int*)((byte*)self + 22464)) + 0.5);
 	    *(int*)((byte*)self + 22468) = result;
 	    return result;
 	}
@@ -1161,7 +1161,7 @@ internal partial class Module
 	        // The elements of this vector are 44 bytes each. An unallocated vector counts as 0.
 	        count = (*(int*)((byte*)self + 22756 + 8) - (int)first) / 44;
 	    }
-	    buu((CMainFrame*)frame, fusion, *(int*)((byte*)self + 22740), *(int*)((byte*)doc + 2560), count);
+	    MainFrameEnableControls((CMainFrame*)frame, fusion, *(int*)((byte*)self + 22740), *(int*)((byte*)doc + 2560), count);
 	}
 	
 	/// <summary>
@@ -1243,11 +1243,11 @@ internal partial class Module
 	
 	public unsafe static void ViewScrollBack(CPetCTViewerView* self)
 	{
-	    bkm((CWnd*)self, -1, 1);
+	    BookmarkStep((CWnd*)self, -1, 1);
 	}
 	
 	public unsafe static void ViewScrollForward(CPetCTViewerView* self)
 	{
-	    bkm((CWnd*)self, 1, 1);
+	    BookmarkStep((CWnd*)self, 1, 1);
 	}
 }

@@ -26,7 +26,7 @@ internal partial class Module {
         else {
             num = (int) strlen((sbyte*) pointer4);
         }
-        att((ATL.r*) ((nint) i + 0x88), (sbyte*) pointer4, num);
+        CStringSetString((ATL.r*) ((nint) i + 0x88), (sbyte*) pointer4, num);
         CPetCTViewerView* pointer5 = (CPetCTViewerView*) ((nint) viewPtr + 0x5948);
         if (pointer5 == null) {
             num2 = 0;
@@ -34,7 +34,7 @@ internal partial class Module {
         else {
             num2 = (int) strlen((sbyte*) pointer5);
         }
-        att((ATL.r*) ((nint) i + 0x8C), (sbyte*) pointer5, num2);
+        CStringSetString((ATL.r*) ((nint) i + 0x8C), (sbyte*) pointer5, num2);
         CPetCTViewerView* pointer6 = (CPetCTViewerView*) ((nint) viewPtr + 0x595A);
         if (pointer6 == null) {
             num3 = 0;
@@ -42,9 +42,9 @@ internal partial class Module {
         else {
             num3 = (int) strlen((sbyte*) pointer6);
         }
-        att((ATL.r*) ((nint) i + 0x90), (sbyte*) pointer6, num3);
+        CStringSetString((ATL.r*) ((nint) i + 0x90), (sbyte*) pointer6, num3);
         *((int*) ((nint) i + 0x94)) = 1;
-        ctd((CDialog*) i);
+        DialogOnInitDialog((CDialog*) i);
         return 1;
     }
 }

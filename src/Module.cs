@@ -4,32 +4,32 @@ using Microsoft.VisualC;
 
 internal unsafe partial class Module
 {
-    public static void bje(CMeasure* i)
+    public static void MeasureOnRemoveLast(CMeasure* i)
     {
-        bjv(i, 0, 0, 0);
-        bjh(i, 0);
+        MeasureShowValues(i, 0, 0, 0);
+        MeasureRemove(i, 0);
     }
 
-    public static void bjf(CMeasure* i)
+    public static void MeasureOnRemoveAll(CMeasure* i)
     {
-        bjv(i, 0, 0, 0);
-        bjh(i, -1);
+        MeasureShowValues(i, 0, 0, 0);
+        MeasureRemove(i, -1);
     }
 
-    public static int bjm(CMeasure* i)
+    public static int MeasureOnInitDialog(CMeasure* i)
     {
-        ctd((CDialog*)i);
-        ctk((CWnd*)i, 1113, 1u);
-        bjn(i);
-        bjv(i, 0, 0, 0);
+        DialogOnInitDialog((CDialog*)i);
+        WindowCheckDlgButton((CWnd*)i, 1113, 1u);
+        MeasureAttachToView(i);
+        MeasureShowValues(i, 0, 0, 0);
         return 1;
     }
 
     /// <summary>
     /// The check handlers flip the shared flags yc, yd and yb between 0 and 1. Only the yc and yd
-    /// toggles repaint the view; the yb toggle (bju, bls, bmt) changes the flag without a repaint.
+    /// toggles repaint the view; the yb toggle (MeasureToggleOnTop, MarkerToggleOnTop, FloatTextToggleOnTop) changes the flag without a repaint.
     /// </summary>
-    public static void bjr(CMeasure* i)
+    public static void MeasureToggleMin(CMeasure* i)
     {
         int checkedMin;
         if (yc == 0) {
@@ -42,7 +42,7 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
     }
 
-    public static void bjs(CMeasure* i)
+    public static void MeasureToggleMean(CMeasure* i)
     {
         int checkedMean;
         if (yd == 0) {
@@ -59,15 +59,15 @@ internal unsafe partial class Module
     /// The page pushes the shared flag values into its checkboxes before the base activation runs,
     /// so each page reflects toggles made on the other pages.
     /// </summary>
-    public static int bjt(CMeasure* i)
+    public static int MeasureOnSetActive(CMeasure* i)
     {
-        ctk((CWnd*)i, 1107, (uint)yc);
-        ctk((CWnd*)i, 1132, (uint)yd);
-        ctk((CWnd*)i, 1106, (uint)yb);
-        return cvm((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
+        WindowCheckDlgButton((CWnd*)i, 1132, (uint)yd);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        return PropertyPageOnSetActive((CPropertyPage*)i);
     }
 
-    public static void bju(CMeasure* i)
+    public static void MeasureToggleOnTop(CMeasure* i)
     {
         int topChecked;
         if (yb == 0) {
@@ -79,22 +79,22 @@ internal unsafe partial class Module
         yb = topChecked;
     }
 
-    public static void bjz(CMyBookmark* i, CDataExchange* pDX)
+    public static void BookmarkDoDataExchange(CMyBookmark* i, CDataExchange* pDX)
     {
     }
 
-    public static int bkb(CMyBookmark* i)
+    public static int BookmarkOnSetActive(CMyBookmark* i)
     {
-        ctk((CWnd*)i, 1107, (uint)yc);
-        bkl(i);
-        return cvm((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
+        BookmarkRefresh(i);
+        return PropertyPageOnSetActive((CPropertyPage*)i);
     }
 
     /// <summary>
     /// Frees the bookmark storage in the view and zeroes its begin, end and capacity words, so the
     /// later count reads 0 and a second call deletes nothing.
     /// </summary>
-    public static void bkd(CMyBookmark* i)
+    public static void BookmarkOnRemoveAll(CMyBookmark* i)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         CPetCTViewerView* box = (CPetCTViewerView*)((nint)v + 22756);
@@ -105,22 +105,22 @@ internal unsafe partial class Module
         *(int*)((nint)box + 4) = 0;
         *(int*)((nint)box + 8) = 0;
         *(int*)((nint)box + 12) = 0;
-        bkl(i);
+        BookmarkRefresh(i);
         InvalidateRect(*(int*)((nint)v + 28), 0, 0);
     }
 
-    public static void bke(CMyBookmark* i)
+    public static void BookmarkOnRemove(CMyBookmark* i)
     {
-        bkk(i, -1);
+        BookmarkRemove(i, -1);
     }
 
-    public static void bkf(CMyBookmark* i)
+    public static void BookmarkOnAdd(CMyBookmark* i)
     {
-        bkg(i);
-        bkl(i);
+        BookmarkAdd(i);
+        BookmarkRefresh(i);
     }
 
-    public static void bkh(CMyBookmark* i)
+    public static void BookmarkToggleMin(CMyBookmark* i)
     {
         int topChecked;
         if (yc == 0) {
@@ -133,21 +133,21 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
     }
 
-    public static void bki(CMyBookmark* i)
+    public static void BookmarkOnPrevious(CMyBookmark* i)
     {
-        bkm(xy, -1, 0);
+        BookmarkStep(xy, -1, 0);
     }
 
-    public static void bkj(CMyBookmark* i)
+    public static void BookmarkOnNext(CMyBookmark* i)
     {
-        bkm(xy, 1, 0);
+        BookmarkStep(xy, 1, 0);
     }
 
     /// <summary>
     /// Turns three stored (upper, lower) float pairs into centre and half-width values for the
     /// bookmark page. For upper 0.2 and lower 0.6 this gives mid 0.4 and half 0.2.
     /// </summary>
-    public static void bko(CMyBookmark* i)
+    public static void BookmarkShowWindows(CMyBookmark* i)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         float* src = (float*)((nint)v + 22536);
@@ -187,21 +187,21 @@ internal unsafe partial class Module
         } while (pair > 0);
     }
 
-    public static void bks(CSaveGraphics* i, CDataExchange* pDX)
+    public static void SaveGraphicsDoDataExchange(CSaveGraphics* i, CDataExchange* pDX)
     {
     }
 
-    public static void bkv(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption0(CSaveGraphics* i)
     {
         *(int*)((nint)i + 132) = 0;
     }
 
-    public static void bkw(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption1(CSaveGraphics* i)
     {
         *(int*)((nint)i + 132) = 1;
     }
 
-    public static void bkx(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption2(CSaveGraphics* i)
     {
         *(int*)((nint)i + 132) = 2;
     }
@@ -210,7 +210,7 @@ internal unsafe partial class Module
     /// The marker count must lie between 1 and 50, matching the spin-control range set when the
     /// dialog opens.
     /// </summary>
-    public static void blg(CChinaMarker* i, CDataExchange* pDX)
+    public static void MarkerDoDataExchange(CChinaMarker* i, CDataExchange* pDX)
     {
         CChinaMarker* count = (CChinaMarker*)((nint)i + 168);
         DDX_Text(pDX, 1016, (int*)count);
@@ -222,13 +222,13 @@ internal unsafe partial class Module
     /// button with message 247, which is BM_SETIMAGE. The bitmap objects are kept in the dialog so
     /// the handles stay valid while the buttons show them.
     /// </summary>
-    public static int bli(CChinaMarker* i)
+    public static int MarkerOnInitDialog(CChinaMarker* i)
     {
-        ctd((CDialog*)i);
-        CWnd* greenButton = ctu((CWnd*)i, 1030);
+        DialogOnInitDialog((CDialog*)i);
+        CWnd* greenButton = WindowGetDlgItem((CWnd*)i, 1030);
         int greenBmp = *(int*)((nint)AfxGetModuleState() + 12);
         CChinaMarker* greenImg = (CChinaMarker*)((nint)i + 156);
-        cuf((CGdiObject*)greenImg, (void*)LoadBitmapA(greenBmp, 166));
+        GdiObjectAttach((CGdiObject*)greenImg, (void*)LoadBitmapA(greenBmp, 166));
         CChinaMarker* greenPtr = greenImg;
         int greenHandle;
         if (greenPtr == null) {
@@ -239,10 +239,10 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)greenButton + 28), 247u, 0u, greenHandle);
 
-        CWnd* blueButton = ctu((CWnd*)i, 1031);
+        CWnd* blueButton = WindowGetDlgItem((CWnd*)i, 1031);
         int blueBmp = *(int*)((nint)AfxGetModuleState() + 12);
         CChinaMarker* blueImg = (CChinaMarker*)((nint)i + 140);
-        cuf((CGdiObject*)blueImg, (void*)LoadBitmapA(blueBmp, 165));
+        GdiObjectAttach((CGdiObject*)blueImg, (void*)LoadBitmapA(blueBmp, 165));
         CChinaMarker* bluePtr = blueImg;
         int blueHandle;
         if (bluePtr == null) {
@@ -253,10 +253,10 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)blueButton + 28), 247u, 0u, blueHandle);
 
-        CWnd* yellowButton = ctu((CWnd*)i, 1032);
+        CWnd* yellowButton = WindowGetDlgItem((CWnd*)i, 1032);
         int yellowBmp = *(int*)((nint)AfxGetModuleState() + 12);
         CChinaMarker* yellowImg = (CChinaMarker*)((nint)i + 132);
-        cuf((CGdiObject*)yellowImg, (void*)LoadBitmapA(yellowBmp, 163));
+        GdiObjectAttach((CGdiObject*)yellowImg, (void*)LoadBitmapA(yellowBmp, 163));
         CChinaMarker* yellowPtr = yellowImg;
         int yellowHandle;
         if (yellowPtr == null) {
@@ -267,10 +267,10 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)yellowButton + 28), 247u, 0u, yellowHandle);
 
-        CWnd* redButton = ctu((CWnd*)i, 1033);
+        CWnd* redButton = WindowGetDlgItem((CWnd*)i, 1033);
         int redBmp = *(int*)((nint)AfxGetModuleState() + 12);
         CChinaMarker* redImg = (CChinaMarker*)((nint)i + 148);
-        cuf((CGdiObject*)redImg, (void*)LoadBitmapA(redBmp, 164));
+        GdiObjectAttach((CGdiObject*)redImg, (void*)LoadBitmapA(redBmp, 164));
         CChinaMarker* redPtr = redImg;
         int redHandle;
         if (redPtr == null) {
@@ -284,47 +284,47 @@ internal unsafe partial class Module
         // Sets the range of control 1079 with message 1125, which is UDM_SETRANGE. The packed
         // value 65586 holds 1 in the high word and 50 in the low word, the same bounds that
         // DDV_MinMaxInt checks.
-        SendMessageA(*(int*)((nint)ctu((CWnd*)i, 1079) + 28), 1125u, 0u, 65586);
-        blw(i);
+        SendMessageA(*(int*)((nint)WindowGetDlgItem((CWnd*)i, 1079) + 28), 1125u, 0u, 65586);
+        MarkerAttachToView(i);
         return 1;
     }
 
-    public static void blj(CChinaMarker* i)
+    public static void MarkerOnColour0(CChinaMarker* i)
     {
-        bln(i, 0);
+        MarkerSelectColour(i, 0);
     }
 
     /// <summary>
     /// Same as selecting button index 1. These fixed handlers store the indexes 1, 2 and 3, and the
-    /// one for index 0 goes through bln.
+    /// one for index 0 goes through MarkerSelectColour.
     /// </summary>
-    public static void blk(CChinaMarker* i)
+    public static void MarkerOnColour1(CChinaMarker* i)
     {
-        cvh(ctu((CWnd*)i, 1101), 0);
-        cvh(ctu((CWnd*)i, 1102), 0);
-        cvh(ctu((CWnd*)i, 1103), 0);
-        cvh(ctu((CWnd*)i, 1104), 0);
-        cvh(ctu((CWnd*)i, 1102), 5);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 5);
         *(int*)((nint)i + 164) = 1;
     }
 
-    public static void bll(CChinaMarker* i)
+    public static void MarkerOnColour2(CChinaMarker* i)
     {
-        cvh(ctu((CWnd*)i, 1101), 0);
-        cvh(ctu((CWnd*)i, 1102), 0);
-        cvh(ctu((CWnd*)i, 1103), 0);
-        cvh(ctu((CWnd*)i, 1104), 0);
-        cvh(ctu((CWnd*)i, 1103), 5);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 5);
         *(int*)((nint)i + 164) = 2;
     }
 
-    public static void blm(CChinaMarker* i)
+    public static void MarkerOnColour3(CChinaMarker* i)
     {
-        cvh(ctu((CWnd*)i, 1101), 0);
-        cvh(ctu((CWnd*)i, 1102), 0);
-        cvh(ctu((CWnd*)i, 1103), 0);
-        cvh(ctu((CWnd*)i, 1104), 0);
-        cvh(ctu((CWnd*)i, 1104), 5);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 5);
         *(int*)((nint)i + 164) = 3;
     }
 
@@ -333,13 +333,13 @@ internal unsafe partial class Module
     /// butNum in the dialog. butNum must be 0 to 3; any other value leaves buttonId at 0 while
     /// still being stored.
     /// </summary>
-    public static int bln(CChinaMarker* i, int butNum)
+    public static int MarkerSelectColour(CChinaMarker* i, int butNum)
     {
         int buttonId = 0;
-        cvh(ctu((CWnd*)i, 1101), 0);
-        cvh(ctu((CWnd*)i, 1102), 0);
-        cvh(ctu((CWnd*)i, 1103), 0);
-        cvh(ctu((CWnd*)i, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
         switch (butNum) {
             case 0:
                 buttonId = 1101;
@@ -354,20 +354,20 @@ internal unsafe partial class Module
                 buttonId = 1104;
                 break;
         }
-        cvh(ctu((CWnd*)i, buttonId), 5);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)i, buttonId), 5);
         *(int*)((nint)i + 164) = butNum;
         return butNum;
     }
 
-    public static int blq(CChinaMarker* i)
+    public static int MarkerOnSetActive(CChinaMarker* i)
     {
-        ctk((CWnd*)i, 1107, (uint)yc);
-        ctk((CWnd*)i, 1132, (uint)yd);
-        ctk((CWnd*)i, 1106, (uint)yb);
-        return cvm((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
+        WindowCheckDlgButton((CWnd*)i, 1132, (uint)yd);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        return PropertyPageOnSetActive((CPropertyPage*)i);
     }
 
-    public static void blr(CChinaMarker* i)
+    public static void MarkerToggleMin(CChinaMarker* i)
     {
         int checkedMin;
         if (yc == 0) {
@@ -380,7 +380,7 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
     }
  
-    public static void bls(CChinaMarker* i)
+    public static void MarkerToggleOnTop(CChinaMarker* i)
     {
         int topChecked;
         if (yb == 0) {
@@ -392,7 +392,7 @@ internal unsafe partial class Module
         yb = topChecked;
     }
 
-    public static void blt(CChinaMarker* i)
+    public static void MarkerToggleMean(CChinaMarker* i)
     {
         int checkedMean;
         if (yd == 0) {
@@ -405,40 +405,40 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
     }
 
-    public static void blx(CChinaMarker* i)
+    public static void MarkerOnRemoveLast(CChinaMarker* i)
     {
-        blz(i, 0);
+        MarkerRemove(i, 0);
     }
 
-    public static void bly(CChinaMarker* i)
+    public static void MarkerOnRemoveAll(CChinaMarker* i)
     {
-        blz(i, -1);
+        MarkerRemove(i, -1);
     }
 
-    public static void bmf(CFloatText* i, CDataExchange* pDX)
+    public static void FloatTextDoDataExchange(CFloatText* i, CDataExchange* pDX)
     {
         DDX_Text(pDX, 1125, (l*)((nint)i + 132));
     }
  
-    public static void bmq(CFloatText* i)
+    public static void FloatTextOnRemoveLast(CFloatText* i)
     {
-        bmh(i, 0);
+        FloatTextRemove(i, 0);
     }
  
-    public static void bmr(CFloatText* i)
+    public static void FloatTextOnRemoveAll(CFloatText* i)
     {
-        bmh(i, -1);
+        FloatTextRemove(i, -1);
     }
  
-    public static int bms(CFloatText* i)
+    public static int FloatTextOnSetActive(CFloatText* i)
     {
-        ctk((CWnd*)i, 1107, (uint)yc);
-        ctk((CWnd*)i, 1106, (uint)yb);
-        bmj(i);
-        return cvm((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        FloatTextAttachToView(i);
+        return PropertyPageOnSetActive((CPropertyPage*)i);
     }
  
-    public static void bmt(CFloatText* i)
+    public static void FloatTextToggleOnTop(CFloatText* i)
     {
         int topChecked;
         if (yb == 0) {
@@ -450,7 +450,7 @@ internal unsafe partial class Module
         yb = topChecked;
     }
  
-    public static void bmu(CFloatText* i)
+    public static void FloatTextToggleMin(CFloatText* i)
     {
         int checkedMin;
         if (yc == 0) {
@@ -464,7 +464,7 @@ internal unsafe partial class Module
     }
 
     [SpecialName]
-    public static roiDat* bmx(roiDat* i)
+    public static roiDat* RoiDatConstruct(roiDat* i)
     {
         *(int*)((nint)i + 4) = 0;
         *(int*)((nint)i + 8) = 0;
@@ -472,7 +472,7 @@ internal unsafe partial class Module
         return i;
     }
 
-    public static void bmy(roiDat* i)
+    public static void RoiDatDestruct(roiDat* i)
     {
         roiDat* region = (roiDat*)((nint)i + 4);
         uint data = (uint)(*(int*)region);
@@ -485,38 +485,38 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The view's index is written before cio and bin run, so they read the new value. The flag at
+    /// The view's index is written before ViewRenderProjection and ViewRender run, so they read the new value. The flag at
     /// 208 is set before the repaint is requested.
     /// </summary>
-    public static void bni(CVolume* i)
+    public static void VolumeOnImageChange(CVolume* i)
     {
-        ctc((CWnd*)i, 1);
+        WindowUpdateData((CWnd*)i, 1);
         int newImgIndex = *(int*)((nint)i + 144);
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         *(int*)((nint)v + 23008) = newImgIndex;
-        cio(v);
-        bin(v);
+        ViewRenderProjection(v);
+        ViewRender(v);
         *(int*)((nint)v + 208) = 1;
         InvalidateRect(*(int*)((nint)v + 28), 0, 0);
     }
 
-    public static void bnt(CVolume* i)
+    public static void VolumeOnDepthChange(CVolume* i)
     {
-        ctc((CWnd*)i, 1);
-        bnj(i);
+        WindowUpdateData((CWnd*)i, 1);
+        VolumeApplyToView(i);
     }
 
     /// <summary>
     /// Opens with the frame spin range set to 1 through 10 (65546) and the float spin range set to
-    /// 0 through 10. The field at 132 is raised around the initial boa and boe calls so that bog
+    /// 0 through 10. The field at 132 is raised around the initial VolumeEnableControls and VolumeShowView calls so that VolumeOnEdit
     /// skips its redraw during setup.
     /// </summary>
-    public static int bnv(CVolume* i)
+    public static int VolumeOnInitDialog(CVolume* i)
     {
-        ctd((CDialog*)i);
-        CWnd* frameText = ctu((CWnd*)i, 1105);
+        DialogOnInitDialog((CDialog*)i);
+        CWnd* frameText = WindowGetDlgItem((CWnd*)i, 1105);
         SendMessageA(*(int*)((nint)frameText + 28), 1125u, 0u, 65546);
-        CWnd* floatText = ctu((CWnd*)i, 1079);
+        CWnd* floatText = WindowGetDlgItem((CWnd*)i, 1079);
         SendMessageA(*(int*)((nint)floatText + 28), 1125u, 0u, 10);
         // Click kind 1 checks control 1004, kind 2 checks 1174, and any other value checks 1173.
         int clickKind = *(int*)((nint)i + 176);
@@ -534,71 +534,71 @@ internal unsafe partial class Module
         else {
             imageId = 1004;
         }
-        ctk((CWnd*)i, imageId, 1u);
+        WindowCheckDlgButton((CWnd*)i, imageId, 1u);
         *(int*)((nint)i + 132) = 1;
-        boa(i);
-        boe(i);
+        VolumeEnableControls(i);
+        VolumeShowView(i);
         *(int*)((nint)i + 132) = 0;
         return 1;
     }
 
-    public static void bnw(CVolume* i)
+    public static void VolumeOnClickKind0(CVolume* i)
     {
         *(int*)((nint)i + 176) = 0;
-        boa(i);
-        bnj(i);
+        VolumeEnableControls(i);
+        VolumeApplyToView(i);
     }
 
-    public static void bnx(CVolume* i)
+    public static void VolumeOnClickKind1(CVolume* i)
     {
         *(int*)((nint)i + 176) = 1;
-        boa(i);
-        bnj(i);
+        VolumeEnableControls(i);
+        VolumeApplyToView(i);
     }
 
-    public static void bny(CVolume* i)
+    public static void VolumeOnClickKind2(CVolume* i)
     {
         *(int*)((nint)i + 176) = 2;
-        boa(i);
-        bnj(i);
+        VolumeEnableControls(i);
+        VolumeApplyToView(i);
     }
 
     /// <summary>
     /// The four frame controls are enabled only when the click kind is above 0 and wm is 0. The
     /// removal control 1017 depends on the click kind alone.
     /// </summary>
-    public static void boa(CVolume* i)
+    public static void VolumeEnableControls(CVolume* i)
     {
         int moreFrames = 0;
-        ctc((CWnd*)i, 1);
+        WindowUpdateData((CWnd*)i, 1);
         if (*(int*)((nint)i + 176) > 0 && wm == 0) {
             moreFrames = 1;
         }
-        cvn(ctu((CWnd*)i, 1179), moreFrames);
-        cvn(ctu((CWnd*)i, 1162), moreFrames);
-        cvn(ctu((CWnd*)i, 1175), moreFrames);
-        cvn(ctu((CWnd*)i, 1178), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1179), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1162), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1175), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1178), moreFrames);
         int removeEnabled = 0;
         if (*(int*)((nint)i + 176) > 0) {
             removeEnabled = 1;
         }
-        cvn(ctu((CWnd*)i, 1017), removeEnabled);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1017), removeEnabled);
     }
 
-    public static void bod(CVolume* i)
+    public static void VolumeOnRefresh(CVolume* i)
     {
-        boa(i);
-        boe(i);
+        VolumeEnableControls(i);
+        VolumeShowView(i);
         InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
     }
 
     /// <summary>
     /// Skipped while the field at 132 is non-zero, which holds during dialog initialisation.
     /// </summary>
-    public static void bog(CVolume* i)
+    public static void VolumeOnEdit(CVolume* i)
     {
         if (*(int*)((nint)i + 132) == 0) {
-            ctc((CWnd*)i, 1);
+            WindowUpdateData((CWnd*)i, 1);
             InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
         }
     }
@@ -608,7 +608,7 @@ internal unsafe partial class Module
     /// and 144 in the sibling counters, and 4 or 2 for the scalar vectors. A null begin pointer
     /// yields 0.
     /// </summary>
-    public static uint boj(std.ai* i)
+    public static uint MeasDatVectorSize(std.ai* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -625,7 +625,7 @@ internal unsafe partial class Module
     /// Drops the last 40-byte element by pulling the end back. It does nothing when the storage is
     /// empty or missing, and no destructor runs.
     /// </summary>
-    public static void bol(std.ai* i)
+    public static void MeasDatVectorPopBack(std.ai* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         if (data != 0u) {
@@ -636,7 +636,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static uint bom(std.ak* i)
+    public static uint ChinaDatVectorSize(std.ak* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -649,7 +649,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void boo(std.ak* i)
+    public static void ChinaDatVectorPopBack(std.ak* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         if (data != 0u) {
@@ -660,7 +660,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static uint bop(std.eq* i)
+    public static uint BookMarkVectorSize(std.eq* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -677,7 +677,7 @@ internal unsafe partial class Module
     /// Frees the storage and zeroes all three pointers, leaving an empty vector that can be freed
     /// again safely.
     /// </summary>
-    public static void bos(std.eq* i)
+    public static void BookMarkVectorTidy(std.eq* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -688,7 +688,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint bot(std.eu* i)
+    public static uint PointVectorSize(std.eu* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -701,7 +701,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void bow(std.ex* i)
+    public static void SvPntVectorTidy(std.ex* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -712,7 +712,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint box(std.ex* i)
+    public static uint SvPntVectorSize(std.ex* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -725,7 +725,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void boz(std.et* i)
+    public static void RoiStoreDatVectorTidy(std.et* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -736,7 +736,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint bpa(std.et* i)
+    public static uint RoiStoreDatVectorSize(std.et* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -753,93 +753,93 @@ internal unsafe partial class Module
     /// Fills _Count elements starting at _Ptr and returns the pointer just past them, _Ptr plus
     /// _Count * 40 bytes.
     /// </summary>
-    public static CImage.measDat* bpf(std.ai* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
+    public static CImage.measDat* MeasDatVectorFill(std.ai* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqr(_Ptr, _Count, _Val, (std.ah*)i, tag);
+        MeasDatUninitFill(_Ptr, _Count, _Val, (std.ah*)i, tag);
         return (CImage.measDat*)((nint)_Ptr + (int)(_Count * 40u));
     }
 
-    public static CImage.chinaDat* bpi(std.ak* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
+    public static CImage.chinaDat* ChinaDatVectorFill(std.ak* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqs(_Ptr, _Count, _Val, (std.aj*)i, tag);
+        ChinaDatUninitFill(_Ptr, _Count, _Val, (std.aj*)i, tag);
         return (CImage.chinaDat*)((nint)_Ptr + (int)(_Count * 16u));
     }
 
-    public static CPetCTViewerView.myBookMark* bpl(std.eq* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorFill(std.eq* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqt(_Ptr, _Count, _Val, (std.fc*)i, tag);
+        BookMarkUninitFill(_Ptr, _Count, _Val, (std.fc*)i, tag);
         return (CPetCTViewerView.myBookMark*)((nint)_Ptr + (int)(_Count * 44u));
     }
 
-    public static CPoint* bpo(std.eu* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
+    public static CPoint* PointVectorFill(std.eu* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqu(_Ptr, _Count, _Val, (std.ev*)i, tag);
+        PointUninitFill(_Ptr, _Count, _Val, (std.ev*)i, tag);
         return (CPoint*)((nint)_Ptr + (int)(_Count * 8u));
     }
 
-    public static svPnt1* bpr(std.ex* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
+    public static svPnt1* SvPntVectorFill(std.ex* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqv(_Ptr, _Count, _Val, (std.ew*)i, tag);
+        SvPntUninitFill(_Ptr, _Count, _Val, (std.ew*)i, tag);
         return (svPnt1*)((nint)_Ptr + (int)(_Count * 6u));
     }
 
-    public static roiStoreDat* bpu(std.et* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
+    public static roiStoreDat* RoiStoreDatVectorFill(std.et* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        bqw(_Ptr, _Count, _Val, (std.ey*)i, tag);
+        RoiStoreDatUninitFill(_Ptr, _Count, _Val, (std.ey*)i, tag);
         return (roiStoreDat*)((nint)_Ptr + (int)(_Count * 144u));
     }
 
-    public static CImage.measDat* bqi(std.ai* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
+    public static CImage.measDat* MeasDatVectorCopy(std.ai* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return brd(_First, _Last, _Ptr, (std.ah*)i, tag);
+        return MeasDatUninitCopy(_First, _Last, _Ptr, (std.ah*)i, tag);
     }
 
-    public static CImage.chinaDat* bqj(std.ak* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
+    public static CImage.chinaDat* ChinaDatVectorCopy(std.ak* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return bre(_First, _Last, _Ptr, (std.aj*)i, tag);
+        return ChinaDatUninitCopy(_First, _Last, _Ptr, (std.aj*)i, tag);
     }
 
-    public static CPetCTViewerView.myBookMark* bqk(std.eq* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorCopy(std.eq* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return brf(_First, _Last, _Ptr, (std.fc*)i, tag);
+        return BookMarkUninitCopy(_First, _Last, _Ptr, (std.fc*)i, tag);
     }
 
-    public static CPoint* bql(std.eu* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
+    public static CPoint* PointVectorCopy(std.eu* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return brg(_First, _Last, _Ptr, (std.ev*)i, tag);
+        return PointUninitCopy(_First, _Last, _Ptr, (std.ev*)i, tag);
     }
 
-    public static svPnt1* bqm(std.ex* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
+    public static svPnt1* SvPntVectorCopy(std.ex* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return brh(_First, _Last, _Ptr, (std.ew*)i, tag);
+        return SvPntUninitCopy(_First, _Last, _Ptr, (std.ew*)i, tag);
     }
 
-    public static roiStoreDat* bqn(std.et* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
+    public static roiStoreDat* RoiStoreDatVectorCopy(std.et* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return bri(_First, _Last, _Ptr, (std.ey*)i, tag);
+        return RoiStoreDatUninitCopy(_First, _Last, _Ptr, (std.ey*)i, tag);
     }
 
     /// <summary>
     /// Releases the pixel buffer and both owned vectors, then resets the geometry and scale fields.
     /// Both scale factors go back to 1 rather than 0, so later scaling multiplies by 1.
     /// </summary>
-    public static void brw(CImage* i)
+    public static void ImageRelease(CImage* i)
     {
         uint buf = (uint)(*(int*)((nint)i + 4));
         if (buf != 0u) {
-            csz(buf);
+            free(buf);
         }
         *(int*)((nint)i + 4) = 0;
         *(int*)((nint)i + 12) = 0;
@@ -870,15 +870,15 @@ internal unsafe partial class Module
         *(int*)((nint)i + 72 + 4) = 0;
         *(int*)((nint)i + 72 + 8) = 0;
         *(int*)((nint)i + 72 + 12) = 0;
-        atu((r*)((nint)i + 88));
+        CStringEmpty((r*)((nint)i + 88));
     }
 
-    public static float brx(CImage* i)
+    public static float ImageGetMin(CImage* i)
     {
         return *(float*)((nint)i + 48);
     }
 
-    public static float bry(CImage* i)
+    public static float ImageGetMax(CImage* i)
     {
         return *(float*)((nint)i + 52);
     }
@@ -887,7 +887,7 @@ internal unsafe partial class Module
     /// Divides the depth by the count only when the count is positive; otherwise the raw depth is
     /// returned unchanged.
     /// </summary>
-    public static int bsl(CDicomImage* i)
+    public static int DicomImageGetSliceCount(CDicomImage* i)
     {
         int depth = *(int*)((nint)i + 20);
         int count = *(int*)((nint)i + 272);
@@ -897,7 +897,7 @@ internal unsafe partial class Module
         return depth;
     }
 
-    public static void bsz(COverrangePet* i, CDataExchange* pDX)
+    public static void OverrangePetDoDataExchange(COverrangePet* i, CDataExchange* pDX)
     {
         DDX_Text(pDX, 1125, (float*)((nint)i + 112));
         DDX_Text(pDX, 1193, (float*)((nint)i + 116));
@@ -906,23 +906,23 @@ internal unsafe partial class Module
     /// <summary>
     /// Ends the dialog with result 6, which is IDYES.
     /// </summary>
-    public static void btb(COverrangePet* i)
+    public static void OverrangePetOnYes(COverrangePet* i)
     {
-        cwc((CDialog*)i, 6);
+        DialogEndDialog((CDialog*)i, 6);
     }
 
     /// <summary>
     /// Returning 0 keeps the dialog from placing default focus, since focus goes to control 2
     /// (IDCANCEL) here.
     /// </summary>
-    public static int btc(COverrangePet* i)
+    public static int OverrangePetOnInitDialog(COverrangePet* i)
     {
-        ctd((CDialog*)i);
-        cwd(ctu((CWnd*)i, 2));
+        DialogOnInitDialog((CDialog*)i);
+        WindowSetFocus(WindowGetDlgItem((CWnd*)i, 2));
         return 0;
     }
 
-    public static void btd(std.ai* i)
+    public static void MeasDatVectorTidy(std.ai* i)
     {
         uint facetData = (uint)(*(int*)((nint)i + 4));
         if (facetData != 0u) {
@@ -933,7 +933,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static void bte(std.ak* i)
+    public static void ChinaDatVectorTidy(std.ak* i)
     {
         uint slotData = (uint)(*(int*)((nint)i + 4));
         if (slotData != 0u) {
@@ -944,7 +944,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static void btf(std.am* i)
+    public static void PointerVectorTidy(std.am* i)
     {
         uint indexData = (uint)(*(int*)((nint)i + 4));
         if (indexData != 0u) {
@@ -955,7 +955,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint btg(std.am* i)
+    public static uint PointerVectorSize(std.am* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int diff;
@@ -968,7 +968,7 @@ internal unsafe partial class Module
         return (uint)diff;
     }
 
-    public static void bth(std.au* i)
+    public static void WordVectorTidy(std.au* i)
     {
         uint wordData = (uint)(*(int*)((nint)i + 4));
         if (wordData != 0u) {
@@ -979,7 +979,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint btr(std.au* i)
+    public static uint WordVectorSize(std.au* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int diff;
@@ -992,33 +992,33 @@ internal unsafe partial class Module
         return (uint)diff;
     }
 
-    public static byte** btv(std.am* i, byte** _Ptr, uint _Count, byte** _Val)
+    public static byte** PointerVectorFill(std.am* i, byte** _Ptr, uint _Count, byte** _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        bug(_Ptr, _Count, _Val, (std.al*)i, tag);
+        PointerUninitFill(_Ptr, _Count, _Val, (std.al*)i, tag);
         return (byte**)((nint)_Ptr + (int)(_Count * 4u));
     }
 
-    public static ushort* btw(std.au* i, ushort* _Ptr, uint _Count, ushort* _Val)
+    public static ushort* WordVectorFill(std.au* i, ushort* _Ptr, uint _Count, ushort* _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        buh(_Ptr, _Count, _Val, (std.at*)i, tag);
+        WordUninitFill(_Ptr, _Count, _Val, (std.at*)i, tag);
         return (ushort*)((nint)_Ptr + (int)(_Count * 2u));
     }
 
-    public static byte** btx(std.am* i, byte** _First, byte** _Last, byte** _Ptr)
+    public static byte** PointerVectorCopy(std.am* i, byte** _First, byte** _Last, byte** _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return bui(_First, _Last, _Ptr, (std.al*)i, tag);
+        return PointerUninitCopy(_First, _Last, _Ptr, (std.al*)i, tag);
     }
 
-    public static ushort* bty(std.au* i, ushort* _First, ushort* _Last, ushort* _Ptr)
+    public static ushort* WordVectorCopy(std.au* i, ushort* _First, ushort* _Last, ushort* _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return buj(_First, _Last, _Ptr, (std.at*)i, tag);
+        return WordUninitCopy(_First, _Last, _Ptr, (std.at*)i, tag);
     }
 
-    public static byte** btz(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** CopyPointers(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         // The count is rounded down to whole 4-byte elements. memmove tolerates overlapping
         // ranges, and the result points just past the copied bytes at the destination.
@@ -1030,31 +1030,31 @@ internal unsafe partial class Module
     /// Copies backward, treating _Dest as the end of the target range, and returns the new start of
     /// the copied block.
     /// </summary>
-    public static byte** bua(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** CopyPointersBackward(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (byte**)memmove((void*)((nint)_Dest - (int)count), _First, count);
     }
 
-    public static int* bub(int* _First, int* _Last, int* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static int* CopyInts(int* _First, int* _Last, int* _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (int*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static float* buc(float* _First, float* _Last, float* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static float* CopyFloats(float* _First, float* _Last, float* _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (float*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* bud(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* CopyWords(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* bue(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* CopyWordsBackward(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)memmove((void*)((nint)_Dest - (int)count), _First, count);
@@ -1063,7 +1063,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Writes *_Val into each of _Count slots. A count of 0 writes nothing.
     /// </summary>
-    public static void bug(byte** _First, uint _Count, byte** _Val, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void PointerUninitFill(byte** _First, uint _Count, byte** _Val, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         byte** p = _First;
         if (0u < _Count) {
@@ -1078,7 +1078,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static void buh(ushort* _First, uint _Count, ushort* _Val, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void WordUninitFill(ushort* _First, uint _Count, ushort* _Val, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         ushort* p = _First;
         if (0u < _Count) {
@@ -1093,13 +1093,13 @@ internal unsafe partial class Module
         }
     }
 
-    public static byte** bui(byte** _First, byte** _Last, byte** _Dest, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** PointerUninitCopy(byte** _First, byte** _Last, byte** _Dest, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (byte**)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* buj(ushort* _First, ushort* _Last, ushort* _Dest, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* WordUninitCopy(ushort* _First, ushort* _Last, ushort* _Dest, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);
@@ -1111,7 +1111,7 @@ internal unsafe partial class Module
     /// aligned rows would drift. Returns 0 only for a null buffer and 1 otherwise, including when
     /// width or height is zero.
     /// </summary>
-    public static int bum(byte* buf, uint widthPix, uint height)
+    public static int SwapRedBlue(byte* buf, uint widthPix, uint height)
     {
         if (buf == null) {
             return 0;

@@ -8,13 +8,13 @@ internal unsafe partial class Module
         return ViewGetImage((CPetCTViewerView*)xy, *(int*)((byte*)xy + 15708));
     }
 
-    public static void bjn(CMeasure* i)
+    public static void MeasureAttachToView(CMeasure* i)
     {
         *(CMeasure**)((byte*)xy + 23048) = i;
     }
 
     /// <summary>Shows max, mean and min in controls 1114, 1115 and 1116.</summary>
-    public static void bjv(CMeasure* i, int max, int mean, int min)
+    public static void MeasureShowValues(CMeasure* i, int max, int mean, int min)
     {
         SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1114, (uint)max, 1);
         SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1115, (uint)mean, 1);
@@ -22,20 +22,20 @@ internal unsafe partial class Module
     }
 
     /// <summary>0 removes the current image's last measurement, -1 all.</summary>
-    public static void bjh(CMeasure* i, int n)
+    public static void MeasureRemove(CMeasure* i, int n)
     {
         std.ai* meas = (std.ai*)(PageCurrentImage() + 56);
         if (n == 0) {
-            bol(meas);
+            MeasDatVectorPopBack(meas);
         }
         else {
-            btd(meas);
+            MeasDatVectorTidy(meas);
         }
         InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
     }
 
     /// <summary>Appends the view's slice, frame, image, rotation, three windows and layout as a bookmark.</summary>
-    public static void bkg(CMyBookmark* i)
+    public static void BookmarkAdd(CMyBookmark* i)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         CPetCTViewerView.myBookMark mark;
@@ -46,35 +46,35 @@ internal unsafe partial class Module
         *(int*)(m + 12) = *(int*)((byte*)v + 17008);
         memmove(m + 16, (byte*)v + 22532, 24u);
         *(int*)(m + 40) = *(int*)((byte*)v + 15704);
-        bpl((std.eq*)((byte*)v + 22756), (CPetCTViewerView.myBookMark*)VectorAppend((byte*)v + 22756, 44), 1u, &mark);
+        BookMarkVectorFill((std.eq*)((byte*)v + 22756), (CPetCTViewerView.myBookMark*)VectorAppend((byte*)v + 22756, 44), 1u, &mark);
     }
 
     /// <summary>Removes bookmark n (-1 the current one, 23104) when there is one.</summary>
-    public static void bkk(CMyBookmark* i, int n)
+    public static void BookmarkRemove(CMyBookmark* i, int n)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         std.eq* marks = (std.eq*)((byte*)v + 22756);
         if (n == -1) {
             n = *(int*)((byte*)v + 23104);
         }
-        if (n < (int)bop(marks)) {
+        if (n < (int)BookMarkVectorSize(marks)) {
             CPetCTViewerView.myBookMark* at = (CPetCTViewerView.myBookMark*)(*(byte**)((byte*)marks + 4) + n * 44);
-            bqk(marks, (CPetCTViewerView.myBookMark*)((byte*)at + 44), *(CPetCTViewerView.myBookMark**)((byte*)marks + 8), at);
+            BookMarkVectorCopy(marks, (CPetCTViewerView.myBookMark*)((byte*)at + 44), *(CPetCTViewerView.myBookMark**)((byte*)marks + 8), at);
             *(int*)((byte*)marks + 8) -= 44;
         }
-        bkl(i);
+        BookmarkRefresh(i);
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
     }
 
     /// <summary>
-    /// Keeps the current bookmark within the bookmarks, shows the view's windows (bko) and the
+    /// Keeps the current bookmark within the bookmarks, shows the view's windows (BookmarkShowWindows) and the
     /// bookmark count (control 1108), and brings the frame's bookmark stepping up to date.
     /// </summary>
-    public static void bkl(CMyBookmark* i)
+    public static void BookmarkRefresh(CMyBookmark* i)
     {
-        *(int*)((byte*)xy + 23104) = Math.Min(*(int*)((byte*)xy + 23104), Math.Max((int)bop((std.eq*)((byte*)xy + 22756)) - 1, 0));
-        bko(i);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, bop((std.eq*)((byte*)xy + 22756)), 0);
+        *(int*)((byte*)xy + 23104) = Math.Min(*(int*)((byte*)xy + 23104), Math.Max((int)BookMarkVectorSize((std.eq*)((byte*)xy + 22756)) - 1, 0));
+        BookmarkShowWindows(i);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.eq*)((byte*)xy + 22756)), 0);
         ViewUpdateFrameControls((CPetCTViewerView*)xy);
     }
 
@@ -83,10 +83,10 @@ internal unsafe partial class Module
     /// view: its layout through that layout's handler (a fusion layout keeps the panel count), which
     /// renders and repaints.
     /// </summary>
-    public static void bkm(CWnd* view, int dir, int wrap)
+    public static void BookmarkStep(CWnd* view, int dir, int wrap)
     {
         std.eq* marks = (std.eq*)((byte*)view + 22756);
-        int count = (int)bop(marks);
+        int count = (int)BookMarkVectorSize(marks);
         if (count == 0) {
             return;
         }
@@ -110,43 +110,43 @@ internal unsafe partial class Module
         *(int*)((byte*)view + 204) = 1;
     }
 
-    public static void blw(CChinaMarker* i)
+    public static void MarkerAttachToView(CChinaMarker* i)
     {
         *(CChinaMarker**)((byte*)xy + 23052) = i;
-        bln(i, *(int*)((byte*)i + 164));
+        MarkerSelectColour(i, *(int*)((byte*)i + 164));
     }
 
     /// <summary>0 removes the current image's last marker, -1 all.</summary>
-    public static void blz(CChinaMarker* i, int n)
+    public static void MarkerRemove(CChinaMarker* i, int n)
     {
         std.ak* marks = (std.ak*)(PageCurrentImage() + 72);
         if (n == 0) {
-            boo(marks);
+            ChinaDatVectorPopBack(marks);
         }
         else {
-            bte(marks);
+            ChinaDatVectorTidy(marks);
         }
         InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
     }
 
     /// <summary>Hands the page to the view and takes the typed text into +132, which the view places.</summary>
-    public static void bmj(CFloatText* i)
+    public static void FloatTextAttachToView(CFloatText* i)
     {
         *(CFloatText**)((byte*)xy + 23056) = i;
-        ctc((CWnd*)i, 1);
+        WindowUpdateData((CWnd*)i, 1);
     }
 
     /// <summary>0 removes the current image's last float text, -1 all.</summary>
-    public static void bmh(CFloatText* i, int n)
+    public static void FloatTextRemove(CFloatText* i, int n)
     {
         std.et* texts = (std.et*)(PageCurrentImage() + 116);
         if (n == 0) {
-            if (bpa(texts) != 0) {
+            if (RoiStoreDatVectorSize(texts) != 0) {
                 *(int*)((byte*)texts + 8) -= 144;
             }
         }
         else {
-            boz(texts);
+            RoiStoreDatVectorTidy(texts);
         }
         InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
     }
@@ -170,24 +170,24 @@ internal unsafe partial class Module
     }
 
     /// <summary>Hands the depth factor to the view and renders the projection.</summary>
-    public static void bnj(CVolume* i)
+    public static void VolumeApplyToView(CVolume* i)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)xy;
         *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
-        cio(v);
+        ViewRenderProjection(v);
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
     }
 
     /// <summary>Shows the view's projection image set and depth factor on the page.</summary>
-    public static void boe(CVolume* i)
+    public static void VolumeShowView(CVolume* i)
     {
         *(int*)((byte*)i + 144) = *(int*)((byte*)xy + 23008);
         *(float*)((byte*)i + 152) = *(float*)((byte*)xy + 17024);
-        ctc((CWnd*)i, 0);
+        WindowUpdateData((CWnd*)i, 0);
     }
 
     /// <summary>Adds the entries "1" to "4" to the combo box.</summary>
-    public static void bvg(CMultipleDB* i)
+    public static void MultipleDbFillCombo(CMultipleDB* i)
     {
         sbyte* name = stackalloc sbyte[2];
         name[1] = 0;
@@ -198,31 +198,31 @@ internal unsafe partial class Module
     }
 
     /// <summary>Shows entry +124 (four entries of 16 bytes from +212: three CStrings and a check) in the fields.</summary>
-    public static void bvc(CMultipleDB* i)
+    public static void MultipleDbShowEntry(CMultipleDB* i)
     {
         byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
-        atu((ATL.r*)((byte*)i + 112));
-        ats((ATL.r*)((byte*)i + 112), (ATL.r*)e);
+        CStringEmpty((ATL.r*)((byte*)i + 112));
+        CStringCopyConstruct((ATL.r*)((byte*)i + 112), (ATL.r*)e);
         *(int*)((byte*)i + 116) = *(int*)(e + 4);
-        atu((ATL.r*)((byte*)i + 120));
-        ats((ATL.r*)((byte*)i + 120), (ATL.r*)(e + 8));
-        atu((ATL.r*)((byte*)i + 208));
-        ats((ATL.r*)((byte*)i + 208), (ATL.r*)(e + 12));
-        ctc((CWnd*)i, 0);
+        CStringEmpty((ATL.r*)((byte*)i + 120));
+        CStringCopyConstruct((ATL.r*)((byte*)i + 120), (ATL.r*)(e + 8));
+        CStringEmpty((ATL.r*)((byte*)i + 208));
+        CStringCopyConstruct((ATL.r*)((byte*)i + 208), (ATL.r*)(e + 12));
+        WindowUpdateData((CWnd*)i, 0);
     }
 
     /// <summary>Stores the fields into entry +124.</summary>
-    public static void bvd(CMultipleDB* i)
+    public static void MultipleDbStoreEntry(CMultipleDB* i)
     {
-        ctc((CWnd*)i, 1);
+        WindowUpdateData((CWnd*)i, 1);
         byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
-        atu((ATL.r*)e);
-        ats((ATL.r*)e, (ATL.r*)((byte*)i + 112));
+        CStringEmpty((ATL.r*)e);
+        CStringCopyConstruct((ATL.r*)e, (ATL.r*)((byte*)i + 112));
         *(int*)(e + 4) = *(int*)((byte*)i + 116);
-        atu((ATL.r*)(e + 8));
-        ats((ATL.r*)(e + 8), (ATL.r*)((byte*)i + 120));
-        atu((ATL.r*)(e + 12));
-        ats((ATL.r*)(e + 12), (ATL.r*)((byte*)i + 208));
+        CStringEmpty((ATL.r*)(e + 8));
+        CStringCopyConstruct((ATL.r*)(e + 8), (ATL.r*)((byte*)i + 120));
+        CStringEmpty((ATL.r*)(e + 12));
+        CStringCopyConstruct((ATL.r*)(e + 12), (ATL.r*)((byte*)i + 208));
     }
 
     public static int AppOnAbout(CPetCTViewerApp* self)

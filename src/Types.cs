@@ -12,7 +12,7 @@ using System.Runtime.InteropServices;
 internal struct CPetCTViewerApp { }
 
 /// <summary>
-/// The main frame: a CFrameWnd whose controls buu enables.
+/// The main frame: a CFrameWnd whose controls MainFrameEnableControls enables.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 208)]
 [NativeCppClass]

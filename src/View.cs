@@ -33,7 +33,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>Square panes in a two by two grid, a DC for each of panes 0-3.</summary>
-    public static void cfa(CPetCTViewerView* i, int doc, int cx, int cy)
+    public static void ViewLayoutPanes(CPetCTViewerView* i, int doc, int cx, int cy)
     {
         int size = Math.Min(cx, cy) / 2;
         *(int*)((byte*)i + 156) = cx;
@@ -57,7 +57,7 @@ internal unsafe partial class Module
     /// Renders a pane's levels: a slice, or pane 2's projection, always of the projection set at the
     /// view's frame; black for no image, or a slice or frame that the image does not hold.
     /// </summary>
-    public static void cax(CPetCTViewerView* i, int pane, int image, int slice, int frame)
+    public static void ViewRenderPane(CPetCTViewerView* i, int pane, int image, int slice, int frame)
     {
         if (pane == 2)
         {
@@ -73,11 +73,11 @@ internal unsafe partial class Module
         int w = *(int*)((byte*)i + 23064);
         int nx = *(int*)(img + 12);
         int ny = *(int*)(img + 16);
-        int n = bsl((CDicomImage*)img);
+        int n = DicomImageGetSliceCount((CDicomImage*)img);
         int z = frame * n + (pane == 2 ? n - 1 : slice);
         int view = pane % 3;
-        float min = brx((CImage*)img);
-        float max = bry((CImage*)img);
+        float min = ImageGetMin((CImage*)img);
+        float max = ImageGetMax((CImage*)img);
         float min1 = *(float*)((byte*)i + 23080 + view * 8);
         float max1 = *(float*)((byte*)i + 23084 + view * 8);
         int size = Math.Max(nx, ny);
@@ -133,7 +133,7 @@ internal unsafe partial class Module
         byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
         *(int*)((byte*)i + 22740) = Math.Max(*(int*)(img + 272), 1);
         *(int*)((byte*)i + 22460) = Math.Min(*(int*)((byte*)i + 22460), *(int*)((byte*)i + 22740) - 1);
-        *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464), bsl((CDicomImage*)img) - 1), 0);
+        *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464), DicomImageGetSliceCount((CDicomImage*)img) - 1), 0);
         ViewUpdateFrameControls(i);
         DicomText((byte*)i + 0x592E, Str(img + 132), 26);
         DicomText((byte*)i + 0x5948, Str(img + 196), 18);
@@ -143,30 +143,30 @@ internal unsafe partial class Module
         {
             if (ViewGetPanePosition(i, pane) >= 0 && (pane != 2 || projection != 0))
             {
-                cax(i, pane, ViewGetImageForView(i, pane), pane == 1 ? second : *(int*)((byte*)i + 22464), pane == 1 ? 0 : *(int*)((byte*)i + 22460));
+                ViewRenderPane(i, pane, ViewGetImageForView(i, pane), pane == 1 ? second : *(int*)((byte*)i + 22464), pane == 1 ? 0 : *(int*)((byte*)i + 22460));
             }
         }
     }
 
-    public static void bin(CPetCTViewerView* i)
+    public static void ViewRender(CPetCTViewerView* i)
     {
         ViewRenderPanes(i, 1);
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
 
-    public static void bio(CPetCTViewerView* i)
+    public static void ViewRenderSlices(CPetCTViewerView* i)
     {
         ViewRenderPanes(i, 0);
     }
 
-    public static void cio(CPetCTViewerView* i)
+    public static void ViewRenderProjection(CPetCTViewerView* i)
     {
         *(int*)((byte*)i + 15716) = *(int*)((byte*)i + 23008);
-        cax(i, 2, *(int*)((byte*)i + 15716), *(int*)((byte*)i + 22464), *(int*)((byte*)i + 22460));
+        ViewRenderPane(i, 2, *(int*)((byte*)i + 15716), *(int*)((byte*)i + 22464), *(int*)((byte*)i + 22460));
     }
 
     /// <summary>The second image becomes the study's CT; the grid is the same for every layout.</summary>
-    public static void cfw(CPetCTViewerView* i)
+    public static void ViewPrepareFusion(CPetCTViewerView* i)
     {
         *(int*)((byte*)i + 15712) = *(int*)((byte*)i + 15708) < 3 ? 2 : 5;
     }
@@ -204,7 +204,7 @@ internal unsafe partial class Module
         int y = *(int*)((byte*)self + 23076);
         if (*(int*)((byte*)self + 22524) != 0 && x >= 0 && y >= 0 && x < nx && y < ny)
         {
-            sbyte* text = CStr(ViewGetPixelValue(img, x, y, cbf(self, *(int*)((byte*)self + 15708), frame)).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            sbyte* text = CStr(ViewGetPixelValue(img, x, y, ViewGetFrameSlice(self, *(int*)((byte*)self + 15708), frame)).ToString(System.Globalization.CultureInfo.InvariantCulture));
             TextOutA(pDC, ox + x * w / nx, y * w / ny, text, (int)strlen(text), 0x00FFFF);
             delete(text);
         }
@@ -247,56 +247,56 @@ internal unsafe partial class Module
     }
 
     /// <summary>Window preset n of nine for the selected view.</summary>
-    public static void cgj(CPetCTViewerView* i, int n)
+    public static void ViewApplyPreset(CPetCTViewerView* i, int n)
     {
         ViewSetWindowLevel(i, presets[n * 2], presets[n * 2 + 1], 0);
     }
 
-    public static void cay(CPetCTViewerView* i, int v)
+    public static void ViewResetWindow(CPetCTViewerView* i, int v)
     {
         *(float*)((byte*)i + 22532 + v * 8) = 0f;
         *(float*)((byte*)i + 22536 + v * 8) = 1f;
-        bin(i);
+        ViewRender(i);
     }
 
     /// <summary>Band filter of view v on (its window's values) or off.</summary>
-    public static void cep(CPetCTViewerView* i, int on, int v)
+    public static void ViewSetBandFilter(CPetCTViewerView* i, int on, int v)
     {
         byte* img = ViewGetImage(i, ViewGetImageForView(i, v));
-        float min = brx((CImage*)img);
-        float range = bry((CImage*)img) - min;
+        float min = ImageGetMin((CImage*)img);
+        float range = ImageGetMax((CImage*)img) - min;
         *(float*)((byte*)i + 23080 + v * 8) = min + *(float*)((byte*)i + 22532 + v * 8) * range;
         *(float*)((byte*)i + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)i + 22536 + v * 8) * range : float.NegativeInfinity;
-        bin(i);
+        ViewRender(i);
     }
 
     /// <summary>The second image's slice at the current image's slice position.</summary>
-    public static double chg(CPetCTViewerView* i, int slice)
+    public static double ViewGetSecondSlice(CPetCTViewerView* i, int slice)
     {
         byte* a = ViewGetImage(i, *(int*)((byte*)i + 15708));
         byte* b = ViewGetImage(i, *(int*)((byte*)i + 15712));
         return (*(float*)(a + 44) + slice * *(float*)(a + 32) - *(float*)(b + 44)) / *(float*)(b + 32);
     }
 
-    public static int cbf(CPetCTViewerView* i, int image, int frame)
+    public static int ViewGetFrameSlice(CPetCTViewerView* i, int image, int frame)
     {
-        return frame * bsl((CDicomImage*)ViewGetImage(i, image)) + *(int*)((byte*)i + 22464);
+        return frame * DicomImageGetSliceCount((CDicomImage*)ViewGetImage(i, image)) + *(int*)((byte*)i + 22464);
     }
 
     static void ViewStepSlice(CPetCTViewerView* i, int step)
     {
         // The render keeps the slice within the current image.
         *(int*)((byte*)i + 22464) += step;
-        bio(i);
+        ViewRenderSlices(i);
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
 
-    public static void cbu(CPetCTViewerView* i)
+    public static void ViewSlicePrevious(CPetCTViewerView* i)
     {
         ViewStepSlice(i, -1);
     }
 
-    public static void cbw(CPetCTViewerView* i)
+    public static void ViewSliceNext(CPetCTViewerView* i)
     {
         ViewStepSlice(i, 1);
     }
@@ -314,7 +314,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>Selects the next shown view (0-2) for window setting.</summary>
-    public static void cbs(CPetCTViewerView* i)
+    public static void ViewSelectNextView(CPetCTViewerView* i)
     {
         int v = *(int*)((byte*)i + 22720);
         do
@@ -342,7 +342,7 @@ internal unsafe partial class Module
     /// 1 measures from down to up, 2 places a marker, 3 a float text. A press keeps its point (23072)
     /// for measuring and cursor info.
     /// </summary>
-    public static void cah(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
+    public static void ViewOnMainButton(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
     {
         byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
         int nx = *(int*)(img + 12);
@@ -387,7 +387,7 @@ internal unsafe partial class Module
                 int py = d[1] + (y - d[1]) * n / steps;
                 if (px >= 0 && py >= 0 && px < nx && py < *(int*)(img + 16))
                 {
-                    float value = ViewGetPixelValue(img, px, py, cbf(i, *(int*)((byte*)i + 15708), frame));
+                    float value = ViewGetPixelValue(img, px, py, ViewGetFrameSlice(i, *(int*)((byte*)i + 15708), frame));
                     v[6] = count == 0 || value > v[6] ? value : v[6];
                     v[8] = count == 0 || value < v[8] ? value : v[8];
                     v[7] += value;
@@ -395,40 +395,40 @@ internal unsafe partial class Module
                 }
             }
             v[7] /= Math.Max(count, 1);
-            bpf((std.ai*)(img + 56), (CImage.measDat*)VectorAppend(img + 56, 40), 1u, (CImage.measDat*)d);
+            MeasDatVectorFill((std.ai*)(img + 56), (CImage.measDat*)VectorAppend(img + 56, 40), 1u, (CImage.measDat*)d);
             if (*(int*)((byte*)i + 23048) != 0)
             {
-                bjv(*(CMeasure**)((byte*)i + 23048), (int)v[6], (int)v[7], (int)v[8]);
+                MeasureShowValues(*(CMeasure**)((byte*)i + 23048), (int)v[6], (int)v[7], (int)v[8]);
             }
         }
         else if (mode == 2)
         {
             byte* page = *(byte**)((byte*)i + 23052);
             d[3] = page != null ? *(int*)(page + 164) : 0;
-            bpi((std.ak*)(img + 72), (CImage.chinaDat*)VectorAppend(img + 72, 16), 1u, (CImage.chinaDat*)d);
+            ChinaDatVectorFill((std.ak*)(img + 72), (CImage.chinaDat*)VectorAppend(img + 72, 16), 1u, (CImage.chinaDat*)d);
         }
         else if (mode == 3)
         {
             byte* page = *(byte**)((byte*)i + 23056);
             // The text typed on the page, taken in through its UpdateData.
-            sbyte* text = page != null && ctc((CWnd*)page, 1) != 0 ? *(sbyte**)(page + 132) : null;
+            sbyte* text = page != null && WindowUpdateData((CWnd*)page, 1) != 0 ? *(sbyte**)(page + 132) : null;
             if (text != null)
             {
                 memmove(d + 4, text, Math.Min(strlen(text), 127u));
             }
-            bpu((std.et*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
+            RoiStoreDatVectorFill((std.et*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
         }
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }
 
     /// <summary>The other button selects the pane's view for window setting.</summary>
-    public static void cak(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
+    public static void ViewOnOtherButton(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
     {
         *(int*)((byte*)i + 22720) = pane % 3;
     }
 
     /// <summary>0 starts the timer; 1 gives the milliseconds since.</summary>
-    public static double byp(_LARGE_INTEGER* timer, int elapsed)
+    public static double TimerElapsed(_LARGE_INTEGER* timer, int elapsed)
     {
         long now = 0;
         long frequency;

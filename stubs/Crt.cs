@@ -34,7 +34,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>free</summary>
-    public static void csz(uint p)
+    public static void free(uint p)
     {
         delete((void*)p);
     }
@@ -97,24 +97,24 @@ internal unsafe partial class Module
     }
 
     /// <summary>CString::SetString: the first len chars of s.</summary>
-    public static void att(ATL.r* str, sbyte* s, int len)
+    public static void CStringSetString(ATL.r* str, sbyte* s, int len)
     {
         byte* copy = (byte*)@new((uint)len + 1u);
         memmove(copy, s, (uint)len);
-        atu(str);
+        CStringEmpty(str);
         *(byte**)str = copy;
     }
 
     /// <summary>CString's copy constructor.</summary>
-    public static void ats(ATL.r* str, ATL.r* src)
+    public static void CStringCopyConstruct(ATL.r* str, ATL.r* src)
     {
         *(int*)str = 0;
         sbyte* s = *(sbyte**)src;
-        att(str, s, s == null ? 0 : (int)strlen(s));
+        CStringSetString(str, s, s == null ? 0 : (int)strlen(s));
     }
 
     /// <summary>CString::Empty</summary>
-    public static void atu(ATL.r* str)
+    public static void CStringEmpty(ATL.r* str)
     {
         delete(*(void**)str);
         *(int*)str = 0;

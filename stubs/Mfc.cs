@@ -75,7 +75,7 @@ internal unsafe partial class Module
 
     static int DefaultInit(CDialog* self)
     {
-        ctd(self);
+        DialogOnInitDialog(self);
         return 1;
     }
 
@@ -135,7 +135,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>GetDlgItem: the control, made on first use.</summary>
-    public static CWnd* ctu(CWnd* dlg, int id)
+    public static CWnd* WindowGetDlgItem(CWnd* dlg, int id)
     {
         int parent = *(int*)((byte*)dlg + 28);
         Wnd w = windows.FirstOrDefault(c => c.parent == parent && c.id == id && c.cls == null && parent != 0);
@@ -158,7 +158,7 @@ internal unsafe partial class Module
 
     static Wnd Control(CDataExchange* pDX, int id)
     {
-        return WndOf(ctu(*(CWnd**)((byte*)pDX + 4), id));
+        return WndOf(WindowGetDlgItem(*(CWnd**)((byte*)pDX + 4), id));
     }
 
     static bool Saving(CDataExchange* pDX)
@@ -167,15 +167,15 @@ internal unsafe partial class Module
     }
 
     /// <summary>CheckDlgButton</summary>
-    public static void ctk(CWnd* dlg, int id, uint check)
+    public static void WindowCheckDlgButton(CWnd* dlg, int id, uint check)
     {
-        Wnd w = WndOf(ctu(dlg, id));
+        Wnd w = WndOf(WindowGetDlgItem(dlg, id));
         w.check = (int)check;
         Log($"{w} of {WndOf(dlg)} checked {check}");
     }
 
     /// <summary>ShowWindow: nonzero when it was shown.</summary>
-    public static int cvh(CWnd* wnd, int cmd)
+    public static int WindowShowWindow(CWnd* wnd, int cmd)
     {
         Wnd w = WndOf(wnd);
         int was = w.shown;
@@ -187,7 +187,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>EnableWindow: nonzero when it was disabled.</summary>
-    public static int cvn(CWnd* wnd, int enable)
+    public static int WindowEnableWindow(CWnd* wnd, int enable)
     {
         Wnd w = WndOf(wnd);
         int was = w.enabled;
@@ -199,7 +199,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>SetFocus: the window that had the focus.</summary>
-    public static int cwd(CWnd* wnd)
+    public static int WindowSetFocus(CWnd* wnd)
     {
         int was = focus;
         focus = *(int*)((byte*)wnd + 28);
@@ -208,7 +208,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>UpdateData: runs the object's DoDataExchange; 0 when a DDX or DDV check failed.</summary>
-    public static int ctc(CWnd* wnd, int save)
+    public static int WindowUpdateData(CWnd* wnd, int save)
     {
         CDataExchange* dx = (CDataExchange*)@new(8);
         *(int*)dx = save;
@@ -226,27 +226,27 @@ internal unsafe partial class Module
     }
 
     /// <summary>CDialog::OnInitDialog</summary>
-    public static void ctd(CDialog* dlg)
+    public static void DialogOnInitDialog(CDialog* dlg)
     {
-        ctc((CWnd*)dlg, 0);
+        WindowUpdateData((CWnd*)dlg, 0);
     }
 
     /// <summary>CDialog::OnOK</summary>
-    public static void ctb(CDialog* dlg)
+    public static void DialogOnOK(CDialog* dlg)
     {
-        if (ctc((CWnd*)dlg, 1) != 0) {
-            cwc(dlg, 1);
+        if (WindowUpdateData((CWnd*)dlg, 1) != 0) {
+            DialogEndDialog(dlg, 1);
         }
     }
 
     /// <summary>EndDialog</summary>
-    public static void cwc(CDialog* dlg, int result)
+    public static void DialogEndDialog(CDialog* dlg, int result)
     {
         WndOf(dlg).result = result;
     }
 
     /// <summary>~CDialog</summary>
-    public static void csy(CDialog* dlg)
+    public static void DialogDestruct(CDialog* dlg)
     {
         Wnd w = WndOf(dlg);
         if (w != null) {
@@ -256,33 +256,33 @@ internal unsafe partial class Module
     }
 
     /// <summary>CPropertyPage::OnSetActive</summary>
-    public static int cvm(CPropertyPage* page)
+    public static int PropertyPageOnSetActive(CPropertyPage* page)
     {
-        return ctc((CWnd*)page, 0);
+        return WindowUpdateData((CWnd*)page, 0);
     }
 
     /// <summary>CGdiObject::Attach</summary>
-    public static int cuf(CGdiObject* obj, void* handle)
+    public static int GdiObjectAttach(CGdiObject* obj, void* handle)
     {
         *(int*)((byte*)obj + 4) = (int)handle;
         return handle == null ? 0 : 1;
     }
 
     /// <summary>CWnd::Default: the default handling of the current message does nothing here.</summary>
-    public static int cyc(CWnd* wnd)
+    public static int WindowDefault(CWnd* wnd)
     {
         return 0;
     }
 
     /// <summary>CDocument::OnNewDocument</summary>
-    public static int cxt(CDocument* doc)
+    public static int DocumentOnNewDocument(CDocument* doc)
     {
         *(int*)((byte*)doc + 68) = 0;
         return 1;
     }
 
     /// <summary>CWinApp::ExitInstance: the code the message loop ended with.</summary>
-    public static int cww(CWinApp* app)
+    public static int WinAppExitInstance(CWinApp* app)
     {
         return quitCode;
     }
@@ -332,7 +332,7 @@ internal unsafe partial class Module
         }
         else {
             sbyte* s = CStr(w.text);
-            att((ATL.r*)value, s, w.text.Length);
+            CStringSetString((ATL.r*)value, s, w.text.Length);
             delete(s);
         }
     }
@@ -483,30 +483,30 @@ internal unsafe partial class Module
     }
 
     /// <summary>CWinApp::GetProfileString</summary>
-    public static ATL.l* cxg(CWinApp* app, ATL.l* result, int section, sbyte* entry, sbyte* def)
+    public static ATL.l* WinAppGetProfileString(CWinApp* app, ATL.l* result, int section, sbyte* entry, sbyte* def)
     {
         *(int*)result = 0;
         string v = ProfileGet(ProfileKey(section, entry)) ?? Str(def);
         sbyte* s = CStr(v);
-        att((ATL.r*)result, s, v.Length);
+        CStringSetString((ATL.r*)result, s, v.Length);
         delete(s);
         return result;
     }
 
     /// <summary>CWinApp::GetProfileInt</summary>
-    public static uint cwx(CWinApp* app, int section, sbyte* entry, int def)
+    public static uint WinAppGetProfileInt(CWinApp* app, int section, sbyte* entry, int def)
     {
         return int.TryParse(ProfileGet(ProfileKey(section, entry)), out int v) ? (uint)v : (uint)def;
     }
 
     /// <summary>CWinApp::WriteProfileString</summary>
-    public static int cwy(CWinApp* app, int section, sbyte* entry, sbyte* value)
+    public static int WinAppWriteProfileString(CWinApp* app, int section, sbyte* entry, sbyte* value)
     {
         return ProfileSet(ProfileKey(section, entry), Str(value));
     }
 
     /// <summary>CWinApp::WriteProfileInt</summary>
-    public static int cwz(CWinApp* app, int section, sbyte* entry, int value)
+    public static int WinAppWriteProfileInt(CWinApp* app, int section, sbyte* entry, int value)
     {
         return ProfileSet(ProfileKey(section, entry), value.ToString());
     }
@@ -514,7 +514,7 @@ internal unsafe partial class Module
     /// <summary>SetDlgItemInt: the value as the text of control id of the dialog.</summary>
     public static int SetDlgItemInt(HWND__* hDlg, int id, uint value, int signed)
     {
-        Wnd w = WndOf(ctu((CWnd*)WndOf((int)hDlg).obj, id));
+        Wnd w = WndOf(WindowGetDlgItem((CWnd*)WndOf((int)hDlg).obj, id));
         SetText(w, signed != 0 ? ((int)value).ToString() : value.ToString());
         return 1;
     }

@@ -59,18 +59,18 @@ internal unsafe partial class Module
         Wnd dlg = modal ?? lastDialog;
         try {
             if (words[0] == "type") {
-                Wnd c = WndOf(ctu((CWnd*)dlg.obj, int.Parse(words[1])));
+                Wnd c = WndOf(WindowGetDlgItem((CWnd*)dlg.obj, int.Parse(words[1])));
                 SetText(c, string.Join(" ", words.Skip(2)));
                 int sel = c.items.IndexOf(c.text);
                 c.cursel = sel >= 0 ? sel : c.cursel;
             }
             else if (words[0] == "ok") {
                 if (Virtual(modal.obj, 2) == null) {
-                    ctb((CDialog*)modal.obj);
+                    DialogOnOK((CDialog*)modal.obj);
                 }
             }
             else if (words[0] == "cancel") {
-                cwc((CDialog*)modal.obj, 2);
+                DialogEndDialog((CDialog*)modal.obj, 2);
             }
             else if (words[0] == "timer") {
                 foreach (Wnd w in windows.Where(w => w.timer != 0).ToList()) {

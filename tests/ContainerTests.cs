@@ -35,43 +35,43 @@ public unsafe class ContainerTests
     {
         var m = (std.ai*)Vector(40, 3);
         byte* d = Dest(40);
-        Filled(m, 40, bpf(m, (Meas*)(Begin(m) + 40), 2, (Meas*)Begin(m)), d, bqi(m, (Meas*)Begin(m), (Meas*)Begin(m) + 3, (Meas*)d));
-        bol(m);
-        Assert.Equal(2u, boj(m));
-        btd(m);
-        bol(m);
-        Assert.Equal(0u, boj(m));
+        Filled(m, 40, MeasDatVectorFill(m, (Meas*)(Begin(m) + 40), 2, (Meas*)Begin(m)), d, MeasDatVectorCopy(m, (Meas*)Begin(m), (Meas*)Begin(m) + 3, (Meas*)d));
+        MeasDatVectorPopBack(m);
+        Assert.Equal(2u, MeasDatVectorSize(m));
+        MeasDatVectorTidy(m);
+        MeasDatVectorPopBack(m);
+        Assert.Equal(0u, MeasDatVectorSize(m));
 
         var c = (std.ak*)Vector(16, 3);
-        Filled(c, 16, bpi(c, (China*)(Begin(c) + 16), 2, (China*)Begin(c)), d, bqj(c, (China*)Begin(c), (China*)Begin(c) + 3, (China*)d));
-        boo(c);
-        Assert.Equal(2u, bom(c));
-        bte(c);
-        Assert.Equal(0u, bom(c));
+        Filled(c, 16, ChinaDatVectorFill(c, (China*)(Begin(c) + 16), 2, (China*)Begin(c)), d, ChinaDatVectorCopy(c, (China*)Begin(c), (China*)Begin(c) + 3, (China*)d));
+        ChinaDatVectorPopBack(c);
+        Assert.Equal(2u, ChinaDatVectorSize(c));
+        ChinaDatVectorTidy(c);
+        Assert.Equal(0u, ChinaDatVectorSize(c));
 
         var b = (std.eq*)Vector(44, 3);
         d = Dest(44);
-        Filled(b, 44, bpl(b, (Mark*)(Begin(b) + 44), 2, (Mark*)Begin(b)), d, bqk(b, (Mark*)Begin(b), (Mark*)Begin(b) + 3, (Mark*)d));
-        Assert.Equal(3u, bop(b));
-        bos(b);
-        Assert.Equal(0u, bop(b));
+        Filled(b, 44, BookMarkVectorFill(b, (Mark*)(Begin(b) + 44), 2, (Mark*)Begin(b)), d, BookMarkVectorCopy(b, (Mark*)Begin(b), (Mark*)Begin(b) + 3, (Mark*)d));
+        Assert.Equal(3u, BookMarkVectorSize(b));
+        BookMarkVectorTidy(b);
+        Assert.Equal(0u, BookMarkVectorSize(b));
 
         var p = (std.eu*)Vector(8, 3);
-        Filled(p, 8, bpo(p, (CPoint*)(Begin(p) + 8), 2, (CPoint*)Begin(p)), d, bql(p, (CPoint*)Begin(p), (CPoint*)Begin(p) + 3, (CPoint*)d));
-        Assert.Equal(3u, bot(p));
+        Filled(p, 8, PointVectorFill(p, (CPoint*)(Begin(p) + 8), 2, (CPoint*)Begin(p)), d, PointVectorCopy(p, (CPoint*)Begin(p), (CPoint*)Begin(p) + 3, (CPoint*)d));
+        Assert.Equal(3u, PointVectorSize(p));
 
         var s = (std.ex*)Vector(6, 3);
-        Filled(s, 6, bpr(s, (svPnt1*)(Begin(s) + 6), 2, (svPnt1*)Begin(s)), d, bqm(s, (svPnt1*)Begin(s), (svPnt1*)Begin(s) + 3, (svPnt1*)d));
-        Assert.Equal(3u, box(s));
-        bow(s);
-        Assert.Equal(0u, box(s));
+        Filled(s, 6, SvPntVectorFill(s, (svPnt1*)(Begin(s) + 6), 2, (svPnt1*)Begin(s)), d, SvPntVectorCopy(s, (svPnt1*)Begin(s), (svPnt1*)Begin(s) + 3, (svPnt1*)d));
+        Assert.Equal(3u, SvPntVectorSize(s));
+        SvPntVectorTidy(s);
+        Assert.Equal(0u, SvPntVectorSize(s));
 
         var r = (std.et*)Vector(144, 3);
         d = Dest(144);
-        Filled(r, 144, bpu(r, (roiStoreDat*)(Begin(r) + 144), 2, (roiStoreDat*)Begin(r)), d, bqn(r, (roiStoreDat*)Begin(r), (roiStoreDat*)Begin(r) + 3, (roiStoreDat*)d));
-        Assert.Equal(3u, bpa(r));
-        boz(r);
-        Assert.Equal(0u, bpa(r));
+        Filled(r, 144, RoiStoreDatVectorFill(r, (roiStoreDat*)(Begin(r) + 144), 2, (roiStoreDat*)Begin(r)), d, RoiStoreDatVectorCopy(r, (roiStoreDat*)Begin(r), (roiStoreDat*)Begin(r) + 3, (roiStoreDat*)d));
+        Assert.Equal(3u, RoiStoreDatVectorSize(r));
+        RoiStoreDatVectorTidy(r);
+        Assert.Equal(0u, RoiStoreDatVectorSize(r));
 
         var n = (std.gp*)Vector(8, 6);
         Filled(n, 8, InDatVectorFill(n, (InDat*)(Begin(n) + 8), 2, (InDat*)Begin(n)), d, InDatVectorCopy(n, (InDat*)Begin(n), (InDat*)Begin(n) + 3, (InDat*)d));
@@ -87,29 +87,29 @@ public unsafe class ContainerTests
         VectorAppend(a, 4);
         VectorAppend(a, 4);
         byte* val = (byte*)7;
-        Assert.True((byte**)(Begin(a) + 8) == btv(a, (byte**)Begin(a), 2, &val));
+        Assert.True((byte**)(Begin(a) + 8) == PointerVectorFill(a, (byte**)Begin(a), 2, &val));
         byte** dest = (byte**)@new(8);
-        Assert.True(dest + 2 == btx(a, (byte**)Begin(a), (byte**)Begin(a) + 2, dest));
+        Assert.True(dest + 2 == PointerVectorCopy(a, (byte**)Begin(a), (byte**)Begin(a) + 2, dest));
         Assert.True((byte*)7 == dest[1]);
-        Assert.True(dest + 2 == btz(dest, dest + 1, dest + 1, default));
-        Assert.True(dest == bua(dest + 1, dest + 2, dest + 1, default));
-        Assert.Equal(2u, btg(a));
-        btf(a);
-        Assert.Equal(0u, btg(a));
+        Assert.True(dest + 2 == CopyPointers(dest, dest + 1, dest + 1, default));
+        Assert.True(dest == CopyPointersBackward(dest + 1, dest + 2, dest + 1, default));
+        Assert.Equal(2u, PointerVectorSize(a));
+        PointerVectorTidy(a);
+        Assert.Equal(0u, PointerVectorSize(a));
 
         var u = (std.au*)Vector(2, 3);
         ushort one = 1;
-        btw(u, (ushort*)Begin(u), 3, &one);
+        WordVectorFill(u, (ushort*)Begin(u), 3, &one);
         ushort* words = (ushort*)@new(6);
-        Assert.True(words + 3 == bty(u, (ushort*)Begin(u), (ushort*)Begin(u) + 3, words));
+        Assert.True(words + 3 == WordVectorCopy(u, (ushort*)Begin(u), (ushort*)Begin(u) + 3, words));
         Assert.Equal(1, words[2]);
-        Assert.Equal(3u, btr(u));
-        bth(u);
-        Assert.Equal(0u, btr(u));
+        Assert.Equal(3u, WordVectorSize(u));
+        WordVectorTidy(u);
+        Assert.Equal(0u, WordVectorSize(u));
 
         byte* strings = Vector(4, 0);
         ATL.l* s = (ATL.l*)VectorAppend(strings, 4);
-        att((ATL.r*)s, CStr("dicom"), 5);
+        CStringSetString((ATL.r*)s, CStr("dicom"), 5);
         ATL.l* copy = (ATL.l*)@new(8);
         Assert.True(copy + 1 == CopyStrings(s, s + 1, copy, default));
         Assert.False(CStringNotEquals(copy, CStr("dicom")));
@@ -117,9 +117,9 @@ public unsafe class ContainerTests
         VectorTidy((std.dm*)strings);
         Assert.Equal(0, *(int*)(strings + 4));
 
-        roiDat* roi = bmx((roiDat*)Vector(1, 2));
+        roiDat* roi = RoiDatConstruct((roiDat*)Vector(1, 2));
         VectorAppend(roi, 1);
-        bmy(roi);
+        RoiDatDestruct(roi);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { *(int*)((byte*)roi + 4), *(int*)((byte*)roi + 8), *(int*)((byte*)roi + 12) });
     }
 }

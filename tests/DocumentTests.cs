@@ -51,7 +51,7 @@ public unsafe class DocumentTests
         Dicom.Write("ct.dcm", "CT", 2, 2, 1, (x, y, z) => 9);
         DocOnReload(Program.Doc);
         Assert.Equal(9, *(*(short**)(Set(2) + 4) + 3));
-        Assert.Equal(0, bxi(Program.Doc, 0));
+        Assert.Equal(0, DocHasImage(Program.Doc, 0));
         Assert.Equal(new[] { 2, 2 }, new[] { View(15708), View(15716) });
         Assert.Equal("2", Program.Control(Program.Page<CVolume>(), 1180).text);
         byte[] d = File.ReadAllBytes(ct);
@@ -65,10 +65,10 @@ public unsafe class DocumentTests
     public void OpensOnlyWhileSetFourIsEmpty()
     {
         Program.Start(new string[0], ThreeFiles());
-        brw((CImage*)Set(0));
+        ImageRelease((CImage*)Set(0));
         *(int*)(Set(4) + 4) = 1;
         DocOnOpenIfNotLoaded(Program.Doc);
-        Assert.Equal(0, bxi(Program.Doc, 0));
+        Assert.Equal(0, DocHasImage(Program.Doc, 0));
         *(int*)(Set(4) + 4) = 0;
         DocOnOpenIfNotLoaded(Program.Doc);
         Assert.Equal("A", Patient(0));
@@ -100,18 +100,18 @@ public unsafe class DocumentTests
         string pt = Dicom.Write("a.dcm", "PT", 2, 2, 6, (x, y, z) => x - z, frames: 2);
         Program.Start(new string[0], pt);
         CImage* img = (CImage*)Set(0);
-        Assert.Equal(new[] { -5f, 1f }, new[] { brx(img), bry(img) });
-        Assert.Equal(3, bsl((CDicomImage*)img));
+        Assert.Equal(new[] { -5f, 1f }, new[] { ImageGetMin(img), ImageGetMax(img) });
+        Assert.Equal(3, DicomImageGetSliceCount((CDicomImage*)img));
         *(int*)((byte*)img + 272) = 0;
-        Assert.Equal(6, bsl((CDicomImage*)img));
+        Assert.Equal(6, DicomImageGetSliceCount((CDicomImage*)img));
         PetViewImageDestruct((CPetViewImage*)img);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { Program.Int(img, 4), Program.Int(img, 12), Program.Int(img, 20) });
-        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { Program.Float(img, 100), Program.Float(img, 112), bry(img) });
+        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { Program.Float(img, 100), Program.Float(img, 112), ImageGetMax(img) });
         byte[] rgb = { 1, 2, 3, 4, 5, 6 };
         fixed (byte* p = rgb) {
-            Assert.Equal(1, bum(p, 2, 1));
+            Assert.Equal(1, SwapRedBlue(p, 2, 1));
             Assert.Equal(new byte[] { 3, 2, 1, 6, 5, 4 }, rgb);
-            Assert.Equal(0, bum(null, 2, 1));
+            Assert.Equal(0, SwapRedBlue(null, 2, 1));
         }
     }
 

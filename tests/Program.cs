@@ -62,5 +62,5 @@ internal static unsafe class Program
     public static float Float(void* p, int offset) => *(float*)((byte*)p + offset);
 
     /// <summary>The control of a window of the program, by id.</summary>
-    public static Wnd Control(void* wnd, int id) => WndOf(ctu((CWnd*)wnd, id));
+    public static Wnd Control(void* wnd, int id) => WndOf(WindowGetDlgItem((CWnd*)wnd, id));
 }

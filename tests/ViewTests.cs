@@ -46,7 +46,7 @@ public unsafe class ViewTests
         Assert.Equal(103, Level(0, 80, 0));
         Assert.Equal(255, Level(0, 240, 0));
         Set(22556, 1);
-        bin(v);
+        ViewRender(v);
         Assert.Equal(0, Level(0, 240, 0));
         Set(22556, 0);
         ViewOnApplyOn(v);
@@ -62,13 +62,13 @@ public unsafe class ViewTests
         ViewOnRenderModeTwo(v);
         Assert.Equal(5 * 0x010101, Screen(384, 255));
         Set(23032, 1);
-        bin(v);
+        ViewRender(v);
         Assert.Equal(176, Level(2, 128, 255));
         ViewOnRenderModeOne(v);
         Assert.Equal(176, Level(2, 128, 255));
         ViewOnRenderModeThree(v);
         ViewOnRenderModeFour(v);
-        bin(v);
+        ViewRender(v);
         Assert.Equal(176, Level(2, 128, 255));
     }
 
@@ -77,13 +77,13 @@ public unsafe class ViewTests
     {
         var v = Open(1, "ViewOnFusionLayoutFour", "ViewOnOtherButtonDown 300 10 1", "ViewOnPreset4");
         Assert.Equal(255, Level(1, 0, 128));
-        cep(v, 1, 1);
+        ViewSetBandFilter(v, 1, 1);
         Assert.Equal(0, Level(1, 0, 128));
         Assert.Equal(51, Level(0, 80, 0));
         ViewOnSelectCommand(v);
         ViewOnPreset3(v);
         Assert.Equal(255, Level(2, 128, 255));
-        cay(v, 2);
+        ViewResetWindow(v, 2);
         Assert.Equal(176, Level(2, 128, 255));
         Lines("ViewOnOtherButtonUp 10 10 0", "ViewOnPreset6");
         Assert.Equal(0, Level(0, 80, 0));
@@ -139,7 +139,7 @@ public unsafe class ViewTests
         Assert.Equal(1, ViewSwapImageIndex(v, 4));
         Assert.Equal(0, ViewGetShiftedRow(v, 1, 64));
         Assert.Equal(63, ViewGetShiftedRow(v, 70, 64));
-        bin(v);
+        ViewRender(v);
         Assert.Equal(0, Level(0, 80, 0));
     }
 
@@ -153,7 +153,7 @@ public unsafe class ViewTests
         ViewOnRotateQuarter(v);
         Assert.True(Level(2, 64, 255) > flat + 50);
         ViewOnRotateReset(v);
-        bin(v);
+        ViewRender(v);
         Assert.Equal(flat, Level(2, 64, 255));
         Lines("ViewOnStopRotation", "timer", "ViewOnStartRotation", "timer", "timer");
         Assert.Equal(2, At(17008));
@@ -166,7 +166,7 @@ public unsafe class ViewTests
         Assert.Equal(1, At(22460));
         Assert.Equal(103, Level(0, 80, 0));
         Set(23008, 2);
-        cio(v);
+        ViewRenderProjection(v);
         Assert.Equal(0, Level(2, 128, 128));
         Lines("timer", "ViewToggleCine", "timer", "ViewToggleSync");
         Assert.Equal(0, At(22460));
