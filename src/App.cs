@@ -4,15 +4,15 @@ using System.Collections.Generic;
 internal unsafe partial class Module
 {
     /// <summary>The view, as the tool pages reach it.</summary>
-    public static CWnd* xy;
+    public static CWnd* theView;
 
-    /// <summary>The shared check flags of the tool pages: yb on top, yc the min and yd the mean shown.</summary>
-    public static int yb;
-    public static int yc;
-    public static int yd;
+    /// <summary>The shared check flags of the tool pages: the pages on top, the min and the mean shown.</summary>
+    public static int onTop;
+    public static int showMin;
+    public static int showMean;
 
     /// <summary>Set while the volume page may not change frames.</summary>
-    public static int wm;
+    public static int framesLocked;
 
     static CMainFrame* mainFrame;
 
@@ -50,7 +50,7 @@ internal unsafe partial class Module
         CPetCTViewerView* view = (CPetCTViewerView*)@new((uint)sizeof(CPetCTViewerView));
         *(CPetCTViewerDoc**)((byte*)view + 80) = doc;
         WndCreate((CWnd*)view, typeof(CPetCTViewerView), (CWnd*)mainFrame, 0, 512, 512);
-        xy = (CWnd*)view;
+        theView = (CWnd*)view;
         *(int*)((byte*)view + 15704) = 4;
         *(int*)((byte*)view + 15696) = 1;
         *(int*)((byte*)view + 15712) = 2;

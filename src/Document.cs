@@ -147,9 +147,9 @@ internal unsafe partial class Module
             }
             DocFindMinMax(doc, set);
             if (replace == 2 && study == 0) {
-                *(int*)((byte*)xy + 15708) = set;
+                *(int*)((byte*)theView + 15708) = set;
             }
-            ViewRender((CPetCTViewerView*)xy);
+            ViewRender((CPetCTViewerView*)theView);
         }
         DicomImageDestruct(img);
         delete(img);
@@ -168,9 +168,9 @@ internal unsafe partial class Module
         }
         *(int*)((byte*)doc + 2556) = 0;
         if (DocHasImage(doc, 0) == 0 && DocHasImage(doc, 2) != 0) {
-            *(int*)((byte*)xy + 15708) = 2;
-            *(int*)((byte*)xy + 15716) = *(int*)((byte*)xy + 23008) = 2;
-            ViewRender((CPetCTViewerView*)xy);
+            *(int*)((byte*)theView + 15708) = 2;
+            *(int*)((byte*)theView + 15716) = *(int*)((byte*)theView + 23008) = 2;
+            ViewRender((CPetCTViewerView*)theView);
         }
     }
 

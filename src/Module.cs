@@ -26,33 +26,34 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The check handlers flip the shared flags yc, yd and yb between 0 and 1. Only the yc and yd
-    /// toggles repaint the view; the yb toggle (MeasureToggleOnTop, MarkerToggleOnTop, FloatTextToggleOnTop) changes the flag without a repaint.
+    /// The check handlers flip the shared flags showMin, showMean and onTop between 0 and 1. Only
+    /// the showMin and showMean toggles repaint the view; the onTop toggle (MeasureToggleOnTop,
+    /// MarkerToggleOnTop, FloatTextToggleOnTop) changes the flag without a repaint.
     /// </summary>
     public static void MeasureToggleMin(CMeasure* i)
     {
         int checkedMin;
-        if (yc == 0) {
+        if (showMin == 0) {
             checkedMin = 1;
         }
         else {
             checkedMin = 0;
         }
-        yc = checkedMin;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMin = checkedMin;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     public static void MeasureToggleMean(CMeasure* i)
     {
         int checkedMean;
-        if (yd == 0) {
+        if (showMean == 0) {
             checkedMean = 1;
         }
         else {
             checkedMean = 0;
         }
-        yd = checkedMean;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMean = checkedMean;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     /// <summary>
@@ -61,22 +62,22 @@ internal unsafe partial class Module
     /// </summary>
     public static int MeasureOnSetActive(CMeasure* i)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
-        WindowCheckDlgButton((CWnd*)i, 1132, (uint)yd);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)i, 1132, (uint)showMean);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
         return PropertyPageOnSetActive((CPropertyPage*)i);
     }
 
     public static void MeasureToggleOnTop(CMeasure* i)
     {
         int topChecked;
-        if (yb == 0) {
+        if (onTop == 0) {
             topChecked = 1;
         }
         else {
             topChecked = 0;
         }
-        yb = topChecked;
+        onTop = topChecked;
     }
 
     public static void BookmarkDoDataExchange(CMyBookmark* i, CDataExchange* pDX)
@@ -85,7 +86,7 @@ internal unsafe partial class Module
 
     public static int BookmarkOnSetActive(CMyBookmark* i)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
         BookmarkRefresh(i);
         return PropertyPageOnSetActive((CPropertyPage*)i);
     }
@@ -96,7 +97,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void BookmarkOnRemoveAll(CMyBookmark* i)
     {
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         CPetCTViewerView* box = (CPetCTViewerView*)((nint)v + 22756);
         uint first = (uint)(*(int*)((nint)box + 4));
         if (first != 0u) {
@@ -123,24 +124,24 @@ internal unsafe partial class Module
     public static void BookmarkToggleMin(CMyBookmark* i)
     {
         int topChecked;
-        if (yc == 0) {
+        if (showMin == 0) {
             topChecked = 1;
         }
         else {
             topChecked = 0;
         }
-        yc = topChecked;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMin = topChecked;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     public static void BookmarkOnPrevious(CMyBookmark* i)
     {
-        BookmarkStep(xy, -1, 0);
+        BookmarkStep(theView, -1, 0);
     }
 
     public static void BookmarkOnNext(CMyBookmark* i)
     {
-        BookmarkStep(xy, 1, 0);
+        BookmarkStep(theView, 1, 0);
     }
 
     /// <summary>
@@ -149,7 +150,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void BookmarkShowWindows(CMyBookmark* i)
     {
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         float* src = (float*)((nint)v + 22536);
         float* dest = (float*)((nint)i + 144);
         uint pair = 3;
@@ -361,48 +362,48 @@ internal unsafe partial class Module
 
     public static int MarkerOnSetActive(CChinaMarker* i)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
-        WindowCheckDlgButton((CWnd*)i, 1132, (uint)yd);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)i, 1132, (uint)showMean);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
         return PropertyPageOnSetActive((CPropertyPage*)i);
     }
 
     public static void MarkerToggleMin(CChinaMarker* i)
     {
         int checkedMin;
-        if (yc == 0) {
+        if (showMin == 0) {
             checkedMin = 1;
         }
         else {
             checkedMin = 0;
         }
-        yc = checkedMin;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMin = checkedMin;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
  
     public static void MarkerToggleOnTop(CChinaMarker* i)
     {
         int topChecked;
-        if (yb == 0) {
+        if (onTop == 0) {
             topChecked = 1;
         }
         else {
             topChecked = 0;
         }
-        yb = topChecked;
+        onTop = topChecked;
     }
 
     public static void MarkerToggleMean(CChinaMarker* i)
     {
         int checkedMean;
-        if (yd == 0) {
+        if (showMean == 0) {
             checkedMean = 1;
         }
         else {
             checkedMean = 0;
         }
-        yd = checkedMean;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMean = checkedMean;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     public static void MarkerOnRemoveLast(CChinaMarker* i)
@@ -432,8 +433,8 @@ internal unsafe partial class Module
  
     public static int FloatTextOnSetActive(CFloatText* i)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)yc);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)yb);
+        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
         FloatTextAttachToView(i);
         return PropertyPageOnSetActive((CPropertyPage*)i);
     }
@@ -441,26 +442,26 @@ internal unsafe partial class Module
     public static void FloatTextToggleOnTop(CFloatText* i)
     {
         int topChecked;
-        if (yb == 0) {
+        if (onTop == 0) {
             topChecked = 1;
         }
         else {
             topChecked = 0;
         }
-        yb = topChecked;
+        onTop = topChecked;
     }
  
     public static void FloatTextToggleMin(CFloatText* i)
     {
         int checkedMin;
-        if (yc == 0) {
+        if (showMin == 0) {
             checkedMin = 1;
         }
         else {
             checkedMin = 0;
         }
-        yc = checkedMin;
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        showMin = checkedMin;
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     [SpecialName]
@@ -492,7 +493,7 @@ internal unsafe partial class Module
     {
         WindowUpdateData((CWnd*)i, 1);
         int newImgIndex = *(int*)((nint)i + 144);
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         *(int*)((nint)v + 23008) = newImgIndex;
         ViewRenderProjection(v);
         ViewRender(v);
@@ -564,14 +565,14 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The four frame controls are enabled only when the click kind is above 0 and wm is 0. The
-    /// removal control 1017 depends on the click kind alone.
+    /// The four frame controls are enabled only when the click kind is above 0 and framesLocked is
+    /// 0. The removal control 1017 depends on the click kind alone.
     /// </summary>
     public static void VolumeEnableControls(CVolume* i)
     {
         int moreFrames = 0;
         WindowUpdateData((CWnd*)i, 1);
-        if (*(int*)((nint)i + 176) > 0 && wm == 0) {
+        if (*(int*)((nint)i + 176) > 0 && framesLocked == 0) {
             moreFrames = 1;
         }
         WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1179), moreFrames);
@@ -589,7 +590,7 @@ internal unsafe partial class Module
     {
         VolumeEnableControls(i);
         VolumeShowView(i);
-        InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+        InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     /// <summary>
@@ -599,7 +600,7 @@ internal unsafe partial class Module
     {
         if (*(int*)((nint)i + 132) == 0) {
             WindowUpdateData((CWnd*)i, 1);
-            InvalidateRect(*(int*)((nint)xy + 28), 0, 0);
+            InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
         }
     }
 

@@ -5,12 +5,12 @@ internal unsafe partial class Module
     /// <summary>The view's current image: set 15708 of its document.</summary>
     static byte* PageCurrentImage()
     {
-        return ViewGetImage((CPetCTViewerView*)xy, *(int*)((byte*)xy + 15708));
+        return ViewGetImage((CPetCTViewerView*)theView, *(int*)((byte*)theView + 15708));
     }
 
     public static void MeasureAttachToView(CMeasure* i)
     {
-        *(CMeasure**)((byte*)xy + 23048) = i;
+        *(CMeasure**)((byte*)theView + 23048) = i;
     }
 
     /// <summary>Shows max, mean and min in controls 1114, 1115 and 1116.</summary>
@@ -31,13 +31,13 @@ internal unsafe partial class Module
         else {
             MeasDatVectorTidy(meas);
         }
-        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+        InvalidateRect(*(int*)((byte*)theView + 28), 0, 0);
     }
 
     /// <summary>Appends the view's slice, frame, image, rotation, three windows and layout as a bookmark.</summary>
     public static void BookmarkAdd(CMyBookmark* i)
     {
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         CPetCTViewerView.myBookMark mark;
         byte* m = (byte*)&mark;
         *(int*)m = *(int*)((byte*)v + 22464);
@@ -52,7 +52,7 @@ internal unsafe partial class Module
     /// <summary>Removes bookmark n (-1 the current one, 23104) when there is one.</summary>
     public static void BookmarkRemove(CMyBookmark* i, int n)
     {
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         std.eq* marks = (std.eq*)((byte*)v + 22756);
         if (n == -1) {
             n = *(int*)((byte*)v + 23104);
@@ -72,10 +72,10 @@ internal unsafe partial class Module
     /// </summary>
     public static void BookmarkRefresh(CMyBookmark* i)
     {
-        *(int*)((byte*)xy + 23104) = Math.Min(*(int*)((byte*)xy + 23104), Math.Max((int)BookMarkVectorSize((std.eq*)((byte*)xy + 22756)) - 1, 0));
+        *(int*)((byte*)theView + 23104) = Math.Min(*(int*)((byte*)theView + 23104), Math.Max((int)BookMarkVectorSize((std.eq*)((byte*)theView + 22756)) - 1, 0));
         BookmarkShowWindows(i);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.eq*)((byte*)xy + 22756)), 0);
-        ViewUpdateFrameControls((CPetCTViewerView*)xy);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.eq*)((byte*)theView + 22756)), 0);
+        ViewUpdateFrameControls((CPetCTViewerView*)theView);
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ internal unsafe partial class Module
 
     public static void MarkerAttachToView(CChinaMarker* i)
     {
-        *(CChinaMarker**)((byte*)xy + 23052) = i;
+        *(CChinaMarker**)((byte*)theView + 23052) = i;
         MarkerSelectColour(i, *(int*)((byte*)i + 164));
     }
 
@@ -126,13 +126,13 @@ internal unsafe partial class Module
         else {
             ChinaDatVectorTidy(marks);
         }
-        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+        InvalidateRect(*(int*)((byte*)theView + 28), 0, 0);
     }
 
     /// <summary>Hands the page to the view and takes the typed text into +132, which the view places.</summary>
     public static void FloatTextAttachToView(CFloatText* i)
     {
-        *(CFloatText**)((byte*)xy + 23056) = i;
+        *(CFloatText**)((byte*)theView + 23056) = i;
         WindowUpdateData((CWnd*)i, 1);
     }
 
@@ -148,7 +148,7 @@ internal unsafe partial class Module
         else {
             RoiStoreDatVectorTidy(texts);
         }
-        InvalidateRect(*(int*)((byte*)xy + 28), 0, 0);
+        InvalidateRect(*(int*)((byte*)theView + 28), 0, 0);
     }
 
     /// <summary>
@@ -172,7 +172,7 @@ internal unsafe partial class Module
     /// <summary>Hands the depth factor to the view and renders the projection.</summary>
     public static void VolumeApplyToView(CVolume* i)
     {
-        CPetCTViewerView* v = (CPetCTViewerView*)xy;
+        CPetCTViewerView* v = (CPetCTViewerView*)theView;
         *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
         ViewRenderProjection(v);
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
@@ -181,8 +181,8 @@ internal unsafe partial class Module
     /// <summary>Shows the view's projection image set and depth factor on the page.</summary>
     public static void VolumeShowView(CVolume* i)
     {
-        *(int*)((byte*)i + 144) = *(int*)((byte*)xy + 23008);
-        *(float*)((byte*)i + 152) = *(float*)((byte*)xy + 17024);
+        *(int*)((byte*)i + 144) = *(int*)((byte*)theView + 23008);
+        *(float*)((byte*)i + 152) = *(float*)((byte*)theView + 17024);
         WindowUpdateData((CWnd*)i, 0);
     }
 

@@ -217,10 +217,10 @@ internal unsafe partial class Module
             if (m[4] == slice && m[5] == frame)
             {
                 DcLine(pDC, ox + m[0] * w / nx, m[1] * w / ny, ox + m[2] * w / nx, m[3] * w / ny, 0xFFFF00);
-                // max, then mean while yd and min while yc
+                // max, then mean while showMean and min while showMin
                 for (int k = 0; k < 3; k++)
                 {
-                    if (k == 0 || (k == 1 ? yd : yc) != 0)
+                    if (k == 0 || (k == 1 ? showMean : showMin) != 0)
                     {
                         sbyte* text = CStr(((int)((float*)m)[6 + k]).ToString());
                         TextOutA(pDC, ox + m[2] * w / nx + 4, m[3] * w / ny + k * 9, text, (int)strlen(text), 0xFFFF00);

@@ -114,9 +114,9 @@ internal unsafe partial class Module
             else if (t.IsPointer) {
                 Type e = t.GetElementType();
                 // Commands go to the view, its document (CView's m_pDocument at +80) or the app.
-                nint obj = e == typeof(CWnd) ? (nint)xy : live.TryGetValue(e, out nint o) ? o : 0;
+                nint obj = e == typeof(CWnd) ? (nint)theView : live.TryGetValue(e, out nint o) ? o : 0;
                 if (e == typeof(CPetCTViewerDoc) || e == typeof(CDocument)) {
-                    obj = *(nint*)((byte*)xy + 80);
+                    obj = *(nint*)((byte*)theView + 80);
                 }
                 if (e == typeof(CPetCTViewerApp) || e == typeof(CWinApp)) {
                     obj = (nint)theApp;

@@ -71,7 +71,7 @@ public unsafe class HostTests
     public void ProgressControl()
     {
         Program.Start(new string[0]);
-        CProgressCtrl* bar = (CProgressCtrl*)WindowGetDlgItem(xy, 1200);
+        CProgressCtrl* bar = (CProgressCtrl*)WindowGetDlgItem(theView, 1200);
         ProgressSetRange(bar, 0, 25);
         Assert.Equal(10, ProgressSetStep(bar, 10));
         Assert.Equal(0, ProgressStepIt(bar));

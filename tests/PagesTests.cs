@@ -67,7 +67,7 @@ public unsafe class PagesTests
         ViewScrollForward(v);
         Assert.Equal(0, C(F, 32774).enabled);
         BookmarkToggleMin(p);
-        Assert.Equal(1, yc);
+        Assert.Equal(1, showMin);
     }
 
     [Fact]
@@ -101,7 +101,7 @@ public unsafe class PagesTests
         MarkerOnSetActive(p);
         Assert.Equal(new[] { 1, 0, 1 }, Get(p, w => w.check, 1107, 1132, 1106));
         MarkerToggleMean(p);
-        Assert.Equal(1, yd);
+        Assert.Equal(1, showMean);
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public unsafe class PagesTests
         Assert.Equal(new[] { 0, 0 }, Get(p, w => w.enabled, 1179, 1017));
         VolumeOnClickKind1(p);
         Assert.Equal(new[] { 1, 1 }, Get(p, w => w.enabled, 1179, 1017));
-        wm = 1;
+        framesLocked = 1;
         VolumeOnClickKind2(p);
         Assert.Equal(new[] { 0, 1 }, Get(p, w => w.enabled, 1179, 1017));
         C(p, 1180).text = "2";
@@ -157,7 +157,7 @@ public unsafe class PagesTests
         C(p, 1180).text = "9";
         VolumeOnImageChange(p);
         Assert.Equal(2, Program.Int(v, 23008));
-        wm = 0;
+        framesLocked = 0;
     }
 
     [Fact]

@@ -20,7 +20,7 @@ internal static unsafe class Program
         surfaces.Clear();
         log.Clear();
         modal = lastDialog = null;
-        yb = yc = yd = wm = 0;
+        onTop = showMin = showMean = framesLocked = 0;
         input = new StringReader(string.Join("\n", lines));
         Assert.Equal(1, Module.Start(files));
         return Environment.CurrentDirectory;
@@ -53,8 +53,8 @@ internal static unsafe class Program
         return said.ToString();
     }
 
-    public static CPetCTViewerView* View => (CPetCTViewerView*)xy;
-    public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)xy + 80);
+    public static CPetCTViewerView* View => (CPetCTViewerView*)theView;
+    public static CPetCTViewerDoc* Doc => *(CPetCTViewerDoc**)((byte*)theView + 80);
 
     public static T* Page<T>() where T : unmanaged => (T*)live[typeof(T)];
 

@@ -231,9 +231,9 @@ public unsafe class ViewTests
         Assert.Equal(0xFFFF00, Screen(120, 40));
         Assert.Equal(0xFFFF00, Screen(204, 40));
         Assert.NotEqual(0xFFFF00, Screen(204, 58));
-        yc = 1;
+        showMin = 1;
         Assert.Equal(0xFFFF00, Screen(204, 58));
-        yc = 0;
+        showMin = 0;
         Lines("ViewToggleOverlay");
         Assert.Equal(30 * 0x010101, Screen(40, 80));
         Set(22632, 1);
