@@ -71,7 +71,7 @@ internal unsafe partial class Module
         DialogCreate((CDialog*)marker, typeof(CChinaMarker), (CWnd*)mainFrame);
         DialogCreate((CDialog*)@new((uint)sizeof(CFloatText)), typeof(CFloatText), (CWnd*)mainFrame);
         for (int n = 1; n < __argc; n++) {
-            CStringSetString((ATL.r*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
+            CStringSetString((ATL.CSimpleStringT*)VectorAppend((byte*)doc + 2540, 4), __argv[n], (int)strlen(__argv[n]));
         }
         DocOpenFiles(doc);
         CVolume* volume = (CVolume*)@new((uint)sizeof(CVolume));

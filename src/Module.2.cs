@@ -6,11 +6,11 @@ internal partial class Module
 {
 	public unsafe static void MultipleDbDoDataExchange(CMultipleDB* self, CDataExchange* pDX)
 	{
-	    DDX_Text(pDX, 1050, (ATL.l*)((byte*)self + 112));
+	    DDX_Text(pDX, 1050, (ATL.CStringT*)((byte*)self + 112));
 	    DDX_Check(pDX, 1143, (int*)((byte*)self + 116));
-	    DDX_Text(pDX, 1052, (ATL.l*)((byte*)self + 120));
+	    DDX_Text(pDX, 1052, (ATL.CStringT*)((byte*)self + 120));
 	    DDX_Control(pDX, 1136, (CWnd*)((byte*)self + 128));
-	    DDX_Text(pDX, 1145, (ATL.l*)((byte*)self + 208));
+	    DDX_Text(pDX, 1145, (ATL.CStringT*)((byte*)self + 208));
 	}
 	
 	public unsafe static void MultipleDbOnSelChange(CMultipleDB* self)
@@ -42,12 +42,12 @@ internal partial class Module
 	    DDX_Text(pDX, 1042, weight);
 	    // The weight is rejected when it is negative.
 	    DDV_MinMaxFloat(pDX, weight, 0f, 1E+20f);
-	    DDX_Text(pDX, 1040, (ATL.l*)((byte*)self + 116));
-	    DDX_Text(pDX, 1041, (ATL.l*)((byte*)self + 120));
-	    DDX_Text(pDX, 1039, (ATL.l*)((byte*)self + 124));
+	    DDX_Text(pDX, 1040, (ATL.CStringT*)((byte*)self + 116));
+	    DDX_Text(pDX, 1041, (ATL.CStringT*)((byte*)self + 120));
+	    DDX_Text(pDX, 1039, (ATL.CStringT*)((byte*)self + 124));
 	    DDX_Check(pDX, 1047, (int*)((byte*)self + 128));
-	    DDX_Text(pDX, 1048, (ATL.l*)((byte*)self + 132));
-	    DDX_Text(pDX, 1043, (ATL.l*)((byte*)self + 156));
+	    DDX_Text(pDX, 1048, (ATL.CStringT*)((byte*)self + 132));
+	    DDX_Text(pDX, 1043, (ATL.CStringT*)((byte*)self + 156));
 	}
 	
 	public unsafe static int AppExitInstance(CPetCTViewerApp* self)
@@ -61,7 +61,7 @@ internal partial class Module
 	    return WinAppExitInstance((CWinApp*)self);
 	}
 	
-	public unsafe static ATL.l* AppGetProfileString(CPetCTViewerApp* self, ATL.l* result, sbyte* lpszEntry, sbyte* lpszDefault)
+	public unsafe static ATL.CStringT* AppGetProfileString(CPetCTViewerApp* self, ATL.CStringT* result, sbyte* lpszEntry, sbyte* lpszDefault)
 	{
 	    WinAppGetProfileString((CWinApp*)self, result, *(int*)((byte*)self + 168), lpszEntry, lpszDefault);
 	    return result;
@@ -177,7 +177,7 @@ internal partial class Module
 	
 	[SpecialName]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe static bool CStringNotEquals(ATL.l* str1, sbyte* psz2)
+	public unsafe static bool CStringNotEquals(ATL.CStringT* str1, sbyte* psz2)
 	{
 	    int result;
 	    if (_mbscmp(*(byte**)str1, (byte*)psz2) == 0)
@@ -192,7 +192,7 @@ internal partial class Module
 	}
 	
 	[SpecialName]
-	public unsafe static std.am* VectorConstruct(std.am* self)
+	public unsafe static std.PointerVector* VectorConstruct(std.PointerVector* self)
 	{
 	    *(int*)((byte*)self + 4) = 0;
 	    *(int*)((byte*)self + 8) = 0;
@@ -204,13 +204,13 @@ internal partial class Module
 	/// Destroys the elements, frees the buffer and then zeroes all three pointers, so the vector is
 	/// empty and calling this again does nothing.
 	/// </summary>
-	public unsafe static void VectorTidy(std.dm* self)
+	public unsafe static void VectorTidy(std.CStringVector* self)
 	{
 	    uint first = (uint)(*(int*)((byte*)self + 4));
 	    if (first != 0)
 	    {
 	        std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	        DestroyStrings(first, *(int*)((byte*)self + 8), (std.ee*)self, tag);
+	        DestroyStrings(first, *(int*)((byte*)self + 8), (std.CStringAllocator*)self, tag);
 	        delete((void*)(*(int*)((byte*)self + 4)));
 	    }
 	    *(int*)((byte*)self + 4) = 0;
@@ -221,7 +221,7 @@ internal partial class Module
 	/// <summary>
 	/// The elements are freed without destructor calls, unlike VectorTidy.
 	/// </summary>
-	public unsafe static void InDatVectorTidy(std.gp* self)
+	public unsafe static void InDatVectorTidy(std.InDatVector* self)
 	{
 	    uint first = (uint)(*(int*)((byte*)self + 4));
 	    if (first != 0)
@@ -237,7 +237,7 @@ internal partial class Module
 	/// Each inDat1 element is 8 bytes, so the byte distance is shifted right by 3. Example: 48
 	/// bytes gives 6 elements. An unallocated vector counts as empty.
 	/// </summary>
-	public unsafe static uint InDatVectorSize(std.gp* self)
+	public unsafe static uint InDatVectorSize(std.InDatVector* self)
 	{
 	    uint first = (uint)(*(int*)((byte*)self + 4));
 	    int result;
@@ -252,34 +252,34 @@ internal partial class Module
 	    return (uint)result;
 	}
 	
-	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorFill(std.gp* self, CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val)
+	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorFill(std.InDatVector* self, CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val)
 	{
 	    std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	    InDatUninitFill(_Ptr, _Count, _Val, (std.gq*)self, tag);
+	    InDatUninitFill(_Ptr, _Count, _Val, (std.InDatAllocator*)self, tag);
 	    // Returns the position just past the filled block, which is _Count elements of 8 bytes
 	    // each.
 	    return (CPetCTViewerDoc.inDat1*)((byte*)_Ptr + (int)(_Count * 8u));
 	}
 	
-	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorCopy(std.gp* self, CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Ptr)
+	public unsafe static CPetCTViewerDoc.inDat1* InDatVectorCopy(std.InDatVector* self, CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Ptr)
 	{
 	    std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-	    return InDatUninitCopy(_First, _Last, _Ptr, (std.gq*)self, tag);
+	    return InDatUninitCopy(_First, _Last, _Ptr, (std.InDatAllocator*)self, tag);
 	}
 	
 	/// <summary>
 	/// Copies elements with a 4-byte stride and returns the first slot after the last one written.
 	/// An empty range copies nothing and returns _Dest.
 	/// </summary>
-	public unsafe static ATL.l* CopyStrings(ATL.l* _First, ATL.l* _Last, ATL.l* _Dest, std._Nonscalar_ptr_iterator_tag tag)
+	public unsafe static ATL.CStringT* CopyStrings(ATL.CStringT* _First, ATL.CStringT* _Last, ATL.CStringT* _Dest, std._Nonscalar_ptr_iterator_tag tag)
 	{
 	    if ((byte*)_First != (byte*)_Last)
 	    {
 	        do
 	        {
-	            CStringCopyConstruct((ATL.r*)_Dest, (ATL.r*)_First);
-	            _Dest = (ATL.l*)((byte*)_Dest + 4);
-	            _First = (ATL.l*)((byte*)_First + 4);
+	            CStringCopyConstruct((ATL.CSimpleStringT*)_Dest, (ATL.CSimpleStringT*)_First);
+	            _Dest = (ATL.CStringT*)((byte*)_Dest + 4);
+	            _First = (ATL.CStringT*)((byte*)_First + 4);
 	        }
 	        while ((byte*)_First != (byte*)_Last);
 	    }

@@ -6,9 +6,9 @@ internal partial class Module {
     /// offsets 0x88, 0x8C and 0x90, in the direction the exchange object sets.
     /// </summary>
     public static unsafe void TeachingDbDoDataExchange(CTeachingDB* i, CDataExchange* pDX) {
-        DDX_Text(pDX, 0x481, (ATL.l*) ((nint) i + 0x88));
-        DDX_Text(pDX, 0x482, (ATL.l*) ((nint) i + 0x8C));
-        DDX_Text(pDX, 0x483, (ATL.l*) ((nint) i + 0x90));
+        DDX_Text(pDX, 0x481, (ATL.CStringT*) ((nint) i + 0x88));
+        DDX_Text(pDX, 0x482, (ATL.CStringT*) ((nint) i + 0x8C));
+        DDX_Text(pDX, 0x483, (ATL.CStringT*) ((nint) i + 0x90));
     }
 
     public static unsafe int TeachingDbInitDialog(CTeachingDB* i) {
@@ -26,7 +26,7 @@ internal partial class Module {
         else {
             num = (int) strlen((sbyte*) pointer4);
         }
-        CStringSetString((ATL.r*) ((nint) i + 0x88), (sbyte*) pointer4, num);
+        CStringSetString((ATL.CSimpleStringT*) ((nint) i + 0x88), (sbyte*) pointer4, num);
         CPetCTViewerView* pointer5 = (CPetCTViewerView*) ((nint) viewPtr + 0x5948);
         if (pointer5 == null) {
             num2 = 0;
@@ -34,7 +34,7 @@ internal partial class Module {
         else {
             num2 = (int) strlen((sbyte*) pointer5);
         }
-        CStringSetString((ATL.r*) ((nint) i + 0x8C), (sbyte*) pointer5, num2);
+        CStringSetString((ATL.CSimpleStringT*) ((nint) i + 0x8C), (sbyte*) pointer5, num2);
         CPetCTViewerView* pointer6 = (CPetCTViewerView*) ((nint) viewPtr + 0x595A);
         if (pointer6 == null) {
             num3 = 0;
@@ -42,7 +42,7 @@ internal partial class Module {
         else {
             num3 = (int) strlen((sbyte*) pointer6);
         }
-        CStringSetString((ATL.r*) ((nint) i + 0x90), (sbyte*) pointer6, num3);
+        CStringSetString((ATL.CSimpleStringT*) ((nint) i + 0x90), (sbyte*) pointer6, num3);
         *((int*) ((nint) i + 0x94)) = 1;
         DialogOnInitDialog((CDialog*) i);
         return 1;

@@ -418,7 +418,7 @@ internal unsafe partial class Module
 
     public static void FloatTextDoDataExchange(CFloatText* i, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1125, (l*)((nint)i + 132));
+        DDX_Text(pDX, 1125, (CStringT*)((nint)i + 132));
     }
  
     public static void FloatTextOnRemoveLast(CFloatText* i)
@@ -609,7 +609,7 @@ internal unsafe partial class Module
     /// and 144 in the sibling counters, and 4 or 2 for the scalar vectors. A null begin pointer
     /// yields 0.
     /// </summary>
-    public static uint MeasDatVectorSize(std.ai* i)
+    public static uint MeasDatVectorSize(std.MeasDatVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -626,7 +626,7 @@ internal unsafe partial class Module
     /// Drops the last 40-byte element by pulling the end back. It does nothing when the storage is
     /// empty or missing, and no destructor runs.
     /// </summary>
-    public static void MeasDatVectorPopBack(std.ai* i)
+    public static void MeasDatVectorPopBack(std.MeasDatVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         if (data != 0u) {
@@ -637,7 +637,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static uint ChinaDatVectorSize(std.ak* i)
+    public static uint ChinaDatVectorSize(std.ChinaDatVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -650,7 +650,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void ChinaDatVectorPopBack(std.ak* i)
+    public static void ChinaDatVectorPopBack(std.ChinaDatVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         if (data != 0u) {
@@ -661,7 +661,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static uint BookMarkVectorSize(std.eq* i)
+    public static uint BookMarkVectorSize(std.BookMarkVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -678,7 +678,7 @@ internal unsafe partial class Module
     /// Frees the storage and zeroes all three pointers, leaving an empty vector that can be freed
     /// again safely.
     /// </summary>
-    public static void BookMarkVectorTidy(std.eq* i)
+    public static void BookMarkVectorTidy(std.BookMarkVector* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -689,7 +689,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint PointVectorSize(std.eu* i)
+    public static uint PointVectorSize(std.PointVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -702,7 +702,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void SvPntVectorTidy(std.ex* i)
+    public static void SvPntVectorTidy(std.SvPntVector* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -713,7 +713,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint SvPntVectorSize(std.ex* i)
+    public static uint SvPntVectorSize(std.SvPntVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -726,7 +726,7 @@ internal unsafe partial class Module
         return (uint)count;
     }
 
-    public static void RoiStoreDatVectorTidy(std.et* i)
+    public static void RoiStoreDatVectorTidy(std.RoiStoreDatVector* i)
     {
         uint node = (uint)(*(int*)((nint)i + 4));
         if (node != 0u) {
@@ -737,7 +737,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint RoiStoreDatVectorSize(std.et* i)
+    public static uint RoiStoreDatVectorSize(std.RoiStoreDatVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int count;
@@ -754,82 +754,82 @@ internal unsafe partial class Module
     /// Fills _Count elements starting at _Ptr and returns the pointer just past them, _Ptr plus
     /// _Count * 40 bytes.
     /// </summary>
-    public static CImage.measDat* MeasDatVectorFill(std.ai* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
+    public static CImage.measDat* MeasDatVectorFill(std.MeasDatVector* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        MeasDatUninitFill(_Ptr, _Count, _Val, (std.ah*)i, tag);
+        MeasDatUninitFill(_Ptr, _Count, _Val, (std.MeasDatAllocator*)i, tag);
         return (CImage.measDat*)((nint)_Ptr + (int)(_Count * 40u));
     }
 
-    public static CImage.chinaDat* ChinaDatVectorFill(std.ak* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
+    public static CImage.chinaDat* ChinaDatVectorFill(std.ChinaDatVector* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        ChinaDatUninitFill(_Ptr, _Count, _Val, (std.aj*)i, tag);
+        ChinaDatUninitFill(_Ptr, _Count, _Val, (std.ChinaDatAllocator*)i, tag);
         return (CImage.chinaDat*)((nint)_Ptr + (int)(_Count * 16u));
     }
 
-    public static CPetCTViewerView.myBookMark* BookMarkVectorFill(std.eq* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorFill(std.BookMarkVector* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        BookMarkUninitFill(_Ptr, _Count, _Val, (std.fc*)i, tag);
+        BookMarkUninitFill(_Ptr, _Count, _Val, (std.BookMarkAllocator*)i, tag);
         return (CPetCTViewerView.myBookMark*)((nint)_Ptr + (int)(_Count * 44u));
     }
 
-    public static CPoint* PointVectorFill(std.eu* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
+    public static CPoint* PointVectorFill(std.PointVector* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        PointUninitFill(_Ptr, _Count, _Val, (std.ev*)i, tag);
+        PointUninitFill(_Ptr, _Count, _Val, (std.PointAllocator*)i, tag);
         return (CPoint*)((nint)_Ptr + (int)(_Count * 8u));
     }
 
-    public static svPnt1* SvPntVectorFill(std.ex* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
+    public static svPnt1* SvPntVectorFill(std.SvPntVector* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        SvPntUninitFill(_Ptr, _Count, _Val, (std.ew*)i, tag);
+        SvPntUninitFill(_Ptr, _Count, _Val, (std.SvPntAllocator*)i, tag);
         return (svPnt1*)((nint)_Ptr + (int)(_Count * 6u));
     }
 
-    public static roiStoreDat* RoiStoreDatVectorFill(std.et* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
+    public static roiStoreDat* RoiStoreDatVectorFill(std.RoiStoreDatVector* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        RoiStoreDatUninitFill(_Ptr, _Count, _Val, (std.ey*)i, tag);
+        RoiStoreDatUninitFill(_Ptr, _Count, _Val, (std.RoiStoreDatAllocator*)i, tag);
         return (roiStoreDat*)((nint)_Ptr + (int)(_Count * 144u));
     }
 
-    public static CImage.measDat* MeasDatVectorCopy(std.ai* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
+    public static CImage.measDat* MeasDatVectorCopy(std.MeasDatVector* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return MeasDatUninitCopy(_First, _Last, _Ptr, (std.ah*)i, tag);
+        return MeasDatUninitCopy(_First, _Last, _Ptr, (std.MeasDatAllocator*)i, tag);
     }
 
-    public static CImage.chinaDat* ChinaDatVectorCopy(std.ak* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
+    public static CImage.chinaDat* ChinaDatVectorCopy(std.ChinaDatVector* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return ChinaDatUninitCopy(_First, _Last, _Ptr, (std.aj*)i, tag);
+        return ChinaDatUninitCopy(_First, _Last, _Ptr, (std.ChinaDatAllocator*)i, tag);
     }
 
-    public static CPetCTViewerView.myBookMark* BookMarkVectorCopy(std.eq* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorCopy(std.BookMarkVector* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return BookMarkUninitCopy(_First, _Last, _Ptr, (std.fc*)i, tag);
+        return BookMarkUninitCopy(_First, _Last, _Ptr, (std.BookMarkAllocator*)i, tag);
     }
 
-    public static CPoint* PointVectorCopy(std.eu* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
+    public static CPoint* PointVectorCopy(std.PointVector* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return PointUninitCopy(_First, _Last, _Ptr, (std.ev*)i, tag);
+        return PointUninitCopy(_First, _Last, _Ptr, (std.PointAllocator*)i, tag);
     }
 
-    public static svPnt1* SvPntVectorCopy(std.ex* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
+    public static svPnt1* SvPntVectorCopy(std.SvPntVector* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return SvPntUninitCopy(_First, _Last, _Ptr, (std.ew*)i, tag);
+        return SvPntUninitCopy(_First, _Last, _Ptr, (std.SvPntAllocator*)i, tag);
     }
 
-    public static roiStoreDat* RoiStoreDatVectorCopy(std.et* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
+    public static roiStoreDat* RoiStoreDatVectorCopy(std.RoiStoreDatVector* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return RoiStoreDatUninitCopy(_First, _Last, _Ptr, (std.ey*)i, tag);
+        return RoiStoreDatUninitCopy(_First, _Last, _Ptr, (std.RoiStoreDatAllocator*)i, tag);
     }
 
     /// <summary>
@@ -871,7 +871,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 72 + 4) = 0;
         *(int*)((nint)i + 72 + 8) = 0;
         *(int*)((nint)i + 72 + 12) = 0;
-        CStringEmpty((r*)((nint)i + 88));
+        CStringEmpty((CSimpleStringT*)((nint)i + 88));
     }
 
     public static float ImageGetMin(CImage* i)
@@ -923,7 +923,7 @@ internal unsafe partial class Module
         return 0;
     }
 
-    public static void MeasDatVectorTidy(std.ai* i)
+    public static void MeasDatVectorTidy(std.MeasDatVector* i)
     {
         uint facetData = (uint)(*(int*)((nint)i + 4));
         if (facetData != 0u) {
@@ -934,7 +934,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static void ChinaDatVectorTidy(std.ak* i)
+    public static void ChinaDatVectorTidy(std.ChinaDatVector* i)
     {
         uint slotData = (uint)(*(int*)((nint)i + 4));
         if (slotData != 0u) {
@@ -945,7 +945,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static void PointerVectorTidy(std.am* i)
+    public static void PointerVectorTidy(std.PointerVector* i)
     {
         uint indexData = (uint)(*(int*)((nint)i + 4));
         if (indexData != 0u) {
@@ -956,7 +956,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint PointerVectorSize(std.am* i)
+    public static uint PointerVectorSize(std.PointerVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int diff;
@@ -969,7 +969,7 @@ internal unsafe partial class Module
         return (uint)diff;
     }
 
-    public static void WordVectorTidy(std.au* i)
+    public static void WordVectorTidy(std.WordVector* i)
     {
         uint wordData = (uint)(*(int*)((nint)i + 4));
         if (wordData != 0u) {
@@ -980,7 +980,7 @@ internal unsafe partial class Module
         *(int*)((nint)i + 12) = 0;
     }
 
-    public static uint WordVectorSize(std.au* i)
+    public static uint WordVectorSize(std.WordVector* i)
     {
         uint data = (uint)(*(int*)((nint)i + 4));
         int diff;
@@ -993,30 +993,30 @@ internal unsafe partial class Module
         return (uint)diff;
     }
 
-    public static byte** PointerVectorFill(std.am* i, byte** _Ptr, uint _Count, byte** _Val)
+    public static byte** PointerVectorFill(std.PointerVector* i, byte** _Ptr, uint _Count, byte** _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        PointerUninitFill(_Ptr, _Count, _Val, (std.al*)i, tag);
+        PointerUninitFill(_Ptr, _Count, _Val, (std.PointerAllocator*)i, tag);
         return (byte**)((nint)_Ptr + (int)(_Count * 4u));
     }
 
-    public static ushort* WordVectorFill(std.au* i, ushort* _Ptr, uint _Count, ushort* _Val)
+    public static ushort* WordVectorFill(std.WordVector* i, ushort* _Ptr, uint _Count, ushort* _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        WordUninitFill(_Ptr, _Count, _Val, (std.at*)i, tag);
+        WordUninitFill(_Ptr, _Count, _Val, (std.WordAllocator*)i, tag);
         return (ushort*)((nint)_Ptr + (int)(_Count * 2u));
     }
 
-    public static byte** PointerVectorCopy(std.am* i, byte** _First, byte** _Last, byte** _Ptr)
+    public static byte** PointerVectorCopy(std.PointerVector* i, byte** _First, byte** _Last, byte** _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return PointerUninitCopy(_First, _Last, _Ptr, (std.al*)i, tag);
+        return PointerUninitCopy(_First, _Last, _Ptr, (std.PointerAllocator*)i, tag);
     }
 
-    public static ushort* WordVectorCopy(std.au* i, ushort* _First, ushort* _Last, ushort* _Ptr)
+    public static ushort* WordVectorCopy(std.WordVector* i, ushort* _First, ushort* _Last, ushort* _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return WordUninitCopy(_First, _Last, _Ptr, (std.at*)i, tag);
+        return WordUninitCopy(_First, _Last, _Ptr, (std.WordAllocator*)i, tag);
     }
 
     public static byte** CopyPointers(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
@@ -1064,7 +1064,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Writes *_Val into each of _Count slots. A count of 0 writes nothing.
     /// </summary>
-    public static void PointerUninitFill(byte** _First, uint _Count, byte** _Val, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void PointerUninitFill(byte** _First, uint _Count, byte** _Val, std.PointerAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         byte** p = _First;
         if (0u < _Count) {
@@ -1079,7 +1079,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static void WordUninitFill(ushort* _First, uint _Count, ushort* _Val, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void WordUninitFill(ushort* _First, uint _Count, ushort* _Val, std.WordAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         ushort* p = _First;
         if (0u < _Count) {
@@ -1094,13 +1094,13 @@ internal unsafe partial class Module
         }
     }
 
-    public static byte** PointerUninitCopy(byte** _First, byte** _Last, byte** _Dest, std.al* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** PointerUninitCopy(byte** _First, byte** _Last, byte** _Dest, std.PointerAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (byte**)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* WordUninitCopy(ushort* _First, ushort* _Last, ushort* _Dest, std.at* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* WordUninitCopy(ushort* _First, ushort* _Last, ushort* _Dest, std.WordAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);

@@ -24,7 +24,7 @@ internal unsafe partial class Module
     /// <summary>0 removes the current image's last measurement, -1 all.</summary>
     public static void MeasureRemove(CMeasure* i, int n)
     {
-        std.ai* meas = (std.ai*)(PageCurrentImage() + 56);
+        std.MeasDatVector* meas = (std.MeasDatVector*)(PageCurrentImage() + 56);
         if (n == 0) {
             MeasDatVectorPopBack(meas);
         }
@@ -46,14 +46,14 @@ internal unsafe partial class Module
         *(int*)(m + 12) = *(int*)((byte*)v + 17008);
         memmove(m + 16, (byte*)v + 22532, 24u);
         *(int*)(m + 40) = *(int*)((byte*)v + 15704);
-        BookMarkVectorFill((std.eq*)((byte*)v + 22756), (CPetCTViewerView.myBookMark*)VectorAppend((byte*)v + 22756, 44), 1u, &mark);
+        BookMarkVectorFill((std.BookMarkVector*)((byte*)v + 22756), (CPetCTViewerView.myBookMark*)VectorAppend((byte*)v + 22756, 44), 1u, &mark);
     }
 
     /// <summary>Removes bookmark n (-1 the current one, 23104) when there is one.</summary>
     public static void BookmarkRemove(CMyBookmark* i, int n)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
-        std.eq* marks = (std.eq*)((byte*)v + 22756);
+        std.BookMarkVector* marks = (std.BookMarkVector*)((byte*)v + 22756);
         if (n == -1) {
             n = *(int*)((byte*)v + 23104);
         }
@@ -72,9 +72,9 @@ internal unsafe partial class Module
     /// </summary>
     public static void BookmarkRefresh(CMyBookmark* i)
     {
-        *(int*)((byte*)theView + 23104) = Math.Min(*(int*)((byte*)theView + 23104), Math.Max((int)BookMarkVectorSize((std.eq*)((byte*)theView + 22756)) - 1, 0));
+        *(int*)((byte*)theView + 23104) = Math.Min(*(int*)((byte*)theView + 23104), Math.Max((int)BookMarkVectorSize((std.BookMarkVector*)((byte*)theView + 22756)) - 1, 0));
         BookmarkShowWindows(i);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.eq*)((byte*)theView + 22756)), 0);
+        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.BookMarkVector*)((byte*)theView + 22756)), 0);
         ViewUpdateFrameControls((CPetCTViewerView*)theView);
     }
 
@@ -85,7 +85,7 @@ internal unsafe partial class Module
     /// </summary>
     public static void BookmarkStep(CWnd* view, int dir, int wrap)
     {
-        std.eq* marks = (std.eq*)((byte*)view + 22756);
+        std.BookMarkVector* marks = (std.BookMarkVector*)((byte*)view + 22756);
         int count = (int)BookMarkVectorSize(marks);
         if (count == 0) {
             return;
@@ -119,7 +119,7 @@ internal unsafe partial class Module
     /// <summary>0 removes the current image's last marker, -1 all.</summary>
     public static void MarkerRemove(CChinaMarker* i, int n)
     {
-        std.ak* marks = (std.ak*)(PageCurrentImage() + 72);
+        std.ChinaDatVector* marks = (std.ChinaDatVector*)(PageCurrentImage() + 72);
         if (n == 0) {
             ChinaDatVectorPopBack(marks);
         }
@@ -139,7 +139,7 @@ internal unsafe partial class Module
     /// <summary>0 removes the current image's last float text, -1 all.</summary>
     public static void FloatTextRemove(CFloatText* i, int n)
     {
-        std.et* texts = (std.et*)(PageCurrentImage() + 116);
+        std.RoiStoreDatVector* texts = (std.RoiStoreDatVector*)(PageCurrentImage() + 116);
         if (n == 0) {
             if (RoiStoreDatVectorSize(texts) != 0) {
                 *(int*)((byte*)texts + 8) -= 144;
@@ -201,13 +201,13 @@ internal unsafe partial class Module
     public static void MultipleDbShowEntry(CMultipleDB* i)
     {
         byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
-        CStringEmpty((ATL.r*)((byte*)i + 112));
-        CStringCopyConstruct((ATL.r*)((byte*)i + 112), (ATL.r*)e);
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 112));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 112), (ATL.CSimpleStringT*)e);
         *(int*)((byte*)i + 116) = *(int*)(e + 4);
-        CStringEmpty((ATL.r*)((byte*)i + 120));
-        CStringCopyConstruct((ATL.r*)((byte*)i + 120), (ATL.r*)(e + 8));
-        CStringEmpty((ATL.r*)((byte*)i + 208));
-        CStringCopyConstruct((ATL.r*)((byte*)i + 208), (ATL.r*)(e + 12));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 120));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 120), (ATL.CSimpleStringT*)(e + 8));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 208));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 208), (ATL.CSimpleStringT*)(e + 12));
         WindowUpdateData((CWnd*)i, 0);
     }
 
@@ -216,13 +216,13 @@ internal unsafe partial class Module
     {
         WindowUpdateData((CWnd*)i, 1);
         byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
-        CStringEmpty((ATL.r*)e);
-        CStringCopyConstruct((ATL.r*)e, (ATL.r*)((byte*)i + 112));
+        CStringEmpty((ATL.CSimpleStringT*)e);
+        CStringCopyConstruct((ATL.CSimpleStringT*)e, (ATL.CSimpleStringT*)((byte*)i + 112));
         *(int*)(e + 4) = *(int*)((byte*)i + 116);
-        CStringEmpty((ATL.r*)(e + 8));
-        CStringCopyConstruct((ATL.r*)(e + 8), (ATL.r*)((byte*)i + 120));
-        CStringEmpty((ATL.r*)(e + 12));
-        CStringCopyConstruct((ATL.r*)(e + 12), (ATL.r*)((byte*)i + 208));
+        CStringEmpty((ATL.CSimpleStringT*)(e + 8));
+        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 8), (ATL.CSimpleStringT*)((byte*)i + 120));
+        CStringEmpty((ATL.CSimpleStringT*)(e + 12));
+        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 12), (ATL.CSimpleStringT*)((byte*)i + 208));
     }
 
     public static int AppOnAbout(CPetCTViewerApp* self)

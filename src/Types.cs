@@ -21,7 +21,7 @@ internal struct CMainFrame { }
 /// <summary>
 /// The document. +68 modified flag (CDocument). +112 + set * 280 the six image sets (CPetViewImage),
 /// 0-2 the first study and 3-5 the second. +2540 the files named at the start (a vector of CString,
-/// std.dm), +2556 the index of the file read last, +2560 second study loaded, +2564 load into the
+/// std.CStringVector), +2556 the index of the file read last, +2560 second study loaded, +2564 load into the
 /// second study, +2568 middle set in use.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2576)]
@@ -42,7 +42,7 @@ internal struct CPetCTViewerDoc
 /// palettes (RGB, 256 a palette), +22460 frame, +22464 slice, +22468 second image's slice, +22516
 /// Ctrl held, +22532 + v * 8 the window (two fractions of the range) of view v, +22556 + v * 4
 /// blank saturated, +22568 palette, +22720 selected view, +22740 frame count,
-/// +22744 cine running, +22756 bookmarks (std.eq), +22830 patient name, +22856 patient id, +22874
+/// +22744 cine running, +22756 bookmarks (std.BookMarkVector), +22830 patient name, +22856 patient id, +22874
 /// study date, +23000 key timer, +23008 projection image set.
 /// Added: +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
 /// +23064 pane width, +23068 pane height, +23072 the point last pressed (x, y; -1 before a press),
@@ -63,9 +63,9 @@ internal struct CPetCTViewerView
 
 /// <summary>
 /// An image. +4 pixels (short, x fastest, then y, then z), +8 bits allocated, +12/+16/+20 size x, y, z,
-/// +24/+28/+32 spacing, +36/+40/+44 position, +48/+52 min/max, +56 measurements (std.ai), +72
-/// markers (std.ak), +88 description (CString), +100 rescale slope, +104 rescale intercept, +112 unit
-/// factor, +116 float texts (std.et).
+/// +24/+28/+32 spacing, +36/+40/+44 position, +48/+52 min/max, +56 measurements (std.MeasDatVector), +72
+/// markers (std.ChinaDatVector), +88 description (CString), +100 rescale slope, +104 rescale intercept, +112 unit
+/// factor, +116 float texts (std.RoiStoreDatVector).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 132)]
 [NativeCppClass]
@@ -169,26 +169,26 @@ namespace std
 {
     // The program's vectors: 16 bytes with begin, end and capacity at +4, +8 and +12, and their
     // allocators.
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct ai { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct ak { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct am { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct au { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct dm { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct eq { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct et { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct eu { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct ex { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct gp { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ah { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct aj { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct al { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct at { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ee { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct fc { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ev { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ew { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ey { }
-    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct gq { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct MeasDatVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct ChinaDatVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct PointerVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct WordVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct CStringVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct BookMarkVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct RoiStoreDatVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct PointVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct SvPntVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct InDatVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct MeasDatAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ChinaDatAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct PointerAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct WordAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct CStringAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct BookMarkAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct PointAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct SvPntAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct RoiStoreDatAllocator { }
+    [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct InDatAllocator { }
     [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _Nonscalar_ptr_iterator_tag { }
     [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _Scalar_ptr_iterator_tag { }
 }

@@ -395,7 +395,7 @@ internal unsafe partial class Module
                 }
             }
             v[7] /= Math.Max(count, 1);
-            MeasDatVectorFill((std.ai*)(img + 56), (CImage.measDat*)VectorAppend(img + 56, 40), 1u, (CImage.measDat*)d);
+            MeasDatVectorFill((std.MeasDatVector*)(img + 56), (CImage.measDat*)VectorAppend(img + 56, 40), 1u, (CImage.measDat*)d);
             if (*(int*)((byte*)i + 23048) != 0)
             {
                 MeasureShowValues(*(CMeasure**)((byte*)i + 23048), (int)v[6], (int)v[7], (int)v[8]);
@@ -405,7 +405,7 @@ internal unsafe partial class Module
         {
             byte* page = *(byte**)((byte*)i + 23052);
             d[3] = page != null ? *(int*)(page + 164) : 0;
-            ChinaDatVectorFill((std.ak*)(img + 72), (CImage.chinaDat*)VectorAppend(img + 72, 16), 1u, (CImage.chinaDat*)d);
+            ChinaDatVectorFill((std.ChinaDatVector*)(img + 72), (CImage.chinaDat*)VectorAppend(img + 72, 16), 1u, (CImage.chinaDat*)d);
         }
         else if (mode == 3)
         {
@@ -416,7 +416,7 @@ internal unsafe partial class Module
             {
                 memmove(d + 4, text, Math.Min(strlen(text), 127u));
             }
-            RoiStoreDatVectorFill((std.et*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
+            RoiStoreDatVectorFill((std.RoiStoreDatVector*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
         }
         InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
     }

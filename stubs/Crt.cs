@@ -97,7 +97,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>CString::SetString: the first len chars of s.</summary>
-    public static void CStringSetString(ATL.r* str, sbyte* s, int len)
+    public static void CStringSetString(ATL.CSimpleStringT* str, sbyte* s, int len)
     {
         byte* copy = (byte*)@new((uint)len + 1u);
         memmove(copy, s, (uint)len);
@@ -106,7 +106,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>CString's copy constructor.</summary>
-    public static void CStringCopyConstruct(ATL.r* str, ATL.r* src)
+    public static void CStringCopyConstruct(ATL.CSimpleStringT* str, ATL.CSimpleStringT* src)
     {
         *(int*)str = 0;
         sbyte* s = *(sbyte**)src;
@@ -114,7 +114,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>CString::Empty</summary>
-    public static void CStringEmpty(ATL.r* str)
+    public static void CStringEmpty(ATL.CSimpleStringT* str)
     {
         delete(*(void**)str);
         *(int*)str = 0;

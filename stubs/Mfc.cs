@@ -324,7 +324,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static void DDX_Text(CDataExchange* pDX, int id, ATL.l* value)
+    public static void DDX_Text(CDataExchange* pDX, int id, ATL.CStringT* value)
     {
         Wnd w = Control(pDX, id);
         if (!Saving(pDX)) {
@@ -332,7 +332,7 @@ internal unsafe partial class Module
         }
         else {
             sbyte* s = CStr(w.text);
-            CStringSetString((ATL.r*)value, s, w.text.Length);
+            CStringSetString((ATL.CSimpleStringT*)value, s, w.text.Length);
             delete(s);
         }
     }
@@ -483,12 +483,12 @@ internal unsafe partial class Module
     }
 
     /// <summary>CWinApp::GetProfileString</summary>
-    public static ATL.l* WinAppGetProfileString(CWinApp* app, ATL.l* result, int section, sbyte* entry, sbyte* def)
+    public static ATL.CStringT* WinAppGetProfileString(CWinApp* app, ATL.CStringT* result, int section, sbyte* entry, sbyte* def)
     {
         *(int*)result = 0;
         string v = ProfileGet(ProfileKey(section, entry)) ?? Str(def);
         sbyte* s = CStr(v);
-        CStringSetString((ATL.r*)result, s, v.Length);
+        CStringSetString((ATL.CSimpleStringT*)result, s, v.Length);
         delete(s);
         return result;
     }

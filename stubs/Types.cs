@@ -28,8 +28,8 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
     /// <summary>CString: a pointer to NUL-terminated chars; null reads as "".</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct l { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct r { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct CStringT { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct CSimpleStringT { }
     [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct CComBSTR { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct CTime { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct COleDateTime { }

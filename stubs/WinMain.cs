@@ -93,7 +93,7 @@ internal unsafe partial class Module
         MethodInfo m = typeof(Module).GetMethod(words[0], BindingFlags.Public | BindingFlags.Static);
         ParameterInfo[] ps = m.GetParameters();
         var args = new object[ps.Length];
-        ATL.l* text = null;
+        ATL.CStringT* text = null;
         int word = 1;
         for (int n = 0; n < ps.Length; n++) {
             Type t = ps[n].ParameterType;
@@ -106,9 +106,9 @@ internal unsafe partial class Module
             else if (t == typeof(sbyte*)) {
                 args[n] = (IntPtr)CStr(words[word++]);
             }
-            else if (t == typeof(ATL.l*)) {
+            else if (t == typeof(ATL.CStringT*)) {
                 // A CString of its own for a result, whose text is printed after the call.
-                text = (ATL.l*)@new(4);
+                text = (ATL.CStringT*)@new(4);
                 args[n] = (IntPtr)text;
             }
             else if (t.IsPointer) {

@@ -33,7 +33,7 @@ public unsafe class ContainerTests
     [Fact]
     public void ElementVectorsCountPopClearFillAndCopy()
     {
-        var m = (std.ai*)Vector(40, 3);
+        var m = (std.MeasDatVector*)Vector(40, 3);
         byte* d = Dest(40);
         Filled(m, 40, MeasDatVectorFill(m, (Meas*)(Begin(m) + 40), 2, (Meas*)Begin(m)), d, MeasDatVectorCopy(m, (Meas*)Begin(m), (Meas*)Begin(m) + 3, (Meas*)d));
         MeasDatVectorPopBack(m);
@@ -42,38 +42,38 @@ public unsafe class ContainerTests
         MeasDatVectorPopBack(m);
         Assert.Equal(0u, MeasDatVectorSize(m));
 
-        var c = (std.ak*)Vector(16, 3);
+        var c = (std.ChinaDatVector*)Vector(16, 3);
         Filled(c, 16, ChinaDatVectorFill(c, (China*)(Begin(c) + 16), 2, (China*)Begin(c)), d, ChinaDatVectorCopy(c, (China*)Begin(c), (China*)Begin(c) + 3, (China*)d));
         ChinaDatVectorPopBack(c);
         Assert.Equal(2u, ChinaDatVectorSize(c));
         ChinaDatVectorTidy(c);
         Assert.Equal(0u, ChinaDatVectorSize(c));
 
-        var b = (std.eq*)Vector(44, 3);
+        var b = (std.BookMarkVector*)Vector(44, 3);
         d = Dest(44);
         Filled(b, 44, BookMarkVectorFill(b, (Mark*)(Begin(b) + 44), 2, (Mark*)Begin(b)), d, BookMarkVectorCopy(b, (Mark*)Begin(b), (Mark*)Begin(b) + 3, (Mark*)d));
         Assert.Equal(3u, BookMarkVectorSize(b));
         BookMarkVectorTidy(b);
         Assert.Equal(0u, BookMarkVectorSize(b));
 
-        var p = (std.eu*)Vector(8, 3);
+        var p = (std.PointVector*)Vector(8, 3);
         Filled(p, 8, PointVectorFill(p, (CPoint*)(Begin(p) + 8), 2, (CPoint*)Begin(p)), d, PointVectorCopy(p, (CPoint*)Begin(p), (CPoint*)Begin(p) + 3, (CPoint*)d));
         Assert.Equal(3u, PointVectorSize(p));
 
-        var s = (std.ex*)Vector(6, 3);
+        var s = (std.SvPntVector*)Vector(6, 3);
         Filled(s, 6, SvPntVectorFill(s, (svPnt1*)(Begin(s) + 6), 2, (svPnt1*)Begin(s)), d, SvPntVectorCopy(s, (svPnt1*)Begin(s), (svPnt1*)Begin(s) + 3, (svPnt1*)d));
         Assert.Equal(3u, SvPntVectorSize(s));
         SvPntVectorTidy(s);
         Assert.Equal(0u, SvPntVectorSize(s));
 
-        var r = (std.et*)Vector(144, 3);
+        var r = (std.RoiStoreDatVector*)Vector(144, 3);
         d = Dest(144);
         Filled(r, 144, RoiStoreDatVectorFill(r, (roiStoreDat*)(Begin(r) + 144), 2, (roiStoreDat*)Begin(r)), d, RoiStoreDatVectorCopy(r, (roiStoreDat*)Begin(r), (roiStoreDat*)Begin(r) + 3, (roiStoreDat*)d));
         Assert.Equal(3u, RoiStoreDatVectorSize(r));
         RoiStoreDatVectorTidy(r);
         Assert.Equal(0u, RoiStoreDatVectorSize(r));
 
-        var n = (std.gp*)Vector(8, 6);
+        var n = (std.InDatVector*)Vector(8, 6);
         Filled(n, 8, InDatVectorFill(n, (InDat*)(Begin(n) + 8), 2, (InDat*)Begin(n)), d, InDatVectorCopy(n, (InDat*)Begin(n), (InDat*)Begin(n) + 3, (InDat*)d));
         Assert.Equal(6u, InDatVectorSize(n));
         InDatVectorTidy(n);
@@ -83,7 +83,7 @@ public unsafe class ContainerTests
     [Fact]
     public void ScalarVectorsAndTheStringVector()
     {
-        var a = VectorConstruct((std.am*)@new(16));
+        var a = VectorConstruct((std.PointerVector*)@new(16));
         VectorAppend(a, 4);
         VectorAppend(a, 4);
         byte* val = (byte*)7;
@@ -97,7 +97,7 @@ public unsafe class ContainerTests
         PointerVectorTidy(a);
         Assert.Equal(0u, PointerVectorSize(a));
 
-        var u = (std.au*)Vector(2, 3);
+        var u = (std.WordVector*)Vector(2, 3);
         ushort one = 1;
         WordVectorFill(u, (ushort*)Begin(u), 3, &one);
         ushort* words = (ushort*)@new(6);
@@ -108,13 +108,13 @@ public unsafe class ContainerTests
         Assert.Equal(0u, WordVectorSize(u));
 
         byte* strings = Vector(4, 0);
-        ATL.l* s = (ATL.l*)VectorAppend(strings, 4);
-        CStringSetString((ATL.r*)s, CStr("dicom"), 5);
-        ATL.l* copy = (ATL.l*)@new(8);
+        ATL.CStringT* s = (ATL.CStringT*)VectorAppend(strings, 4);
+        CStringSetString((ATL.CSimpleStringT*)s, CStr("dicom"), 5);
+        ATL.CStringT* copy = (ATL.CStringT*)@new(8);
         Assert.True(copy + 1 == CopyStrings(s, s + 1, copy, default));
         Assert.False(CStringNotEquals(copy, CStr("dicom")));
         Assert.True(CStringNotEquals(copy, CStr("dicoM")));
-        VectorTidy((std.dm*)strings);
+        VectorTidy((std.CStringVector*)strings);
         Assert.Equal(0, *(int*)(strings + 4));
 
         roiDat* roi = RoiDatConstruct((roiDat*)Vector(1, 2));
