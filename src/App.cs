@@ -92,11 +92,11 @@ internal unsafe partial class Module
     /// Enables the frame's controls: 32771 the fusion layouts, 32772 frame stepping (more than one
     /// frame), 32773 the second study, 32774 bookmark stepping (any bookmark).
     /// </summary>
-    public static void MainFrameEnableControls(CMainFrame* i, int fusion, int frameCount, int secondStudy, int bookmarkCount)
+    public static void MainFrameEnableControls(CMainFrame* self, int fusion, int frameCount, int secondStudy, int bookmarkCount)
     {
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32771), fusion);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32772), frameCount > 1 ? 1 : 0);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32773), secondStudy);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 32774), bookmarkCount > 0 ? 1 : 0);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 32771), fusion);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 32772), frameCount > 1 ? 1 : 0);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 32773), secondStudy);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 32774), bookmarkCount > 0 ? 1 : 0);
     }
 }

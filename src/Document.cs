@@ -229,10 +229,10 @@ internal unsafe partial class Module
     /// <summary>
     /// ~CDicomImage: releases the image through ImageRelease and its float texts.
     /// </summary>
-    public static void DicomImageDestruct(CDicomImage* i)
+    public static void DicomImageDestruct(CDicomImage* self)
     {
-        ImageRelease((CImage*)i);
-        RoiStoreDatVectorTidy((std.RoiStoreDatVector*)((byte*)i + 116));
+        ImageRelease((CImage*)self);
+        RoiStoreDatVectorTidy((std.RoiStoreDatVector*)((byte*)self + 116));
     }
 
     /// <summary>
@@ -246,72 +246,72 @@ internal unsafe partial class Module
         }
     }
 
-    public static void MeasDatUninitFill(CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val, std.MeasDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void MeasDatUninitFill(CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val, std.MeasDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 40);
     }
 
-    public static CImage.measDat* MeasDatUninitCopy(CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Dest, std.MeasDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CImage.measDat* MeasDatUninitCopy(CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Dest, std.MeasDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (CImage.measDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void ChinaDatUninitFill(CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val, std.ChinaDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void ChinaDatUninitFill(CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val, std.ChinaDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 16);
     }
 
-    public static CImage.chinaDat* ChinaDatUninitCopy(CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Dest, std.ChinaDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CImage.chinaDat* ChinaDatUninitCopy(CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Dest, std.ChinaDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (CImage.chinaDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void BookMarkUninitFill(CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val, std.BookMarkAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void BookMarkUninitFill(CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val, std.BookMarkAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 44);
     }
 
-    public static CPetCTViewerView.myBookMark* BookMarkUninitCopy(CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Dest, std.BookMarkAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPetCTViewerView.myBookMark* BookMarkUninitCopy(CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Dest, std.BookMarkAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (CPetCTViewerView.myBookMark*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void PointUninitFill(CPoint* _Ptr, uint _Count, CPoint* _Val, std.PointAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void PointUninitFill(CPoint* _Ptr, uint _Count, CPoint* _Val, std.PointAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    public static CPoint* PointUninitCopy(CPoint* _First, CPoint* _Last, CPoint* _Dest, std.PointAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPoint* PointUninitCopy(CPoint* _First, CPoint* _Last, CPoint* _Dest, std.PointAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (CPoint*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void SvPntUninitFill(svPnt1* _Ptr, uint _Count, svPnt1* _Val, std.SvPntAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void SvPntUninitFill(svPnt1* _Ptr, uint _Count, svPnt1* _Val, std.SvPntAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 6);
     }
 
-    public static svPnt1* SvPntUninitCopy(svPnt1* _First, svPnt1* _Last, svPnt1* _Dest, std.SvPntAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static svPnt1* SvPntUninitCopy(svPnt1* _First, svPnt1* _Last, svPnt1* _Dest, std.SvPntAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (svPnt1*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void RoiStoreDatUninitFill(roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val, std.RoiStoreDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void RoiStoreDatUninitFill(roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val, std.RoiStoreDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 144);
     }
 
-    public static roiStoreDat* RoiStoreDatUninitCopy(roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Dest, std.RoiStoreDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static roiStoreDat* RoiStoreDatUninitCopy(roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Dest, std.RoiStoreDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (roiStoreDat*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
 
-    public static void InDatUninitFill(CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val, std.InDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void InDatUninitFill(CPetCTViewerDoc.inDat1* _Ptr, uint _Count, CPetCTViewerDoc.inDat1* _Val, std.InDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         VectorFill(_Ptr, _Count, _Val, 8);
     }
 
-    public static CPetCTViewerDoc.inDat1* InDatUninitCopy(CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Dest, std.InDatAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static CPetCTViewerDoc.inDat1* InDatUninitCopy(CPetCTViewerDoc.inDat1* _First, CPetCTViewerDoc.inDat1* _Last, CPetCTViewerDoc.inDat1* _Dest, std.InDatAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         return (CPetCTViewerDoc.inDat1*)CopyWords((ushort*)_First, (ushort*)_Last, (ushort*)_Dest, default(std._Scalar_ptr_iterator_tag));
     }
@@ -319,7 +319,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Destroys the CStrings in [_First, _Last).
     /// </summary>
-    public static void DestroyStrings(uint _First, int _Last, std.CStringAllocator* _param3, std._Nonscalar_ptr_iterator_tag _param4)
+    public static void DestroyStrings(uint _First, int _Last, std.CStringAllocator* alloc, std._Nonscalar_ptr_iterator_tag tag)
     {
         for (uint p = _First; p != (uint)_Last; p += 4u) {
             CStringEmpty((ATL.CSimpleStringT*)p);

@@ -4,24 +4,24 @@ using Microsoft.VisualC;
 
 internal unsafe partial class Module
 {
-    public static void MeasureOnRemoveLast(CMeasure* i)
+    public static void MeasureOnRemoveLast(CMeasure* self)
     {
-        MeasureShowValues(i, 0, 0, 0);
-        MeasureRemove(i, 0);
+        MeasureShowValues(self, 0, 0, 0);
+        MeasureRemove(self, 0);
     }
 
-    public static void MeasureOnRemoveAll(CMeasure* i)
+    public static void MeasureOnRemoveAll(CMeasure* self)
     {
-        MeasureShowValues(i, 0, 0, 0);
-        MeasureRemove(i, -1);
+        MeasureShowValues(self, 0, 0, 0);
+        MeasureRemove(self, -1);
     }
 
-    public static int MeasureOnInitDialog(CMeasure* i)
+    public static int MeasureOnInitDialog(CMeasure* self)
     {
-        DialogOnInitDialog((CDialog*)i);
-        WindowCheckDlgButton((CWnd*)i, 1113, 1u);
-        MeasureAttachToView(i);
-        MeasureShowValues(i, 0, 0, 0);
+        DialogOnInitDialog((CDialog*)self);
+        WindowCheckDlgButton((CWnd*)self, 1113, 1u);
+        MeasureAttachToView(self);
+        MeasureShowValues(self, 0, 0, 0);
         return 1;
     }
 
@@ -30,7 +30,7 @@ internal unsafe partial class Module
     /// the showMin and showMean toggles repaint the view; the onTop toggle (MeasureToggleOnTop,
     /// MarkerToggleOnTop, FloatTextToggleOnTop) changes the flag without a repaint.
     /// </summary>
-    public static void MeasureToggleMin(CMeasure* i)
+    public static void MeasureToggleMin(CMeasure* self)
     {
         int checkedMin;
         if (showMin == 0) {
@@ -43,7 +43,7 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
-    public static void MeasureToggleMean(CMeasure* i)
+    public static void MeasureToggleMean(CMeasure* self)
     {
         int checkedMean;
         if (showMean == 0) {
@@ -60,15 +60,15 @@ internal unsafe partial class Module
     /// The page pushes the shared flag values into its checkboxes before the base activation runs,
     /// so each page reflects toggles made on the other pages.
     /// </summary>
-    public static int MeasureOnSetActive(CMeasure* i)
+    public static int MeasureOnSetActive(CMeasure* self)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
-        WindowCheckDlgButton((CWnd*)i, 1132, (uint)showMean);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
-        return PropertyPageOnSetActive((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)self, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)self, 1132, (uint)showMean);
+        WindowCheckDlgButton((CWnd*)self, 1106, (uint)onTop);
+        return PropertyPageOnSetActive((CPropertyPage*)self);
     }
 
-    public static void MeasureToggleOnTop(CMeasure* i)
+    public static void MeasureToggleOnTop(CMeasure* self)
     {
         int topChecked;
         if (onTop == 0) {
@@ -80,22 +80,22 @@ internal unsafe partial class Module
         onTop = topChecked;
     }
 
-    public static void BookmarkDoDataExchange(CMyBookmark* i, CDataExchange* pDX)
+    public static void BookmarkDoDataExchange(CMyBookmark* self, CDataExchange* pDX)
     {
     }
 
-    public static int BookmarkOnSetActive(CMyBookmark* i)
+    public static int BookmarkOnSetActive(CMyBookmark* self)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
-        BookmarkRefresh(i);
-        return PropertyPageOnSetActive((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)self, 1107, (uint)showMin);
+        BookmarkRefresh(self);
+        return PropertyPageOnSetActive((CPropertyPage*)self);
     }
 
     /// <summary>
     /// Frees the bookmark storage in the view and zeroes its begin, end and capacity words, so the
     /// later count reads 0 and a second call deletes nothing.
     /// </summary>
-    public static void BookmarkOnRemoveAll(CMyBookmark* i)
+    public static void BookmarkOnRemoveAll(CMyBookmark* self)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
         CPetCTViewerView* box = (CPetCTViewerView*)((nint)v + 22756);
@@ -106,22 +106,22 @@ internal unsafe partial class Module
         *(int*)((nint)box + 4) = 0;
         *(int*)((nint)box + 8) = 0;
         *(int*)((nint)box + 12) = 0;
-        BookmarkRefresh(i);
+        BookmarkRefresh(self);
         InvalidateRect(*(int*)((nint)v + 28), 0, 0);
     }
 
-    public static void BookmarkOnRemove(CMyBookmark* i)
+    public static void BookmarkOnRemove(CMyBookmark* self)
     {
-        BookmarkRemove(i, -1);
+        BookmarkRemove(self, -1);
     }
 
-    public static void BookmarkOnAdd(CMyBookmark* i)
+    public static void BookmarkOnAdd(CMyBookmark* self)
     {
-        BookmarkAdd(i);
-        BookmarkRefresh(i);
+        BookmarkAdd(self);
+        BookmarkRefresh(self);
     }
 
-    public static void BookmarkToggleMin(CMyBookmark* i)
+    public static void BookmarkToggleMin(CMyBookmark* self)
     {
         int topChecked;
         if (showMin == 0) {
@@ -134,12 +134,12 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
-    public static void BookmarkOnPrevious(CMyBookmark* i)
+    public static void BookmarkOnPrevious(CMyBookmark* self)
     {
         BookmarkStep(theView, -1, 0);
     }
 
-    public static void BookmarkOnNext(CMyBookmark* i)
+    public static void BookmarkOnNext(CMyBookmark* self)
     {
         BookmarkStep(theView, 1, 0);
     }
@@ -148,11 +148,11 @@ internal unsafe partial class Module
     /// Turns three stored (upper, lower) float pairs into centre and half-width values for the
     /// bookmark page. For upper 0.2 and lower 0.6 this gives mid 0.4 and half 0.2.
     /// </summary>
-    public static void BookmarkShowWindows(CMyBookmark* i)
+    public static void BookmarkShowWindows(CMyBookmark* self)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
         float* src = (float*)((nint)v + 22536);
-        float* dest = (float*)((nint)i + 144);
+        float* dest = (float*)((nint)self + 144);
         uint pair = 3;
         do {
             checked {
@@ -188,32 +188,32 @@ internal unsafe partial class Module
         } while (pair > 0);
     }
 
-    public static void SaveGraphicsDoDataExchange(CSaveGraphics* i, CDataExchange* pDX)
+    public static void SaveGraphicsDoDataExchange(CSaveGraphics* self, CDataExchange* pDX)
     {
     }
 
-    public static void SaveGraphicsOnOption0(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption0(CSaveGraphics* self)
     {
-        *(int*)((nint)i + 132) = 0;
+        *(int*)((nint)self + 132) = 0;
     }
 
-    public static void SaveGraphicsOnOption1(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption1(CSaveGraphics* self)
     {
-        *(int*)((nint)i + 132) = 1;
+        *(int*)((nint)self + 132) = 1;
     }
 
-    public static void SaveGraphicsOnOption2(CSaveGraphics* i)
+    public static void SaveGraphicsOnOption2(CSaveGraphics* self)
     {
-        *(int*)((nint)i + 132) = 2;
+        *(int*)((nint)self + 132) = 2;
     }
 
     /// <summary>
     /// The marker count must lie between 1 and 50, matching the spin-control range set when the
     /// dialog opens.
     /// </summary>
-    public static void MarkerDoDataExchange(CChinaMarker* i, CDataExchange* pDX)
+    public static void MarkerDoDataExchange(CChinaMarker* self, CDataExchange* pDX)
     {
-        CChinaMarker* count = (CChinaMarker*)((nint)i + 168);
+        CChinaMarker* count = (CChinaMarker*)((nint)self + 168);
         DDX_Text(pDX, 1016, (int*)count);
         DDV_MinMaxInt(pDX, *(int*)count, 1, 50);
     }
@@ -223,12 +223,12 @@ internal unsafe partial class Module
     /// button with message 247, which is BM_SETIMAGE. The bitmap objects are kept in the dialog so
     /// the handles stay valid while the buttons show them.
     /// </summary>
-    public static int MarkerOnInitDialog(CChinaMarker* i)
+    public static int MarkerOnInitDialog(CChinaMarker* self)
     {
-        DialogOnInitDialog((CDialog*)i);
-        CWnd* greenButton = WindowGetDlgItem((CWnd*)i, 1030);
+        DialogOnInitDialog((CDialog*)self);
+        CWnd* greenButton = WindowGetDlgItem((CWnd*)self, 1030);
         int greenBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* greenImg = (CChinaMarker*)((nint)i + 156);
+        CChinaMarker* greenImg = (CChinaMarker*)((nint)self + 156);
         GdiObjectAttach((CGdiObject*)greenImg, (void*)LoadBitmapA(greenBmp, 166));
         CChinaMarker* greenPtr = greenImg;
         int greenHandle;
@@ -240,9 +240,9 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)greenButton + 28), 247u, 0u, greenHandle);
 
-        CWnd* blueButton = WindowGetDlgItem((CWnd*)i, 1031);
+        CWnd* blueButton = WindowGetDlgItem((CWnd*)self, 1031);
         int blueBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* blueImg = (CChinaMarker*)((nint)i + 140);
+        CChinaMarker* blueImg = (CChinaMarker*)((nint)self + 140);
         GdiObjectAttach((CGdiObject*)blueImg, (void*)LoadBitmapA(blueBmp, 165));
         CChinaMarker* bluePtr = blueImg;
         int blueHandle;
@@ -254,9 +254,9 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)blueButton + 28), 247u, 0u, blueHandle);
 
-        CWnd* yellowButton = WindowGetDlgItem((CWnd*)i, 1032);
+        CWnd* yellowButton = WindowGetDlgItem((CWnd*)self, 1032);
         int yellowBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* yellowImg = (CChinaMarker*)((nint)i + 132);
+        CChinaMarker* yellowImg = (CChinaMarker*)((nint)self + 132);
         GdiObjectAttach((CGdiObject*)yellowImg, (void*)LoadBitmapA(yellowBmp, 163));
         CChinaMarker* yellowPtr = yellowImg;
         int yellowHandle;
@@ -268,9 +268,9 @@ internal unsafe partial class Module
         }
         SendMessageA(*(int*)((nint)yellowButton + 28), 247u, 0u, yellowHandle);
 
-        CWnd* redButton = WindowGetDlgItem((CWnd*)i, 1033);
+        CWnd* redButton = WindowGetDlgItem((CWnd*)self, 1033);
         int redBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* redImg = (CChinaMarker*)((nint)i + 148);
+        CChinaMarker* redImg = (CChinaMarker*)((nint)self + 148);
         GdiObjectAttach((CGdiObject*)redImg, (void*)LoadBitmapA(redBmp, 164));
         CChinaMarker* redPtr = redImg;
         int redHandle;
@@ -285,48 +285,48 @@ internal unsafe partial class Module
         // Sets the range of control 1079 with message 1125, which is UDM_SETRANGE. The packed
         // value 65586 holds 1 in the high word and 50 in the low word, the same bounds that
         // DDV_MinMaxInt checks.
-        SendMessageA(*(int*)((nint)WindowGetDlgItem((CWnd*)i, 1079) + 28), 1125u, 0u, 65586);
-        MarkerAttachToView(i);
+        SendMessageA(*(int*)((nint)WindowGetDlgItem((CWnd*)self, 1079) + 28), 1125u, 0u, 65586);
+        MarkerAttachToView(self);
         return 1;
     }
 
-    public static void MarkerOnColour0(CChinaMarker* i)
+    public static void MarkerOnColour0(CChinaMarker* self)
     {
-        MarkerSelectColour(i, 0);
+        MarkerSelectColour(self, 0);
     }
 
     /// <summary>
     /// Same as selecting button index 1. These fixed handlers store the indexes 1, 2 and 3, and the
     /// one for index 0 goes through MarkerSelectColour.
     /// </summary>
-    public static void MarkerOnColour1(CChinaMarker* i)
+    public static void MarkerOnColour1(CChinaMarker* self)
     {
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 5);
-        *(int*)((nint)i + 164) = 1;
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1102), 5);
+        *(int*)((nint)self + 164) = 1;
     }
 
-    public static void MarkerOnColour2(CChinaMarker* i)
+    public static void MarkerOnColour2(CChinaMarker* self)
     {
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 5);
-        *(int*)((nint)i + 164) = 2;
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1103), 5);
+        *(int*)((nint)self + 164) = 2;
     }
 
-    public static void MarkerOnColour3(CChinaMarker* i)
+    public static void MarkerOnColour3(CChinaMarker* self)
     {
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 5);
-        *(int*)((nint)i + 164) = 3;
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1104), 5);
+        *(int*)((nint)self + 164) = 3;
     }
 
     /// <summary>
@@ -334,13 +334,13 @@ internal unsafe partial class Module
     /// butNum in the dialog. butNum must be 0 to 3; any other value leaves buttonId at 0 while
     /// still being stored.
     /// </summary>
-    public static int MarkerSelectColour(CChinaMarker* i, int butNum)
+    public static int MarkerSelectColour(CChinaMarker* self, int butNum)
     {
         int buttonId = 0;
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1101), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1102), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1103), 0);
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, 1104), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1101), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1102), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1103), 0);
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, 1104), 0);
         switch (butNum) {
             case 0:
                 buttonId = 1101;
@@ -355,20 +355,20 @@ internal unsafe partial class Module
                 buttonId = 1104;
                 break;
         }
-        WindowShowWindow(WindowGetDlgItem((CWnd*)i, buttonId), 5);
-        *(int*)((nint)i + 164) = butNum;
+        WindowShowWindow(WindowGetDlgItem((CWnd*)self, buttonId), 5);
+        *(int*)((nint)self + 164) = butNum;
         return butNum;
     }
 
-    public static int MarkerOnSetActive(CChinaMarker* i)
+    public static int MarkerOnSetActive(CChinaMarker* self)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
-        WindowCheckDlgButton((CWnd*)i, 1132, (uint)showMean);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
-        return PropertyPageOnSetActive((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)self, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)self, 1132, (uint)showMean);
+        WindowCheckDlgButton((CWnd*)self, 1106, (uint)onTop);
+        return PropertyPageOnSetActive((CPropertyPage*)self);
     }
 
-    public static void MarkerToggleMin(CChinaMarker* i)
+    public static void MarkerToggleMin(CChinaMarker* self)
     {
         int checkedMin;
         if (showMin == 0) {
@@ -381,7 +381,7 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
  
-    public static void MarkerToggleOnTop(CChinaMarker* i)
+    public static void MarkerToggleOnTop(CChinaMarker* self)
     {
         int topChecked;
         if (onTop == 0) {
@@ -393,7 +393,7 @@ internal unsafe partial class Module
         onTop = topChecked;
     }
 
-    public static void MarkerToggleMean(CChinaMarker* i)
+    public static void MarkerToggleMean(CChinaMarker* self)
     {
         int checkedMean;
         if (showMean == 0) {
@@ -406,40 +406,40 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
-    public static void MarkerOnRemoveLast(CChinaMarker* i)
+    public static void MarkerOnRemoveLast(CChinaMarker* self)
     {
-        MarkerRemove(i, 0);
+        MarkerRemove(self, 0);
     }
 
-    public static void MarkerOnRemoveAll(CChinaMarker* i)
+    public static void MarkerOnRemoveAll(CChinaMarker* self)
     {
-        MarkerRemove(i, -1);
+        MarkerRemove(self, -1);
     }
 
-    public static void FloatTextDoDataExchange(CFloatText* i, CDataExchange* pDX)
+    public static void FloatTextDoDataExchange(CFloatText* self, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1125, (CStringT*)((nint)i + 132));
+        DDX_Text(pDX, 1125, (CStringT*)((nint)self + 132));
     }
  
-    public static void FloatTextOnRemoveLast(CFloatText* i)
+    public static void FloatTextOnRemoveLast(CFloatText* self)
     {
-        FloatTextRemove(i, 0);
+        FloatTextRemove(self, 0);
     }
  
-    public static void FloatTextOnRemoveAll(CFloatText* i)
+    public static void FloatTextOnRemoveAll(CFloatText* self)
     {
-        FloatTextRemove(i, -1);
+        FloatTextRemove(self, -1);
     }
  
-    public static int FloatTextOnSetActive(CFloatText* i)
+    public static int FloatTextOnSetActive(CFloatText* self)
     {
-        WindowCheckDlgButton((CWnd*)i, 1107, (uint)showMin);
-        WindowCheckDlgButton((CWnd*)i, 1106, (uint)onTop);
-        FloatTextAttachToView(i);
-        return PropertyPageOnSetActive((CPropertyPage*)i);
+        WindowCheckDlgButton((CWnd*)self, 1107, (uint)showMin);
+        WindowCheckDlgButton((CWnd*)self, 1106, (uint)onTop);
+        FloatTextAttachToView(self);
+        return PropertyPageOnSetActive((CPropertyPage*)self);
     }
  
-    public static void FloatTextToggleOnTop(CFloatText* i)
+    public static void FloatTextToggleOnTop(CFloatText* self)
     {
         int topChecked;
         if (onTop == 0) {
@@ -451,7 +451,7 @@ internal unsafe partial class Module
         onTop = topChecked;
     }
  
-    public static void FloatTextToggleMin(CFloatText* i)
+    public static void FloatTextToggleMin(CFloatText* self)
     {
         int checkedMin;
         if (showMin == 0) {
@@ -465,34 +465,34 @@ internal unsafe partial class Module
     }
 
     [SpecialName]
-    public static roiDat* RoiDatConstruct(roiDat* i)
+    public static roiDat* RoiDatConstruct(roiDat* self)
     {
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
-        return i;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
+        return self;
     }
 
-    public static void RoiDatDestruct(roiDat* i)
+    public static void RoiDatDestruct(roiDat* self)
     {
-        roiDat* region = (roiDat*)((nint)i + 4);
+        roiDat* region = (roiDat*)((nint)self + 4);
         uint data = (uint)(*(int*)region);
         if (data != 0u) {
             delete(data);
         }
         *(int*)region = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
     /// <summary>
     /// The view's index is written before ViewRenderProjection and ViewRender run, so they read the new value. The flag at
     /// 208 is set before the repaint is requested.
     /// </summary>
-    public static void VolumeOnImageChange(CVolume* i)
+    public static void VolumeOnImageChange(CVolume* self)
     {
-        WindowUpdateData((CWnd*)i, 1);
-        int newImgIndex = *(int*)((nint)i + 144);
+        WindowUpdateData((CWnd*)self, 1);
+        int newImgIndex = *(int*)((nint)self + 144);
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
         *(int*)((nint)v + 23008) = newImgIndex;
         ViewRenderProjection(v);
@@ -501,10 +501,10 @@ internal unsafe partial class Module
         InvalidateRect(*(int*)((nint)v + 28), 0, 0);
     }
 
-    public static void VolumeOnDepthChange(CVolume* i)
+    public static void VolumeOnDepthChange(CVolume* self)
     {
-        WindowUpdateData((CWnd*)i, 1);
-        VolumeApplyToView(i);
+        WindowUpdateData((CWnd*)self, 1);
+        VolumeApplyToView(self);
     }
 
     /// <summary>
@@ -512,15 +512,15 @@ internal unsafe partial class Module
     /// 0 through 10. The field at 132 is raised around the initial VolumeEnableControls and VolumeShowView calls so that VolumeOnEdit
     /// skips its redraw during setup.
     /// </summary>
-    public static int VolumeOnInitDialog(CVolume* i)
+    public static int VolumeOnInitDialog(CVolume* self)
     {
-        DialogOnInitDialog((CDialog*)i);
-        CWnd* frameText = WindowGetDlgItem((CWnd*)i, 1105);
+        DialogOnInitDialog((CDialog*)self);
+        CWnd* frameText = WindowGetDlgItem((CWnd*)self, 1105);
         SendMessageA(*(int*)((nint)frameText + 28), 1125u, 0u, 65546);
-        CWnd* floatText = WindowGetDlgItem((CWnd*)i, 1079);
+        CWnd* floatText = WindowGetDlgItem((CWnd*)self, 1079);
         SendMessageA(*(int*)((nint)floatText + 28), 1125u, 0u, 10);
         // Click kind 1 checks control 1004, kind 2 checks 1174, and any other value checks 1173.
-        int clickKind = *(int*)((nint)i + 176);
+        int clickKind = *(int*)((nint)self + 176);
         int imageId;
         if (clickKind != 1) {
             int arrowId;
@@ -535,71 +535,71 @@ internal unsafe partial class Module
         else {
             imageId = 1004;
         }
-        WindowCheckDlgButton((CWnd*)i, imageId, 1u);
-        *(int*)((nint)i + 132) = 1;
-        VolumeEnableControls(i);
-        VolumeShowView(i);
-        *(int*)((nint)i + 132) = 0;
+        WindowCheckDlgButton((CWnd*)self, imageId, 1u);
+        *(int*)((nint)self + 132) = 1;
+        VolumeEnableControls(self);
+        VolumeShowView(self);
+        *(int*)((nint)self + 132) = 0;
         return 1;
     }
 
-    public static void VolumeOnClickKind0(CVolume* i)
+    public static void VolumeOnClickKind0(CVolume* self)
     {
-        *(int*)((nint)i + 176) = 0;
-        VolumeEnableControls(i);
-        VolumeApplyToView(i);
+        *(int*)((nint)self + 176) = 0;
+        VolumeEnableControls(self);
+        VolumeApplyToView(self);
     }
 
-    public static void VolumeOnClickKind1(CVolume* i)
+    public static void VolumeOnClickKind1(CVolume* self)
     {
-        *(int*)((nint)i + 176) = 1;
-        VolumeEnableControls(i);
-        VolumeApplyToView(i);
+        *(int*)((nint)self + 176) = 1;
+        VolumeEnableControls(self);
+        VolumeApplyToView(self);
     }
 
-    public static void VolumeOnClickKind2(CVolume* i)
+    public static void VolumeOnClickKind2(CVolume* self)
     {
-        *(int*)((nint)i + 176) = 2;
-        VolumeEnableControls(i);
-        VolumeApplyToView(i);
+        *(int*)((nint)self + 176) = 2;
+        VolumeEnableControls(self);
+        VolumeApplyToView(self);
     }
 
     /// <summary>
     /// The four frame controls are enabled only when the click kind is above 0 and framesLocked is
     /// 0. The removal control 1017 depends on the click kind alone.
     /// </summary>
-    public static void VolumeEnableControls(CVolume* i)
+    public static void VolumeEnableControls(CVolume* self)
     {
         int moreFrames = 0;
-        WindowUpdateData((CWnd*)i, 1);
-        if (*(int*)((nint)i + 176) > 0 && framesLocked == 0) {
+        WindowUpdateData((CWnd*)self, 1);
+        if (*(int*)((nint)self + 176) > 0 && framesLocked == 0) {
             moreFrames = 1;
         }
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1179), moreFrames);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1162), moreFrames);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1175), moreFrames);
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1178), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 1179), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 1162), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 1175), moreFrames);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 1178), moreFrames);
         int removeEnabled = 0;
-        if (*(int*)((nint)i + 176) > 0) {
+        if (*(int*)((nint)self + 176) > 0) {
             removeEnabled = 1;
         }
-        WindowEnableWindow(WindowGetDlgItem((CWnd*)i, 1017), removeEnabled);
+        WindowEnableWindow(WindowGetDlgItem((CWnd*)self, 1017), removeEnabled);
     }
 
-    public static void VolumeOnRefresh(CVolume* i)
+    public static void VolumeOnRefresh(CVolume* self)
     {
-        VolumeEnableControls(i);
-        VolumeShowView(i);
+        VolumeEnableControls(self);
+        VolumeShowView(self);
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     /// <summary>
     /// Skipped while the field at 132 is non-zero, which holds during dialog initialisation.
     /// </summary>
-    public static void VolumeOnEdit(CVolume* i)
+    public static void VolumeOnEdit(CVolume* self)
     {
-        if (*(int*)((nint)i + 132) == 0) {
-            WindowUpdateData((CWnd*)i, 1);
+        if (*(int*)((nint)self + 132) == 0) {
+            WindowUpdateData((CWnd*)self, 1);
             InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
         }
     }
@@ -609,15 +609,15 @@ internal unsafe partial class Module
     /// and 144 in the sibling counters, and 4 or 2 for the scalar vectors. A null begin pointer
     /// yields 0.
     /// </summary>
-    public static uint MeasDatVectorSize(std.MeasDatVector* i)
+    public static uint MeasDatVectorSize(std.MeasDatVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = (*(int*)((nint)i + 8) - (int)data) / 40;
+            count = (*(int*)((nint)self + 8) - (int)data) / 40;
         }
         return (uint)count;
     }
@@ -626,50 +626,50 @@ internal unsafe partial class Module
     /// Drops the last 40-byte element by pulling the end back. It does nothing when the storage is
     /// empty or missing, and no destructor runs.
     /// </summary>
-    public static void MeasDatVectorPopBack(std.MeasDatVector* i)
+    public static void MeasDatVectorPopBack(std.MeasDatVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         if (data != 0u) {
-            int last = *(int*)((nint)i + 8);
+            int last = *(int*)((nint)self + 8);
             if ((last - (int)data) / 40 != 0) {
-                *(int*)((nint)i + 8) = last - 40;
+                *(int*)((nint)self + 8) = last - 40;
             }
         }
     }
 
-    public static uint ChinaDatVectorSize(std.ChinaDatVector* i)
+    public static uint ChinaDatVectorSize(std.ChinaDatVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = *(int*)((nint)i + 8) - (int)data >> 4;
+            count = *(int*)((nint)self + 8) - (int)data >> 4;
         }
         return (uint)count;
     }
 
-    public static void ChinaDatVectorPopBack(std.ChinaDatVector* i)
+    public static void ChinaDatVectorPopBack(std.ChinaDatVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         if (data != 0u) {
-            int last = *(int*)((nint)i + 8);
+            int last = *(int*)((nint)self + 8);
             if (last - (int)data >> 4 != 0) {
-                *(int*)((nint)i + 8) = last - 16;
+                *(int*)((nint)self + 8) = last - 16;
             }
         }
     }
 
-    public static uint BookMarkVectorSize(std.BookMarkVector* i)
+    public static uint BookMarkVectorSize(std.BookMarkVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = (*(int*)((nint)i + 8) - (int)data) / 44;
+            count = (*(int*)((nint)self + 8) - (int)data) / 44;
         }
         return (uint)count;
     }
@@ -678,74 +678,74 @@ internal unsafe partial class Module
     /// Frees the storage and zeroes all three pointers, leaving an empty vector that can be freed
     /// again safely.
     /// </summary>
-    public static void BookMarkVectorTidy(std.BookMarkVector* i)
+    public static void BookMarkVectorTidy(std.BookMarkVector* self)
     {
-        uint node = (uint)(*(int*)((nint)i + 4));
+        uint node = (uint)(*(int*)((nint)self + 4));
         if (node != 0u) {
             delete(node);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static uint PointVectorSize(std.PointVector* i)
+    public static uint PointVectorSize(std.PointVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = *(int*)((nint)i + 8) - (int)data >> 3;
+            count = *(int*)((nint)self + 8) - (int)data >> 3;
         }
         return (uint)count;
     }
 
-    public static void SvPntVectorTidy(std.SvPntVector* i)
+    public static void SvPntVectorTidy(std.SvPntVector* self)
     {
-        uint node = (uint)(*(int*)((nint)i + 4));
+        uint node = (uint)(*(int*)((nint)self + 4));
         if (node != 0u) {
             delete(node);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static uint SvPntVectorSize(std.SvPntVector* i)
+    public static uint SvPntVectorSize(std.SvPntVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = (*(int*)((nint)i + 8) - (int)data) / 6;
+            count = (*(int*)((nint)self + 8) - (int)data) / 6;
         }
         return (uint)count;
     }
 
-    public static void RoiStoreDatVectorTidy(std.RoiStoreDatVector* i)
+    public static void RoiStoreDatVectorTidy(std.RoiStoreDatVector* self)
     {
-        uint node = (uint)(*(int*)((nint)i + 4));
+        uint node = (uint)(*(int*)((nint)self + 4));
         if (node != 0u) {
             delete(node);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static uint RoiStoreDatVectorSize(std.RoiStoreDatVector* i)
+    public static uint RoiStoreDatVectorSize(std.RoiStoreDatVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int count;
         if (data == 0u) {
             count = 0;
         }
         else {
-            count = (*(int*)((nint)i + 8) - (int)data) / 144;
+            count = (*(int*)((nint)self + 8) - (int)data) / 144;
         }
         return (uint)count;
     }
@@ -754,272 +754,272 @@ internal unsafe partial class Module
     /// Fills _Count elements starting at _Ptr and returns the pointer just past them, _Ptr plus
     /// _Count * 40 bytes.
     /// </summary>
-    public static CImage.measDat* MeasDatVectorFill(std.MeasDatVector* i, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
+    public static CImage.measDat* MeasDatVectorFill(std.MeasDatVector* self, CImage.measDat* _Ptr, uint _Count, CImage.measDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        MeasDatUninitFill(_Ptr, _Count, _Val, (std.MeasDatAllocator*)i, tag);
+        MeasDatUninitFill(_Ptr, _Count, _Val, (std.MeasDatAllocator*)self, tag);
         return (CImage.measDat*)((nint)_Ptr + (int)(_Count * 40u));
     }
 
-    public static CImage.chinaDat* ChinaDatVectorFill(std.ChinaDatVector* i, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
+    public static CImage.chinaDat* ChinaDatVectorFill(std.ChinaDatVector* self, CImage.chinaDat* _Ptr, uint _Count, CImage.chinaDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        ChinaDatUninitFill(_Ptr, _Count, _Val, (std.ChinaDatAllocator*)i, tag);
+        ChinaDatUninitFill(_Ptr, _Count, _Val, (std.ChinaDatAllocator*)self, tag);
         return (CImage.chinaDat*)((nint)_Ptr + (int)(_Count * 16u));
     }
 
-    public static CPetCTViewerView.myBookMark* BookMarkVectorFill(std.BookMarkVector* i, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorFill(std.BookMarkVector* self, CPetCTViewerView.myBookMark* _Ptr, uint _Count, CPetCTViewerView.myBookMark* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        BookMarkUninitFill(_Ptr, _Count, _Val, (std.BookMarkAllocator*)i, tag);
+        BookMarkUninitFill(_Ptr, _Count, _Val, (std.BookMarkAllocator*)self, tag);
         return (CPetCTViewerView.myBookMark*)((nint)_Ptr + (int)(_Count * 44u));
     }
 
-    public static CPoint* PointVectorFill(std.PointVector* i, CPoint* _Ptr, uint _Count, CPoint* _Val)
+    public static CPoint* PointVectorFill(std.PointVector* self, CPoint* _Ptr, uint _Count, CPoint* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        PointUninitFill(_Ptr, _Count, _Val, (std.PointAllocator*)i, tag);
+        PointUninitFill(_Ptr, _Count, _Val, (std.PointAllocator*)self, tag);
         return (CPoint*)((nint)_Ptr + (int)(_Count * 8u));
     }
 
-    public static svPnt1* SvPntVectorFill(std.SvPntVector* i, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
+    public static svPnt1* SvPntVectorFill(std.SvPntVector* self, svPnt1* _Ptr, uint _Count, svPnt1* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        SvPntUninitFill(_Ptr, _Count, _Val, (std.SvPntAllocator*)i, tag);
+        SvPntUninitFill(_Ptr, _Count, _Val, (std.SvPntAllocator*)self, tag);
         return (svPnt1*)((nint)_Ptr + (int)(_Count * 6u));
     }
 
-    public static roiStoreDat* RoiStoreDatVectorFill(std.RoiStoreDatVector* i, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
+    public static roiStoreDat* RoiStoreDatVectorFill(std.RoiStoreDatVector* self, roiStoreDat* _Ptr, uint _Count, roiStoreDat* _Val)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        RoiStoreDatUninitFill(_Ptr, _Count, _Val, (std.RoiStoreDatAllocator*)i, tag);
+        RoiStoreDatUninitFill(_Ptr, _Count, _Val, (std.RoiStoreDatAllocator*)self, tag);
         return (roiStoreDat*)((nint)_Ptr + (int)(_Count * 144u));
     }
 
-    public static CImage.measDat* MeasDatVectorCopy(std.MeasDatVector* i, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
+    public static CImage.measDat* MeasDatVectorCopy(std.MeasDatVector* self, CImage.measDat* _First, CImage.measDat* _Last, CImage.measDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return MeasDatUninitCopy(_First, _Last, _Ptr, (std.MeasDatAllocator*)i, tag);
+        return MeasDatUninitCopy(_First, _Last, _Ptr, (std.MeasDatAllocator*)self, tag);
     }
 
-    public static CImage.chinaDat* ChinaDatVectorCopy(std.ChinaDatVector* i, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
+    public static CImage.chinaDat* ChinaDatVectorCopy(std.ChinaDatVector* self, CImage.chinaDat* _First, CImage.chinaDat* _Last, CImage.chinaDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return ChinaDatUninitCopy(_First, _Last, _Ptr, (std.ChinaDatAllocator*)i, tag);
+        return ChinaDatUninitCopy(_First, _Last, _Ptr, (std.ChinaDatAllocator*)self, tag);
     }
 
-    public static CPetCTViewerView.myBookMark* BookMarkVectorCopy(std.BookMarkVector* i, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
+    public static CPetCTViewerView.myBookMark* BookMarkVectorCopy(std.BookMarkVector* self, CPetCTViewerView.myBookMark* _First, CPetCTViewerView.myBookMark* _Last, CPetCTViewerView.myBookMark* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return BookMarkUninitCopy(_First, _Last, _Ptr, (std.BookMarkAllocator*)i, tag);
+        return BookMarkUninitCopy(_First, _Last, _Ptr, (std.BookMarkAllocator*)self, tag);
     }
 
-    public static CPoint* PointVectorCopy(std.PointVector* i, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
+    public static CPoint* PointVectorCopy(std.PointVector* self, CPoint* _First, CPoint* _Last, CPoint* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return PointUninitCopy(_First, _Last, _Ptr, (std.PointAllocator*)i, tag);
+        return PointUninitCopy(_First, _Last, _Ptr, (std.PointAllocator*)self, tag);
     }
 
-    public static svPnt1* SvPntVectorCopy(std.SvPntVector* i, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
+    public static svPnt1* SvPntVectorCopy(std.SvPntVector* self, svPnt1* _First, svPnt1* _Last, svPnt1* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return SvPntUninitCopy(_First, _Last, _Ptr, (std.SvPntAllocator*)i, tag);
+        return SvPntUninitCopy(_First, _Last, _Ptr, (std.SvPntAllocator*)self, tag);
     }
 
-    public static roiStoreDat* RoiStoreDatVectorCopy(std.RoiStoreDatVector* i, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
+    public static roiStoreDat* RoiStoreDatVectorCopy(std.RoiStoreDatVector* self, roiStoreDat* _First, roiStoreDat* _Last, roiStoreDat* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return RoiStoreDatUninitCopy(_First, _Last, _Ptr, (std.RoiStoreDatAllocator*)i, tag);
+        return RoiStoreDatUninitCopy(_First, _Last, _Ptr, (std.RoiStoreDatAllocator*)self, tag);
     }
 
     /// <summary>
     /// Releases the pixel buffer and both owned vectors, then resets the geometry and scale fields.
     /// Both scale factors go back to 1 rather than 0, so later scaling multiplies by 1.
     /// </summary>
-    public static void ImageRelease(CImage* i)
+    public static void ImageRelease(CImage* self)
     {
-        uint buf = (uint)(*(int*)((nint)i + 4));
+        uint buf = (uint)(*(int*)((nint)self + 4));
         if (buf != 0u) {
             free(buf);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 12) = 0;
-        *(int*)((nint)i + 16) = 0;
-        *(int*)((nint)i + 20) = 0;
-        *(float*)((nint)i + 48) = 0f;
-        *(float*)((nint)i + 52) = 0f;
-        *(ushort*)((nint)i + 8) = 0;
-        *(float*)((nint)i + 24) = 0f;
-        *(float*)((nint)i + 28) = 0f;
-        *(float*)((nint)i + 32) = 0f;
-        *(float*)((nint)i + 112) = 1f;
-        *(float*)((nint)i + 100) = 1f;
-        *(int*)((nint)i + 44) = 0;
-        *(int*)((nint)i + 40) = 0;
-        *(int*)((nint)i + 36) = 0;
-        uint histData = (uint)(*(int*)((nint)i + 56 + 4));
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 12) = 0;
+        *(int*)((nint)self + 16) = 0;
+        *(int*)((nint)self + 20) = 0;
+        *(float*)((nint)self + 48) = 0f;
+        *(float*)((nint)self + 52) = 0f;
+        *(ushort*)((nint)self + 8) = 0;
+        *(float*)((nint)self + 24) = 0f;
+        *(float*)((nint)self + 28) = 0f;
+        *(float*)((nint)self + 32) = 0f;
+        *(float*)((nint)self + 112) = 1f;
+        *(float*)((nint)self + 100) = 1f;
+        *(int*)((nint)self + 44) = 0;
+        *(int*)((nint)self + 40) = 0;
+        *(int*)((nint)self + 36) = 0;
+        uint histData = (uint)(*(int*)((nint)self + 56 + 4));
         if (histData != 0u) {
             delete(histData);
         }
-        *(int*)((nint)i + 56 + 4) = 0;
-        *(int*)((nint)i + 56 + 8) = 0;
-        *(int*)((nint)i + 56 + 12) = 0;
-        uint satData = (uint)(*(int*)((nint)i + 72 + 4));
+        *(int*)((nint)self + 56 + 4) = 0;
+        *(int*)((nint)self + 56 + 8) = 0;
+        *(int*)((nint)self + 56 + 12) = 0;
+        uint satData = (uint)(*(int*)((nint)self + 72 + 4));
         if (satData != 0u) {
             delete(satData);
         }
-        *(int*)((nint)i + 72 + 4) = 0;
-        *(int*)((nint)i + 72 + 8) = 0;
-        *(int*)((nint)i + 72 + 12) = 0;
-        CStringEmpty((CSimpleStringT*)((nint)i + 88));
+        *(int*)((nint)self + 72 + 4) = 0;
+        *(int*)((nint)self + 72 + 8) = 0;
+        *(int*)((nint)self + 72 + 12) = 0;
+        CStringEmpty((CSimpleStringT*)((nint)self + 88));
     }
 
-    public static float ImageGetMin(CImage* i)
+    public static float ImageGetMin(CImage* self)
     {
-        return *(float*)((nint)i + 48);
+        return *(float*)((nint)self + 48);
     }
 
-    public static float ImageGetMax(CImage* i)
+    public static float ImageGetMax(CImage* self)
     {
-        return *(float*)((nint)i + 52);
+        return *(float*)((nint)self + 52);
     }
 
     /// <summary>
     /// Divides the depth by the count only when the count is positive; otherwise the raw depth is
     /// returned unchanged.
     /// </summary>
-    public static int DicomImageGetSliceCount(CDicomImage* i)
+    public static int DicomImageGetSliceCount(CDicomImage* self)
     {
-        int depth = *(int*)((nint)i + 20);
-        int count = *(int*)((nint)i + 272);
+        int depth = *(int*)((nint)self + 20);
+        int count = *(int*)((nint)self + 272);
         if (count > 0) {
             depth = depth / count;
         }
         return depth;
     }
 
-    public static void OverrangePetDoDataExchange(COverrangePet* i, CDataExchange* pDX)
+    public static void OverrangePetDoDataExchange(COverrangePet* self, CDataExchange* pDX)
     {
-        DDX_Text(pDX, 1125, (float*)((nint)i + 112));
-        DDX_Text(pDX, 1193, (float*)((nint)i + 116));
+        DDX_Text(pDX, 1125, (float*)((nint)self + 112));
+        DDX_Text(pDX, 1193, (float*)((nint)self + 116));
     }
 
     /// <summary>
     /// Ends the dialog with result 6, which is IDYES.
     /// </summary>
-    public static void OverrangePetOnYes(COverrangePet* i)
+    public static void OverrangePetOnYes(COverrangePet* self)
     {
-        DialogEndDialog((CDialog*)i, 6);
+        DialogEndDialog((CDialog*)self, 6);
     }
 
     /// <summary>
     /// Returning 0 keeps the dialog from placing default focus, since focus goes to control 2
     /// (IDCANCEL) here.
     /// </summary>
-    public static int OverrangePetOnInitDialog(COverrangePet* i)
+    public static int OverrangePetOnInitDialog(COverrangePet* self)
     {
-        DialogOnInitDialog((CDialog*)i);
-        WindowSetFocus(WindowGetDlgItem((CWnd*)i, 2));
+        DialogOnInitDialog((CDialog*)self);
+        WindowSetFocus(WindowGetDlgItem((CWnd*)self, 2));
         return 0;
     }
 
-    public static void MeasDatVectorTidy(std.MeasDatVector* i)
+    public static void MeasDatVectorTidy(std.MeasDatVector* self)
     {
-        uint facetData = (uint)(*(int*)((nint)i + 4));
+        uint facetData = (uint)(*(int*)((nint)self + 4));
         if (facetData != 0u) {
             delete(facetData);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static void ChinaDatVectorTidy(std.ChinaDatVector* i)
+    public static void ChinaDatVectorTidy(std.ChinaDatVector* self)
     {
-        uint slotData = (uint)(*(int*)((nint)i + 4));
+        uint slotData = (uint)(*(int*)((nint)self + 4));
         if (slotData != 0u) {
             delete(slotData);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static void PointerVectorTidy(std.PointerVector* i)
+    public static void PointerVectorTidy(std.PointerVector* self)
     {
-        uint indexData = (uint)(*(int*)((nint)i + 4));
+        uint indexData = (uint)(*(int*)((nint)self + 4));
         if (indexData != 0u) {
             delete(indexData);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static uint PointerVectorSize(std.PointerVector* i)
+    public static uint PointerVectorSize(std.PointerVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int diff;
         if (data == 0u) {
             diff = 0;
         }
         else {
-            diff = (*(int*)((nint)i + 8)) - (int)data >> 2;
+            diff = (*(int*)((nint)self + 8)) - (int)data >> 2;
         }
         return (uint)diff;
     }
 
-    public static void WordVectorTidy(std.WordVector* i)
+    public static void WordVectorTidy(std.WordVector* self)
     {
-        uint wordData = (uint)(*(int*)((nint)i + 4));
+        uint wordData = (uint)(*(int*)((nint)self + 4));
         if (wordData != 0u) {
             delete(wordData);
         }
-        *(int*)((nint)i + 4) = 0;
-        *(int*)((nint)i + 8) = 0;
-        *(int*)((nint)i + 12) = 0;
+        *(int*)((nint)self + 4) = 0;
+        *(int*)((nint)self + 8) = 0;
+        *(int*)((nint)self + 12) = 0;
     }
 
-    public static uint WordVectorSize(std.WordVector* i)
+    public static uint WordVectorSize(std.WordVector* self)
     {
-        uint data = (uint)(*(int*)((nint)i + 4));
+        uint data = (uint)(*(int*)((nint)self + 4));
         int diff;
         if (data == 0u) {
             diff = 0;
         }
         else {
-            diff = (*(int*)((nint)i + 8)) - (int)data >> 1;
+            diff = (*(int*)((nint)self + 8)) - (int)data >> 1;
         }
         return (uint)diff;
     }
 
-    public static byte** PointerVectorFill(std.PointerVector* i, byte** _Ptr, uint _Count, byte** _Val)
+    public static byte** PointerVectorFill(std.PointerVector* self, byte** _Ptr, uint _Count, byte** _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        PointerUninitFill(_Ptr, _Count, _Val, (std.PointerAllocator*)i, tag);
+        PointerUninitFill(_Ptr, _Count, _Val, (std.PointerAllocator*)self, tag);
         return (byte**)((nint)_Ptr + (int)(_Count * 4u));
     }
 
-    public static ushort* WordVectorFill(std.WordVector* i, ushort* _Ptr, uint _Count, ushort* _Val)
+    public static ushort* WordVectorFill(std.WordVector* self, ushort* _Ptr, uint _Count, ushort* _Val)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        WordUninitFill(_Ptr, _Count, _Val, (std.WordAllocator*)i, tag);
+        WordUninitFill(_Ptr, _Count, _Val, (std.WordAllocator*)self, tag);
         return (ushort*)((nint)_Ptr + (int)(_Count * 2u));
     }
 
-    public static byte** PointerVectorCopy(std.PointerVector* i, byte** _First, byte** _Last, byte** _Ptr)
+    public static byte** PointerVectorCopy(std.PointerVector* self, byte** _First, byte** _Last, byte** _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return PointerUninitCopy(_First, _Last, _Ptr, (std.PointerAllocator*)i, tag);
+        return PointerUninitCopy(_First, _Last, _Ptr, (std.PointerAllocator*)self, tag);
     }
 
-    public static ushort* WordVectorCopy(std.WordVector* i, ushort* _First, ushort* _Last, ushort* _Ptr)
+    public static ushort* WordVectorCopy(std.WordVector* self, ushort* _First, ushort* _Last, ushort* _Ptr)
     {
         std._Scalar_ptr_iterator_tag tag = default(std._Scalar_ptr_iterator_tag);
-        return WordUninitCopy(_First, _Last, _Ptr, (std.WordAllocator*)i, tag);
+        return WordUninitCopy(_First, _Last, _Ptr, (std.WordAllocator*)self, tag);
     }
 
-    public static byte** CopyPointers(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** CopyPointers(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         // The count is rounded down to whole 4-byte elements. memmove tolerates overlapping
         // ranges, and the result points just past the copied bytes at the destination.
@@ -1031,31 +1031,31 @@ internal unsafe partial class Module
     /// Copies backward, treating _Dest as the end of the target range, and returns the new start of
     /// the copied block.
     /// </summary>
-    public static byte** CopyPointersBackward(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** CopyPointersBackward(byte** _First, byte** _Last, byte** _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (byte**)memmove((void*)((nint)_Dest - (int)count), _First, count);
     }
 
-    public static int* CopyInts(int* _First, int* _Last, int* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static int* CopyInts(int* _First, int* _Last, int* _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (int*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static float* CopyFloats(float* _First, float* _Last, float* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static float* CopyFloats(float* _First, float* _Last, float* _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (float*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* CopyWords(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* CopyWords(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* CopyWordsBackward(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* CopyWordsBackward(ushort* _First, ushort* _Last, ushort* _Dest, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)memmove((void*)((nint)_Dest - (int)count), _First, count);
@@ -1064,7 +1064,7 @@ internal unsafe partial class Module
     /// <summary>
     /// Writes *_Val into each of _Count slots. A count of 0 writes nothing.
     /// </summary>
-    public static void PointerUninitFill(byte** _First, uint _Count, byte** _Val, std.PointerAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void PointerUninitFill(byte** _First, uint _Count, byte** _Val, std.PointerAllocator* alloc, std._Scalar_ptr_iterator_tag tag)
     {
         byte** p = _First;
         if (0u < _Count) {
@@ -1079,7 +1079,7 @@ internal unsafe partial class Module
         }
     }
 
-    public static void WordUninitFill(ushort* _First, uint _Count, ushort* _Val, std.WordAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static void WordUninitFill(ushort* _First, uint _Count, ushort* _Val, std.WordAllocator* alloc, std._Scalar_ptr_iterator_tag tag)
     {
         ushort* p = _First;
         if (0u < _Count) {
@@ -1094,13 +1094,13 @@ internal unsafe partial class Module
         }
     }
 
-    public static byte** PointerUninitCopy(byte** _First, byte** _Last, byte** _Dest, std.PointerAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static byte** PointerUninitCopy(byte** _First, byte** _Last, byte** _Dest, std.PointerAllocator* alloc, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 2) * 4);
         return (byte**)((nint)memmove(_Dest, _First, count) + (int)count);
     }
 
-    public static ushort* WordUninitCopy(ushort* _First, ushort* _Last, ushort* _Dest, std.WordAllocator* _param3, std._Scalar_ptr_iterator_tag _param4)
+    public static ushort* WordUninitCopy(ushort* _First, ushort* _Last, ushort* _Dest, std.WordAllocator* alloc, std._Scalar_ptr_iterator_tag tag)
     {
         uint count = (uint)(int)((((nint)_Last - (nint)_First) >> 1) * 2);
         return (ushort*)((nint)memmove(_Dest, _First, count) + (int)count);

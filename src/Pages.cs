@@ -8,21 +8,21 @@ internal unsafe partial class Module
         return ViewGetImage((CPetCTViewerView*)theView, *(int*)((byte*)theView + 15708));
     }
 
-    public static void MeasureAttachToView(CMeasure* i)
+    public static void MeasureAttachToView(CMeasure* self)
     {
-        *(CMeasure**)((byte*)theView + 23048) = i;
+        *(CMeasure**)((byte*)theView + 23048) = self;
     }
 
     /// <summary>Shows max, mean and min in controls 1114, 1115 and 1116.</summary>
-    public static void MeasureShowValues(CMeasure* i, int max, int mean, int min)
+    public static void MeasureShowValues(CMeasure* self, int max, int mean, int min)
     {
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1114, (uint)max, 1);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1115, (uint)mean, 1);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1116, (uint)min, 1);
+        SetDlgItemInt(*(HWND__**)((byte*)self + 28), 1114, (uint)max, 1);
+        SetDlgItemInt(*(HWND__**)((byte*)self + 28), 1115, (uint)mean, 1);
+        SetDlgItemInt(*(HWND__**)((byte*)self + 28), 1116, (uint)min, 1);
     }
 
     /// <summary>0 removes the current image's last measurement, -1 all.</summary>
-    public static void MeasureRemove(CMeasure* i, int n)
+    public static void MeasureRemove(CMeasure* self, int n)
     {
         std.MeasDatVector* meas = (std.MeasDatVector*)(PageCurrentImage() + 56);
         if (n == 0) {
@@ -35,7 +35,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>Appends the view's slice, frame, image, rotation, three windows and layout as a bookmark.</summary>
-    public static void BookmarkAdd(CMyBookmark* i)
+    public static void BookmarkAdd(CMyBookmark* self)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
         CPetCTViewerView.myBookMark mark;
@@ -50,7 +50,7 @@ internal unsafe partial class Module
     }
 
     /// <summary>Removes bookmark n (-1 the current one, 23104) when there is one.</summary>
-    public static void BookmarkRemove(CMyBookmark* i, int n)
+    public static void BookmarkRemove(CMyBookmark* self, int n)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
         std.BookMarkVector* marks = (std.BookMarkVector*)((byte*)v + 22756);
@@ -62,7 +62,7 @@ internal unsafe partial class Module
             BookMarkVectorCopy(marks, (CPetCTViewerView.myBookMark*)((byte*)at + 44), *(CPetCTViewerView.myBookMark**)((byte*)marks + 8), at);
             *(int*)((byte*)marks + 8) -= 44;
         }
-        BookmarkRefresh(i);
+        BookmarkRefresh(self);
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
     }
 
@@ -70,11 +70,11 @@ internal unsafe partial class Module
     /// Keeps the current bookmark within the bookmarks, shows the view's windows (BookmarkShowWindows) and the
     /// bookmark count (control 1108), and brings the frame's bookmark stepping up to date.
     /// </summary>
-    public static void BookmarkRefresh(CMyBookmark* i)
+    public static void BookmarkRefresh(CMyBookmark* self)
     {
         *(int*)((byte*)theView + 23104) = Math.Min(*(int*)((byte*)theView + 23104), Math.Max((int)BookMarkVectorSize((std.BookMarkVector*)((byte*)theView + 22756)) - 1, 0));
-        BookmarkShowWindows(i);
-        SetDlgItemInt(*(HWND__**)((byte*)i + 28), 1108, BookMarkVectorSize((std.BookMarkVector*)((byte*)theView + 22756)), 0);
+        BookmarkShowWindows(self);
+        SetDlgItemInt(*(HWND__**)((byte*)self + 28), 1108, BookMarkVectorSize((std.BookMarkVector*)((byte*)theView + 22756)), 0);
         ViewUpdateFrameControls((CPetCTViewerView*)theView);
     }
 
@@ -110,14 +110,14 @@ internal unsafe partial class Module
         *(int*)((byte*)view + 204) = 1;
     }
 
-    public static void MarkerAttachToView(CChinaMarker* i)
+    public static void MarkerAttachToView(CChinaMarker* self)
     {
-        *(CChinaMarker**)((byte*)theView + 23052) = i;
-        MarkerSelectColour(i, *(int*)((byte*)i + 164));
+        *(CChinaMarker**)((byte*)theView + 23052) = self;
+        MarkerSelectColour(self, *(int*)((byte*)self + 164));
     }
 
     /// <summary>0 removes the current image's last marker, -1 all.</summary>
-    public static void MarkerRemove(CChinaMarker* i, int n)
+    public static void MarkerRemove(CChinaMarker* self, int n)
     {
         std.ChinaDatVector* marks = (std.ChinaDatVector*)(PageCurrentImage() + 72);
         if (n == 0) {
@@ -130,14 +130,14 @@ internal unsafe partial class Module
     }
 
     /// <summary>Hands the page to the view and takes the typed text into +132, which the view places.</summary>
-    public static void FloatTextAttachToView(CFloatText* i)
+    public static void FloatTextAttachToView(CFloatText* self)
     {
-        *(CFloatText**)((byte*)theView + 23056) = i;
-        WindowUpdateData((CWnd*)i, 1);
+        *(CFloatText**)((byte*)theView + 23056) = self;
+        WindowUpdateData((CWnd*)self, 1);
     }
 
     /// <summary>0 removes the current image's last float text, -1 all.</summary>
-    public static void FloatTextRemove(CFloatText* i, int n)
+    public static void FloatTextRemove(CFloatText* self, int n)
     {
         std.RoiStoreDatVector* texts = (std.RoiStoreDatVector*)(PageCurrentImage() + 116);
         if (n == 0) {
@@ -156,73 +156,73 @@ internal unsafe partial class Module
     /// gives them) and the depth factor (1175, +152, 0-10 as the spin 1079 gives it). The fields take
     /// the values only when all of them hold, so a rejected number changes nothing.
     /// </summary>
-    public static void VolumeDoDataExchange(CVolume* i, CDataExchange* pDX)
+    public static void VolumeDoDataExchange(CVolume* self, CDataExchange* pDX)
     {
         int* values = stackalloc int[3];
-        memmove(values, (byte*)i + 144, 12u);
+        memmove(values, (byte*)self + 144, 12u);
         DDX_Text(pDX, 1180, values);
         DDV_MinMaxInt(pDX, values[0], 0, 5);
         DDX_Text(pDX, 1179, values + 1);
         DDV_MinMaxInt(pDX, values[1], 1, 10);
         DDX_Text(pDX, 1175, (float*)(values + 2));
         DDV_MinMaxFloat(pDX, (float*)(values + 2), 0f, 10f);
-        memmove((byte*)i + 144, values, 12u);
+        memmove((byte*)self + 144, values, 12u);
     }
 
     /// <summary>Hands the depth factor to the view and renders the projection.</summary>
-    public static void VolumeApplyToView(CVolume* i)
+    public static void VolumeApplyToView(CVolume* self)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
-        *(float*)((byte*)v + 17024) = *(float*)((byte*)i + 152);
+        *(float*)((byte*)v + 17024) = *(float*)((byte*)self + 152);
         ViewRenderProjection(v);
         InvalidateRect(*(int*)((byte*)v + 28), 0, 0);
     }
 
     /// <summary>Shows the view's projection image set and depth factor on the page.</summary>
-    public static void VolumeShowView(CVolume* i)
+    public static void VolumeShowView(CVolume* self)
     {
-        *(int*)((byte*)i + 144) = *(int*)((byte*)theView + 23008);
-        *(float*)((byte*)i + 152) = *(float*)((byte*)theView + 17024);
-        WindowUpdateData((CWnd*)i, 0);
+        *(int*)((byte*)self + 144) = *(int*)((byte*)theView + 23008);
+        *(float*)((byte*)self + 152) = *(float*)((byte*)theView + 17024);
+        WindowUpdateData((CWnd*)self, 0);
     }
 
     /// <summary>Adds the entries "1" to "4" to the combo box.</summary>
-    public static void MultipleDbFillCombo(CMultipleDB* i)
+    public static void MultipleDbFillCombo(CMultipleDB* self)
     {
         sbyte* name = stackalloc sbyte[2];
         name[1] = 0;
         for (int n = 1; n <= 4; n++) {
             name[0] = (sbyte)(48 + n);
-            SendMessageA(*(HWND__**)((byte*)i + 156), 323u, 0u, (int)name);
+            SendMessageA(*(HWND__**)((byte*)self + 156), 323u, 0u, (int)name);
         }
     }
 
     /// <summary>Shows entry +124 (four entries of 16 bytes from +212: three CStrings and a check) in the fields.</summary>
-    public static void MultipleDbShowEntry(CMultipleDB* i)
+    public static void MultipleDbShowEntry(CMultipleDB* self)
     {
-        byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 112));
-        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 112), (ATL.CSimpleStringT*)e);
-        *(int*)((byte*)i + 116) = *(int*)(e + 4);
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 120));
-        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 120), (ATL.CSimpleStringT*)(e + 8));
-        CStringEmpty((ATL.CSimpleStringT*)((byte*)i + 208));
-        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)i + 208), (ATL.CSimpleStringT*)(e + 12));
-        WindowUpdateData((CWnd*)i, 0);
+        byte* e = (byte*)self + 212 + *(int*)((byte*)self + 124) * 16;
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 112));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)self + 112), (ATL.CSimpleStringT*)e);
+        *(int*)((byte*)self + 116) = *(int*)(e + 4);
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 120));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)self + 120), (ATL.CSimpleStringT*)(e + 8));
+        CStringEmpty((ATL.CSimpleStringT*)((byte*)self + 208));
+        CStringCopyConstruct((ATL.CSimpleStringT*)((byte*)self + 208), (ATL.CSimpleStringT*)(e + 12));
+        WindowUpdateData((CWnd*)self, 0);
     }
 
     /// <summary>Stores the fields into entry +124.</summary>
-    public static void MultipleDbStoreEntry(CMultipleDB* i)
+    public static void MultipleDbStoreEntry(CMultipleDB* self)
     {
-        WindowUpdateData((CWnd*)i, 1);
-        byte* e = (byte*)i + 212 + *(int*)((byte*)i + 124) * 16;
+        WindowUpdateData((CWnd*)self, 1);
+        byte* e = (byte*)self + 212 + *(int*)((byte*)self + 124) * 16;
         CStringEmpty((ATL.CSimpleStringT*)e);
-        CStringCopyConstruct((ATL.CSimpleStringT*)e, (ATL.CSimpleStringT*)((byte*)i + 112));
-        *(int*)(e + 4) = *(int*)((byte*)i + 116);
+        CStringCopyConstruct((ATL.CSimpleStringT*)e, (ATL.CSimpleStringT*)((byte*)self + 112));
+        *(int*)(e + 4) = *(int*)((byte*)self + 116);
         CStringEmpty((ATL.CSimpleStringT*)(e + 8));
-        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 8), (ATL.CSimpleStringT*)((byte*)i + 120));
+        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 8), (ATL.CSimpleStringT*)((byte*)self + 120));
         CStringEmpty((ATL.CSimpleStringT*)(e + 12));
-        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 12), (ATL.CSimpleStringT*)((byte*)i + 208));
+        CStringCopyConstruct((ATL.CSimpleStringT*)(e + 12), (ATL.CSimpleStringT*)((byte*)self + 208));
     }
 
     public static int AppOnAbout(CPetCTViewerApp* self)

@@ -7,9 +7,9 @@ internal unsafe partial class Module
     static readonly int[] markerColours = { 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF0000 };
 
     /// <summary>Image set set of the view's document.</summary>
-    public static byte* ViewGetImage(CPetCTViewerView* i, int set)
+    public static byte* ViewGetImage(CPetCTViewerView* self, int set)
     {
-        return *(byte**)((byte*)i + 80) + 112 + set * 280;
+        return *(byte**)((byte*)self + 80) + 112 + set * 280;
     }
 
     /// <summary>The scaled value of pixel x, y, z.</summary>
@@ -23,30 +23,30 @@ internal unsafe partial class Module
     /// A pane's place in the two by two grid, -1 when not shown: four panels show all, one panel
     /// pane 0 and pane 2 (layout 4) or pane 1 (fusion).
     /// </summary>
-    public static int ViewGetPanePosition(CPetCTViewerView* i, int pane)
+    public static int ViewGetPanePosition(CPetCTViewerView* self, int pane)
     {
-        if (*(int*)((byte*)i + 15696) == 4 || pane == 0)
+        if (*(int*)((byte*)self + 15696) == 4 || pane == 0)
         {
             return pane;
         }
-        return pane == (*(int*)((byte*)i + 15704) == 4 ? 2 : 1) ? 1 : -1;
+        return pane == (*(int*)((byte*)self + 15704) == 4 ? 2 : 1) ? 1 : -1;
     }
 
     /// <summary>Square panes in a two by two grid, a DC for each of panes 0-3.</summary>
-    public static void ViewLayoutPanes(CPetCTViewerView* i, int doc, int cx, int cy)
+    public static void ViewLayoutPanes(CPetCTViewerView* self, int doc, int cx, int cy)
     {
         int size = Math.Min(cx, cy) / 2;
-        *(int*)((byte*)i + 156) = cx;
-        *(int*)((byte*)i + 184) = size * 2;
-        *(int*)((byte*)i + 23064) = size;
-        *(int*)((byte*)i + 23068) = size;
+        *(int*)((byte*)self + 156) = cx;
+        *(int*)((byte*)self + 184) = size * 2;
+        *(int*)((byte*)self + 23064) = size;
+        *(int*)((byte*)self + 23068) = size;
         for (int pane = 0; pane < 4; pane++)
         {
-            CDC** slot = (CDC**)((byte*)i + 15676 + pane * 4);
+            CDC** slot = (CDC**)((byte*)self + 15676 + pane * 4);
             if (*slot == null && pane < 3)
             {
                 // The band filter starts off.
-                *(float*)((byte*)i + 23084 + pane * 8) = float.NegativeInfinity;
+                *(float*)((byte*)self + 23084 + pane * 8) = float.NegativeInfinity;
             }
             DcDelete(*slot);
             *slot = DcCreate(size, size);
@@ -57,20 +57,20 @@ internal unsafe partial class Module
     /// Renders a pane's levels: a slice, or pane 2's projection, always of the projection set at the
     /// view's frame; black for no image, or a slice or frame that the image does not hold.
     /// </summary>
-    public static void ViewRenderPane(CPetCTViewerView* i, int pane, int image, int slice, int frame)
+    public static void ViewRenderPane(CPetCTViewerView* self, int pane, int image, int slice, int frame)
     {
         if (pane == 2)
         {
-            image = *(int*)((byte*)i + 15716);
-            frame = *(int*)((byte*)i + 22460);
+            image = *(int*)((byte*)self + 15716);
+            frame = *(int*)((byte*)self + 22460);
         }
-        CDC* dc = *(CDC**)((byte*)i + 15676 + pane * 4);
+        CDC* dc = *(CDC**)((byte*)self + 15676 + pane * 4);
         if (dc == null)
         {
             return;
         }
-        byte* img = ViewGetImage(i, image);
-        int w = *(int*)((byte*)i + 23064);
+        byte* img = ViewGetImage(self, image);
+        int w = *(int*)((byte*)self + 23064);
         int nx = *(int*)(img + 12);
         int ny = *(int*)(img + 16);
         int n = DicomImageGetSliceCount((CDicomImage*)img);
@@ -78,11 +78,11 @@ internal unsafe partial class Module
         int view = pane % 3;
         float min = ImageGetMin((CImage*)img);
         float max = ImageGetMax((CImage*)img);
-        float min1 = *(float*)((byte*)i + 23080 + view * 8);
-        float max1 = *(float*)((byte*)i + 23084 + view * 8);
+        float min1 = *(float*)((byte*)self + 23080 + view * 8);
+        float max1 = *(float*)((byte*)self + 23084 + view * 8);
         int size = Math.Max(nx, ny);
-        double cos = Math.Cos(*(int*)((byte*)i + 17008) * Math.PI / 16.0);
-        double sin = Math.Sin(*(int*)((byte*)i + 17008) * Math.PI / 16.0);
+        double cos = Math.Cos(*(int*)((byte*)self + 17008) * Math.PI / 16.0);
+        double sin = Math.Sin(*(int*)((byte*)self + 17008) * Math.PI / 16.0);
         bool shown = *(int*)(img + 4) != 0 && z >= 0 && z < *(int*)(img + 20);
         for (int py = 0; py < w; py++)
         {
@@ -91,7 +91,7 @@ internal unsafe partial class Module
                 int level = 0;
                 if (shown && pane != 2)
                 {
-                    level = ViewMapValueToByte(i, view, ViewGetPixelValue(img, px * nx / w, ViewGetShiftedRow(i, py * ny / w, ny), z), min, max, 0, min1, max1);
+                    level = ViewMapValueToByte(self, view, ViewGetPixelValue(img, px * nx / w, ViewGetShiftedRow(self, py * ny / w, ny), z), min, max, 0, min1, max1);
                 }
                 else if (shown)
                 {
@@ -111,10 +111,10 @@ internal unsafe partial class Module
                     }
                     if (best >= 0)
                     {
-                        level = *(int*)((byte*)i + 17036) == 2 ? ViewMapValueWithDepth(i, 2, val, best, min, max, 0) : ViewMapValueToByte(i, 2, val, min, max, 0, min1, max1);
+                        level = *(int*)((byte*)self + 17036) == 2 ? ViewMapValueWithDepth(self, 2, val, best, min, max, 0) : ViewMapValueToByte(self, 2, val, min, max, 0, min1, max1);
                     }
                 }
-                if (shown && *(int*)((byte*)i + 15728) != 0)
+                if (shown && *(int*)((byte*)self + 15728) != 0)
                 {
                     level = 255 - level;
                 }
@@ -128,47 +128,47 @@ internal unsafe partial class Module
     /// first takes the current image's frame count (at least 1, the frame below it, and the frame's
     /// controls), the slice below its slice count, patient name, id and study date.
     /// </summary>
-    static void ViewRenderPanes(CPetCTViewerView* i, int projection)
+    static void ViewRenderPanes(CPetCTViewerView* self, int projection)
     {
-        byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
-        *(int*)((byte*)i + 22740) = Math.Max(*(int*)(img + 272), 1);
-        *(int*)((byte*)i + 22460) = Math.Min(*(int*)((byte*)i + 22460), *(int*)((byte*)i + 22740) - 1);
-        *(int*)((byte*)i + 22464) = Math.Max(Math.Min(*(int*)((byte*)i + 22464), DicomImageGetSliceCount((CDicomImage*)img) - 1), 0);
-        ViewUpdateFrameControls(i);
-        DicomText((byte*)i + 0x592E, Str(img + 132), 26);
-        DicomText((byte*)i + 0x5948, Str(img + 196), 18);
-        DicomText((byte*)i + 0x595A, Str(img + 228), 16);
-        int second = ViewRoundSlicePosition(i);
+        byte* img = ViewGetImage(self, *(int*)((byte*)self + 15708));
+        *(int*)((byte*)self + 22740) = Math.Max(*(int*)(img + 272), 1);
+        *(int*)((byte*)self + 22460) = Math.Min(*(int*)((byte*)self + 22460), *(int*)((byte*)self + 22740) - 1);
+        *(int*)((byte*)self + 22464) = Math.Max(Math.Min(*(int*)((byte*)self + 22464), DicomImageGetSliceCount((CDicomImage*)img) - 1), 0);
+        ViewUpdateFrameControls(self);
+        DicomText((byte*)self + 0x592E, Str(img + 132), 26);
+        DicomText((byte*)self + 0x5948, Str(img + 196), 18);
+        DicomText((byte*)self + 0x595A, Str(img + 228), 16);
+        int second = ViewRoundSlicePosition(self);
         for (int pane = 0; pane < 4; pane++)
         {
-            if (ViewGetPanePosition(i, pane) >= 0 && (pane != 2 || projection != 0))
+            if (ViewGetPanePosition(self, pane) >= 0 && (pane != 2 || projection != 0))
             {
-                ViewRenderPane(i, pane, ViewGetImageForView(i, pane), pane == 1 ? second : *(int*)((byte*)i + 22464), pane == 1 ? 0 : *(int*)((byte*)i + 22460));
+                ViewRenderPane(self, pane, ViewGetImageForView(self, pane), pane == 1 ? second : *(int*)((byte*)self + 22464), pane == 1 ? 0 : *(int*)((byte*)self + 22460));
             }
         }
     }
 
-    public static void ViewRender(CPetCTViewerView* i)
+    public static void ViewRender(CPetCTViewerView* self)
     {
-        ViewRenderPanes(i, 1);
-        InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
+        ViewRenderPanes(self, 1);
+        InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
     }
 
-    public static void ViewRenderSlices(CPetCTViewerView* i)
+    public static void ViewRenderSlices(CPetCTViewerView* self)
     {
-        ViewRenderPanes(i, 0);
+        ViewRenderPanes(self, 0);
     }
 
-    public static void ViewRenderProjection(CPetCTViewerView* i)
+    public static void ViewRenderProjection(CPetCTViewerView* self)
     {
-        *(int*)((byte*)i + 15716) = *(int*)((byte*)i + 23008);
-        ViewRenderPane(i, 2, *(int*)((byte*)i + 15716), *(int*)((byte*)i + 22464), *(int*)((byte*)i + 22460));
+        *(int*)((byte*)self + 15716) = *(int*)((byte*)self + 23008);
+        ViewRenderPane(self, 2, *(int*)((byte*)self + 15716), *(int*)((byte*)self + 22464), *(int*)((byte*)self + 22460));
     }
 
     /// <summary>The second image becomes the study's CT; the grid is the same for every layout.</summary>
-    public static void ViewPrepareFusion(CPetCTViewerView* i)
+    public static void ViewPrepareFusion(CPetCTViewerView* self)
     {
-        *(int*)((byte*)i + 15712) = *(int*)((byte*)i + 15708) < 3 ? 2 : 5;
+        *(int*)((byte*)self + 15712) = *(int*)((byte*)self + 15708) < 3 ? 2 : 5;
     }
 
     /// <summary>
@@ -247,58 +247,58 @@ internal unsafe partial class Module
     }
 
     /// <summary>Window preset n of nine for the selected view.</summary>
-    public static void ViewApplyPreset(CPetCTViewerView* i, int n)
+    public static void ViewApplyPreset(CPetCTViewerView* self, int n)
     {
-        ViewSetWindowLevel(i, presets[n * 2], presets[n * 2 + 1], 0);
+        ViewSetWindowLevel(self, presets[n * 2], presets[n * 2 + 1], 0);
     }
 
-    public static void ViewResetWindow(CPetCTViewerView* i, int v)
+    public static void ViewResetWindow(CPetCTViewerView* self, int v)
     {
-        *(float*)((byte*)i + 22532 + v * 8) = 0f;
-        *(float*)((byte*)i + 22536 + v * 8) = 1f;
-        ViewRender(i);
+        *(float*)((byte*)self + 22532 + v * 8) = 0f;
+        *(float*)((byte*)self + 22536 + v * 8) = 1f;
+        ViewRender(self);
     }
 
     /// <summary>Band filter of view v on (its window's values) or off.</summary>
-    public static void ViewSetBandFilter(CPetCTViewerView* i, int on, int v)
+    public static void ViewSetBandFilter(CPetCTViewerView* self, int on, int v)
     {
-        byte* img = ViewGetImage(i, ViewGetImageForView(i, v));
+        byte* img = ViewGetImage(self, ViewGetImageForView(self, v));
         float min = ImageGetMin((CImage*)img);
         float range = ImageGetMax((CImage*)img) - min;
-        *(float*)((byte*)i + 23080 + v * 8) = min + *(float*)((byte*)i + 22532 + v * 8) * range;
-        *(float*)((byte*)i + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)i + 22536 + v * 8) * range : float.NegativeInfinity;
-        ViewRender(i);
+        *(float*)((byte*)self + 23080 + v * 8) = min + *(float*)((byte*)self + 22532 + v * 8) * range;
+        *(float*)((byte*)self + 23084 + v * 8) = on != 0 ? min + *(float*)((byte*)self + 22536 + v * 8) * range : float.NegativeInfinity;
+        ViewRender(self);
     }
 
     /// <summary>The second image's slice at the current image's slice position.</summary>
-    public static double ViewGetSecondSlice(CPetCTViewerView* i, int slice)
+    public static double ViewGetSecondSlice(CPetCTViewerView* self, int slice)
     {
-        byte* a = ViewGetImage(i, *(int*)((byte*)i + 15708));
-        byte* b = ViewGetImage(i, *(int*)((byte*)i + 15712));
+        byte* a = ViewGetImage(self, *(int*)((byte*)self + 15708));
+        byte* b = ViewGetImage(self, *(int*)((byte*)self + 15712));
         return (*(float*)(a + 44) + slice * *(float*)(a + 32) - *(float*)(b + 44)) / *(float*)(b + 32);
     }
 
-    public static int ViewGetFrameSlice(CPetCTViewerView* i, int image, int frame)
+    public static int ViewGetFrameSlice(CPetCTViewerView* self, int image, int frame)
     {
-        return frame * DicomImageGetSliceCount((CDicomImage*)ViewGetImage(i, image)) + *(int*)((byte*)i + 22464);
+        return frame * DicomImageGetSliceCount((CDicomImage*)ViewGetImage(self, image)) + *(int*)((byte*)self + 22464);
     }
 
-    static void ViewStepSlice(CPetCTViewerView* i, int step)
+    static void ViewStepSlice(CPetCTViewerView* self, int step)
     {
         // The render keeps the slice within the current image.
-        *(int*)((byte*)i + 22464) += step;
-        ViewRenderSlices(i);
-        InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
+        *(int*)((byte*)self + 22464) += step;
+        ViewRenderSlices(self);
+        InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
     }
 
-    public static void ViewSlicePrevious(CPetCTViewerView* i)
+    public static void ViewSlicePrevious(CPetCTViewerView* self)
     {
-        ViewStepSlice(i, -1);
+        ViewStepSlice(self, -1);
     }
 
-    public static void ViewSliceNext(CPetCTViewerView* i)
+    public static void ViewSliceNext(CPetCTViewerView* self)
     {
-        ViewStepSlice(i, 1);
+        ViewStepSlice(self, 1);
     }
 
     public static void ViewOnKeyDown(CPetCTViewerView* self, uint nChar, uint nRepCnt, uint nFlags)
@@ -314,15 +314,15 @@ internal unsafe partial class Module
     }
 
     /// <summary>Selects the next shown view (0-2) for window setting.</summary>
-    public static void ViewSelectNextView(CPetCTViewerView* i)
+    public static void ViewSelectNextView(CPetCTViewerView* self)
     {
-        int v = *(int*)((byte*)i + 22720);
+        int v = *(int*)((byte*)self + 22720);
         do
         {
             v = (v + 1) % 3;
         }
-        while (ViewGetPanePosition(i, v) < 0);
-        *(int*)((byte*)i + 22720) = v;
+        while (ViewGetPanePosition(self, v) < 0);
+        *(int*)((byte*)self + 22720) = v;
     }
 
     public static void ViewOnTimer(CPetCTViewerView* self, uint nIDEvent)
@@ -342,16 +342,16 @@ internal unsafe partial class Module
     /// 1 measures from down to up, 2 places a marker, 3 a float text. A press keeps its point (23072)
     /// for measuring and cursor info.
     /// </summary>
-    public static void ViewOnMainButton(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
+    public static void ViewOnMainButton(CPetCTViewerView* self, CPoint* point, int pane, int down, int frame)
     {
-        byte* img = ViewGetImage(i, *(int*)((byte*)i + 15708));
+        byte* img = ViewGetImage(self, *(int*)((byte*)self + 15708));
         int nx = *(int*)(img + 12);
-        int w = *(int*)((byte*)i + 23064);
-        int pos = ViewGetPanePosition(i, pane);
-        int x = (*(int*)point - ViewGetHorizontalMargin(i) - pos % 2 * w) * nx / w;
+        int w = *(int*)((byte*)self + 23064);
+        int pos = ViewGetPanePosition(self, pane);
+        int x = (*(int*)point - ViewGetHorizontalMargin(self) - pos % 2 * w) * nx / w;
         int y = (*(int*)((byte*)point + 4) - pos / 2 * w) * *(int*)(img + 16) / w;
-        int mode = *(int*)((byte*)i + 132);
-        int slice = *(int*)((byte*)i + 22464);
+        int mode = *(int*)((byte*)self + 132);
+        int slice = *(int*)((byte*)self + 22464);
         int* d = stackalloc int[36];
         d[0] = x;
         d[1] = y;
@@ -363,8 +363,8 @@ internal unsafe partial class Module
         }
         if (down != 0)
         {
-            *(int*)((byte*)i + 23072) = x;
-            *(int*)((byte*)i + 23076) = y;
+            *(int*)((byte*)self + 23072) = x;
+            *(int*)((byte*)self + 23076) = y;
         }
         if (mode == 1 && down != 0)
         {
@@ -372,8 +372,8 @@ internal unsafe partial class Module
         }
         if (mode == 1)
         {
-            d[0] = *(int*)((byte*)i + 23072);
-            d[1] = *(int*)((byte*)i + 23076);
+            d[0] = *(int*)((byte*)self + 23072);
+            d[1] = *(int*)((byte*)self + 23076);
             d[2] = x;
             d[3] = y;
             d[4] = slice;
@@ -387,7 +387,7 @@ internal unsafe partial class Module
                 int py = d[1] + (y - d[1]) * n / steps;
                 if (px >= 0 && py >= 0 && px < nx && py < *(int*)(img + 16))
                 {
-                    float value = ViewGetPixelValue(img, px, py, ViewGetFrameSlice(i, *(int*)((byte*)i + 15708), frame));
+                    float value = ViewGetPixelValue(img, px, py, ViewGetFrameSlice(self, *(int*)((byte*)self + 15708), frame));
                     v[6] = count == 0 || value > v[6] ? value : v[6];
                     v[8] = count == 0 || value < v[8] ? value : v[8];
                     v[7] += value;
@@ -396,20 +396,20 @@ internal unsafe partial class Module
             }
             v[7] /= Math.Max(count, 1);
             MeasDatVectorFill((std.MeasDatVector*)(img + 56), (CImage.measDat*)VectorAppend(img + 56, 40), 1u, (CImage.measDat*)d);
-            if (*(int*)((byte*)i + 23048) != 0)
+            if (*(int*)((byte*)self + 23048) != 0)
             {
-                MeasureShowValues(*(CMeasure**)((byte*)i + 23048), (int)v[6], (int)v[7], (int)v[8]);
+                MeasureShowValues(*(CMeasure**)((byte*)self + 23048), (int)v[6], (int)v[7], (int)v[8]);
             }
         }
         else if (mode == 2)
         {
-            byte* page = *(byte**)((byte*)i + 23052);
+            byte* page = *(byte**)((byte*)self + 23052);
             d[3] = page != null ? *(int*)(page + 164) : 0;
             ChinaDatVectorFill((std.ChinaDatVector*)(img + 72), (CImage.chinaDat*)VectorAppend(img + 72, 16), 1u, (CImage.chinaDat*)d);
         }
         else if (mode == 3)
         {
-            byte* page = *(byte**)((byte*)i + 23056);
+            byte* page = *(byte**)((byte*)self + 23056);
             // The text typed on the page, taken in through its UpdateData.
             sbyte* text = page != null && WindowUpdateData((CWnd*)page, 1) != 0 ? *(sbyte**)(page + 132) : null;
             if (text != null)
@@ -418,13 +418,13 @@ internal unsafe partial class Module
             }
             RoiStoreDatVectorFill((std.RoiStoreDatVector*)(img + 116), (roiStoreDat*)VectorAppend(img + 116, 144), 1u, (roiStoreDat*)d);
         }
-        InvalidateRect(*(HWND__**)((byte*)i + 28), null, 0);
+        InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
     }
 
     /// <summary>The other button selects the pane's view for window setting.</summary>
-    public static void ViewOnOtherButton(CPetCTViewerView* i, CPoint* point, int pane, int down, int frame)
+    public static void ViewOnOtherButton(CPetCTViewerView* self, CPoint* point, int pane, int down, int frame)
     {
-        *(int*)((byte*)i + 22720) = pane % 3;
+        *(int*)((byte*)self + 22720) = pane % 3;
     }
 
     /// <summary>0 starts the timer; 1 gives the milliseconds since.</summary>
