@@ -12,37 +12,37 @@ internal partial class Module {
     }
 
     public static unsafe int TeachingDbInitDialog(CTeachingDB* self) {
-        int num;
-        int num2;
-        int num3;
+        int nameLength;
+        int idLength;
+        int dateLength;
         // The view pointer stored at offset 0x84 must be set before the dialog opens; it is
         // dereferenced with no null check.
         CPetCTViewerView* viewPtr = (CPetCTViewerView*) *(int*) ((nint) self + 0x84);
 
-        CPetCTViewerView* pointer4 = (CPetCTViewerView*) ((nint) viewPtr + 0x592E);
-        if (pointer4 == null) {
-            num = 0;
+        sbyte* patientName = (sbyte*) ((nint) viewPtr + 0x592E);
+        if (patientName == null) {
+            nameLength = 0;
         }
         else {
-            num = (int) strlen((sbyte*) pointer4);
+            nameLength = (int) strlen(patientName);
         }
-        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x88), (sbyte*) pointer4, num);
-        CPetCTViewerView* pointer5 = (CPetCTViewerView*) ((nint) viewPtr + 0x5948);
-        if (pointer5 == null) {
-            num2 = 0;
-        }
-        else {
-            num2 = (int) strlen((sbyte*) pointer5);
-        }
-        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x8C), (sbyte*) pointer5, num2);
-        CPetCTViewerView* pointer6 = (CPetCTViewerView*) ((nint) viewPtr + 0x595A);
-        if (pointer6 == null) {
-            num3 = 0;
+        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x88), patientName, nameLength);
+        sbyte* patientId = (sbyte*) ((nint) viewPtr + 0x5948);
+        if (patientId == null) {
+            idLength = 0;
         }
         else {
-            num3 = (int) strlen((sbyte*) pointer6);
+            idLength = (int) strlen(patientId);
         }
-        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x90), (sbyte*) pointer6, num3);
+        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x8C), patientId, idLength);
+        sbyte* studyDate = (sbyte*) ((nint) viewPtr + 0x595A);
+        if (studyDate == null) {
+            dateLength = 0;
+        }
+        else {
+            dateLength = (int) strlen(studyDate);
+        }
+        CStringSetString((ATL.CSimpleStringT*) ((nint) self + 0x90), studyDate, dateLength);
         *((int*) ((nint) self + 0x94)) = 1;
         DialogOnInitDialog((CDialog*) self);
         return 1;

@@ -98,14 +98,14 @@ internal unsafe partial class Module
     public static void BookmarkOnRemoveAll(CMyBookmark* self)
     {
         CPetCTViewerView* v = (CPetCTViewerView*)theView;
-        CPetCTViewerView* box = (CPetCTViewerView*)((nint)v + 22756);
-        uint first = (uint)(*(int*)((nint)box + 4));
+        std.BookMarkVector* marks = (std.BookMarkVector*)((nint)v + 22756);
+        uint first = (uint)(*(int*)((nint)marks + 4));
         if (first != 0u) {
             delete(first);
         }
-        *(int*)((nint)box + 4) = 0;
-        *(int*)((nint)box + 8) = 0;
-        *(int*)((nint)box + 12) = 0;
+        *(int*)((nint)marks + 4) = 0;
+        *(int*)((nint)marks + 8) = 0;
+        *(int*)((nint)marks + 12) = 0;
         BookmarkRefresh(self);
         InvalidateRect(*(int*)((nint)v + 28), 0, 0);
     }
@@ -123,14 +123,14 @@ internal unsafe partial class Module
 
     public static void BookmarkToggleMin(CMyBookmark* self)
     {
-        int topChecked;
+        int checkedMin;
         if (showMin == 0) {
-            topChecked = 1;
+            checkedMin = 1;
         }
         else {
-            topChecked = 0;
+            checkedMin = 0;
         }
-        showMin = topChecked;
+        showMin = checkedMin;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
@@ -213,9 +213,9 @@ internal unsafe partial class Module
     /// </summary>
     public static void MarkerDoDataExchange(CChinaMarker* self, CDataExchange* pDX)
     {
-        CChinaMarker* count = (CChinaMarker*)((nint)self + 168);
-        DDX_Text(pDX, 1016, (int*)count);
-        DDV_MinMaxInt(pDX, *(int*)count, 1, 50);
+        int* count = (int*)((nint)self + 168);
+        DDX_Text(pDX, 1016, count);
+        DDV_MinMaxInt(pDX, *count, 1, 50);
     }
 
     /// <summary>
@@ -227,58 +227,54 @@ internal unsafe partial class Module
     {
         DialogOnInitDialog((CDialog*)self);
         CWnd* greenButton = WindowGetDlgItem((CWnd*)self, 1030);
-        int greenBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* greenImg = (CChinaMarker*)((nint)self + 156);
-        GdiObjectAttach((CGdiObject*)greenImg, (void*)LoadBitmapA(greenBmp, 166));
-        CChinaMarker* greenPtr = greenImg;
+        int greenInstance = *(int*)((nint)AfxGetModuleState() + 12);
+        CGdiObject* greenBitmap = (CGdiObject*)((nint)self + 156);
+        GdiObjectAttach(greenBitmap, (void*)LoadBitmapA(greenInstance, 166));
         int greenHandle;
-        if (greenPtr == null) {
+        if (greenBitmap == null) {
             greenHandle = 0;
         }
         else {
-            greenHandle = *(int*)((nint)greenPtr + 4);
+            greenHandle = *(int*)((nint)greenBitmap + 4);
         }
         SendMessageA(*(int*)((nint)greenButton + 28), 247u, 0u, greenHandle);
 
         CWnd* blueButton = WindowGetDlgItem((CWnd*)self, 1031);
-        int blueBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* blueImg = (CChinaMarker*)((nint)self + 140);
-        GdiObjectAttach((CGdiObject*)blueImg, (void*)LoadBitmapA(blueBmp, 165));
-        CChinaMarker* bluePtr = blueImg;
+        int blueInstance = *(int*)((nint)AfxGetModuleState() + 12);
+        CGdiObject* blueBitmap = (CGdiObject*)((nint)self + 140);
+        GdiObjectAttach(blueBitmap, (void*)LoadBitmapA(blueInstance, 165));
         int blueHandle;
-        if (bluePtr == null) {
+        if (blueBitmap == null) {
             blueHandle = 0;
         }
         else {
-            blueHandle = *(int*)((nint)bluePtr + 4);
+            blueHandle = *(int*)((nint)blueBitmap + 4);
         }
         SendMessageA(*(int*)((nint)blueButton + 28), 247u, 0u, blueHandle);
 
         CWnd* yellowButton = WindowGetDlgItem((CWnd*)self, 1032);
-        int yellowBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* yellowImg = (CChinaMarker*)((nint)self + 132);
-        GdiObjectAttach((CGdiObject*)yellowImg, (void*)LoadBitmapA(yellowBmp, 163));
-        CChinaMarker* yellowPtr = yellowImg;
+        int yellowInstance = *(int*)((nint)AfxGetModuleState() + 12);
+        CGdiObject* yellowBitmap = (CGdiObject*)((nint)self + 132);
+        GdiObjectAttach(yellowBitmap, (void*)LoadBitmapA(yellowInstance, 163));
         int yellowHandle;
-        if (yellowPtr == null) {
+        if (yellowBitmap == null) {
             yellowHandle = 0;
         }
         else {
-            yellowHandle = *(int*)((nint)yellowPtr + 4);
+            yellowHandle = *(int*)((nint)yellowBitmap + 4);
         }
         SendMessageA(*(int*)((nint)yellowButton + 28), 247u, 0u, yellowHandle);
 
         CWnd* redButton = WindowGetDlgItem((CWnd*)self, 1033);
-        int redBmp = *(int*)((nint)AfxGetModuleState() + 12);
-        CChinaMarker* redImg = (CChinaMarker*)((nint)self + 148);
-        GdiObjectAttach((CGdiObject*)redImg, (void*)LoadBitmapA(redBmp, 164));
-        CChinaMarker* redPtr = redImg;
+        int redInstance = *(int*)((nint)AfxGetModuleState() + 12);
+        CGdiObject* redBitmap = (CGdiObject*)((nint)self + 148);
+        GdiObjectAttach(redBitmap, (void*)LoadBitmapA(redInstance, 164));
         int redHandle;
-        if (redPtr == null) {
+        if (redBitmap == null) {
             redHandle = 0;
         }
         else {
-            redHandle = *(int*)((nint)redPtr + 4);
+            redHandle = *(int*)((nint)redBitmap + 4);
         }
         SendMessageA(*(int*)((nint)redButton + 28), 247u, 0u, redHandle);
 
@@ -515,10 +511,10 @@ internal unsafe partial class Module
     public static int VolumeOnInitDialog(CVolume* self)
     {
         DialogOnInitDialog((CDialog*)self);
-        CWnd* frameText = WindowGetDlgItem((CWnd*)self, 1105);
-        SendMessageA(*(int*)((nint)frameText + 28), 1125u, 0u, 65546);
-        CWnd* floatText = WindowGetDlgItem((CWnd*)self, 1079);
-        SendMessageA(*(int*)((nint)floatText + 28), 1125u, 0u, 10);
+        CWnd* frameSpin = WindowGetDlgItem((CWnd*)self, 1105);
+        SendMessageA(*(int*)((nint)frameSpin + 28), 1125u, 0u, 65546);
+        CWnd* floatSpin = WindowGetDlgItem((CWnd*)self, 1079);
+        SendMessageA(*(int*)((nint)floatSpin + 28), 1125u, 0u, 10);
         // Click kind 1 checks control 1004, kind 2 checks 1174, and any other value checks 1173.
         int clickKind = *(int*)((nint)self + 176);
         int imageId;
@@ -857,16 +853,16 @@ internal unsafe partial class Module
         *(int*)((nint)self + 44) = 0;
         *(int*)((nint)self + 40) = 0;
         *(int*)((nint)self + 36) = 0;
-        uint histData = (uint)(*(int*)((nint)self + 56 + 4));
-        if (histData != 0u) {
-            delete(histData);
+        uint measurements = (uint)(*(int*)((nint)self + 56 + 4));
+        if (measurements != 0u) {
+            delete(measurements);
         }
         *(int*)((nint)self + 56 + 4) = 0;
         *(int*)((nint)self + 56 + 8) = 0;
         *(int*)((nint)self + 56 + 12) = 0;
-        uint satData = (uint)(*(int*)((nint)self + 72 + 4));
-        if (satData != 0u) {
-            delete(satData);
+        uint markers = (uint)(*(int*)((nint)self + 72 + 4));
+        if (markers != 0u) {
+            delete(markers);
         }
         *(int*)((nint)self + 72 + 4) = 0;
         *(int*)((nint)self + 72 + 8) = 0;
@@ -925,9 +921,9 @@ internal unsafe partial class Module
 
     public static void MeasDatVectorTidy(std.MeasDatVector* self)
     {
-        uint facetData = (uint)(*(int*)((nint)self + 4));
-        if (facetData != 0u) {
-            delete(facetData);
+        uint data = (uint)(*(int*)((nint)self + 4));
+        if (data != 0u) {
+            delete(data);
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
@@ -936,9 +932,9 @@ internal unsafe partial class Module
 
     public static void ChinaDatVectorTidy(std.ChinaDatVector* self)
     {
-        uint slotData = (uint)(*(int*)((nint)self + 4));
-        if (slotData != 0u) {
-            delete(slotData);
+        uint data = (uint)(*(int*)((nint)self + 4));
+        if (data != 0u) {
+            delete(data);
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
@@ -947,9 +943,9 @@ internal unsafe partial class Module
 
     public static void PointerVectorTidy(std.PointerVector* self)
     {
-        uint indexData = (uint)(*(int*)((nint)self + 4));
-        if (indexData != 0u) {
-            delete(indexData);
+        uint data = (uint)(*(int*)((nint)self + 4));
+        if (data != 0u) {
+            delete(data);
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
@@ -971,9 +967,9 @@ internal unsafe partial class Module
 
     public static void WordVectorTidy(std.WordVector* self)
     {
-        uint wordData = (uint)(*(int*)((nint)self + 4));
-        if (wordData != 0u) {
-            delete(wordData);
+        uint data = (uint)(*(int*)((nint)self + 4));
+        if (data != 0u) {
+            delete(data);
         }
         *(int*)((nint)self + 4) = 0;
         *(int*)((nint)self + 8) = 0;
