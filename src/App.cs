@@ -6,7 +6,7 @@ internal unsafe partial class Module
     /// <summary>The view, as the tool pages reach it.</summary>
     public static CWnd* theView;
 
-    /// <summary>The shared check flags of the tool pages: the pages on top, the min and the mean shown.</summary>
+    /// <summary>The shared check flags of the tool pages: on top, the min and the mean shown.</summary>
     public static int onTop;
     public static int showMin;
     public static int showMean;

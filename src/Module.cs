@@ -482,8 +482,8 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// The view's index is written before ViewRenderProjection and ViewRender run, so they read the new value. The flag at
-    /// 208 is set before the repaint is requested.
+    /// The view's index is written before ViewRenderProjection and ViewRender run, so they read the
+    /// new value. The flag at 208 is set before the repaint is requested.
     /// </summary>
     public static void VolumeOnImageChange(CVolume* self)
     {
@@ -505,8 +505,8 @@ internal unsafe partial class Module
 
     /// <summary>
     /// Opens with the frame spin range set to 1 through 10 (65546) and the float spin range set to
-    /// 0 through 10. The field at 132 is raised around the initial VolumeEnableControls and VolumeShowView calls so that VolumeOnEdit
-    /// skips its redraw during setup.
+    /// 0 through 10. The field at 132 is raised around the initial VolumeEnableControls and
+    /// VolumeShowView calls so that VolumeOnEdit skips its redraw during setup.
     /// </summary>
     public static int VolumeOnInitDialog(CVolume* self)
     {

@@ -67,8 +67,8 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Keeps the current bookmark within the bookmarks, shows the view's windows (BookmarkShowWindows) and the
-    /// bookmark count (control 1108), and brings the frame's bookmark stepping up to date.
+    /// Keeps the current bookmark within the bookmarks, shows the view's windows (BookmarkShowWindows)
+    /// and the bookmark count (control 1108), and brings the frame's bookmark stepping up to date.
     /// </summary>
     public static void BookmarkRefresh(CMyBookmark* self)
     {

@@ -1,8 +1,8 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-// The program's classes, declared as the decompiler shows native classes: blocks of bytes whose
-// fields are reached by offset. Pointers stored in fields are 4 bytes wide (a 32-bit process).
+// The program's classes, declared as native classes: blocks of bytes whose fields are reached by
+// offset. Pointers stored in fields are 4 bytes wide (a 32-bit process).
 
 /// <summary>
 /// The application. +164 a handle closed at exit, +168 the profile section name (a char pointer).
@@ -42,9 +42,9 @@ internal struct CPetCTViewerDoc
 /// palettes (RGB, 256 a palette), +22460 frame, +22464 slice, +22468 second image's slice, +22516
 /// Ctrl held, +22532 + v * 8 the window (two fractions of the range) of view v, +22556 + v * 4
 /// blank saturated, +22568 palette, +22720 selected view, +22740 frame count,
-/// +22744 cine running, +22756 bookmarks (std.BookMarkVector), +22830 patient name, +22856 patient id, +22874
-/// study date, +23000 key timer, +23008 projection image set.
-/// Added: +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
+/// +22744 cine running, +22756 bookmarks (std.BookMarkVector), +22830 patient name, +22856 patient
+/// id, +22874 study date, +23000 key timer, +23008 projection image set.
+/// +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
 /// +23064 pane width, +23068 pane height, +23072 the point last pressed (x, y; -1 before a press),
 /// +23080 + v * 8 band filter min1 and +23084 + v * 8 max1 of view v (0-2), +23104 the
 /// current bookmark.
@@ -63,9 +63,9 @@ internal struct CPetCTViewerView
 
 /// <summary>
 /// An image. +4 pixels (short, x fastest, then y, then z), +8 bits allocated, +12/+16/+20 size x, y, z,
-/// +24/+28/+32 spacing, +36/+40/+44 position, +48/+52 min/max, +56 measurements (std.MeasDatVector), +72
-/// markers (std.ChinaDatVector), +88 description (CString), +100 rescale slope, +104 rescale intercept, +112 unit
-/// factor, +116 float texts (std.RoiStoreDatVector).
+/// +24/+28/+32 spacing, +36/+40/+44 position, +48/+52 min/max, +56 measurements
+/// (std.MeasDatVector), +72 markers (std.ChinaDatVector), +88 description (CString), +100 rescale
+/// slope, +104 rescale intercept, +112 unit factor, +116 float texts (std.RoiStoreDatVector).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 132)]
 [NativeCppClass]

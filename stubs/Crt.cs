@@ -33,7 +33,6 @@ internal unsafe partial class Module
         delete((void*)p);
     }
 
-    /// <summary>free</summary>
     public static void free(uint p)
     {
         delete((void*)p);
@@ -113,7 +112,6 @@ internal unsafe partial class Module
         CStringSetString(str, s, s == null ? 0 : (int)strlen(s));
     }
 
-    /// <summary>CString::Empty</summary>
     public static void CStringEmpty(ATL.CSimpleStringT* str)
     {
         delete(*(void**)str);

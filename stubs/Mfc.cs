@@ -166,7 +166,6 @@ internal unsafe partial class Module
         return *(int*)pDX != 0;
     }
 
-    /// <summary>CheckDlgButton</summary>
     public static void WindowCheckDlgButton(CWnd* dlg, int id, uint check)
     {
         Wnd w = WndOf(WindowGetDlgItem(dlg, id));
@@ -225,13 +224,11 @@ internal unsafe partial class Module
         }
     }
 
-    /// <summary>CDialog::OnInitDialog</summary>
     public static void DialogOnInitDialog(CDialog* dlg)
     {
         WindowUpdateData((CWnd*)dlg, 0);
     }
 
-    /// <summary>CDialog::OnOK</summary>
     public static void DialogOnOK(CDialog* dlg)
     {
         if (WindowUpdateData((CWnd*)dlg, 1) != 0) {
@@ -239,13 +236,11 @@ internal unsafe partial class Module
         }
     }
 
-    /// <summary>EndDialog</summary>
     public static void DialogEndDialog(CDialog* dlg, int result)
     {
         WndOf(dlg).result = result;
     }
 
-    /// <summary>~CDialog</summary>
     public static void DialogDestruct(CDialog* dlg)
     {
         Wnd w = WndOf(dlg);
@@ -255,13 +250,11 @@ internal unsafe partial class Module
         }
     }
 
-    /// <summary>CPropertyPage::OnSetActive</summary>
     public static int PropertyPageOnSetActive(CPropertyPage* page)
     {
         return WindowUpdateData((CWnd*)page, 0);
     }
 
-    /// <summary>CGdiObject::Attach</summary>
     public static int GdiObjectAttach(CGdiObject* obj, void* handle)
     {
         *(int*)((byte*)obj + 4) = (int)handle;
@@ -274,7 +267,6 @@ internal unsafe partial class Module
         return 0;
     }
 
-    /// <summary>CDocument::OnNewDocument</summary>
     public static int DocumentOnNewDocument(CDocument* doc)
     {
         *(int*)((byte*)doc + 68) = 0;
@@ -482,7 +474,6 @@ internal unsafe partial class Module
         return 1;
     }
 
-    /// <summary>CWinApp::GetProfileString</summary>
     public static ATL.CStringT* WinAppGetProfileString(CWinApp* app, ATL.CStringT* result, int section, sbyte* entry, sbyte* def)
     {
         *(int*)result = 0;
@@ -493,19 +484,16 @@ internal unsafe partial class Module
         return result;
     }
 
-    /// <summary>CWinApp::GetProfileInt</summary>
     public static uint WinAppGetProfileInt(CWinApp* app, int section, sbyte* entry, int def)
     {
         return int.TryParse(ProfileGet(ProfileKey(section, entry)), out int v) ? (uint)v : (uint)def;
     }
 
-    /// <summary>CWinApp::WriteProfileString</summary>
     public static int WinAppWriteProfileString(CWinApp* app, int section, sbyte* entry, sbyte* value)
     {
         return ProfileSet(ProfileKey(section, entry), Str(value));
     }
 
-    /// <summary>CWinApp::WriteProfileInt</summary>
     public static int WinAppWriteProfileInt(CWinApp* app, int section, sbyte* entry, int value)
     {
         return ProfileSet(ProfileKey(section, entry), value.ToString());
