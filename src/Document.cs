@@ -123,7 +123,7 @@ internal unsafe partial class Module
     public static int DocLoadFile(CPetCTViewerDoc* doc, int n, int study, int replace)
     {
         sbyte* path = *(sbyte**)(*(byte**)((byte*)doc + 2544) + n * 4);
-        CDicomImage* img = (CDicomImage*)@new(280u);
+        CDicomImage* img = (CDicomImage*)@new((uint)sizeof(CDicomImage));
         int loaded = DicomImageLoad(img, path);
         if (loaded == 0) {
             sbyte* message = CStr("Cannot read " + new string(path) + " as a DICOM image.");
@@ -138,7 +138,7 @@ internal unsafe partial class Module
         *(int*)((byte*)doc + 2556) = n;
         if (loaded != 0 && (replace != 0 || DocHasImage(doc, set) == 0)) {
             DicomImageDestruct(target);
-            memmove(target, img, 280u);
+            memmove(target, img, (uint)sizeof(CDicomImage));
             *(int*)((byte*)img + 4) = 0;
             *(int*)((byte*)target + 248) = n;
             *(int*)((byte*)doc + 2568) |= set % 3 == 1 ? 1 : 0;

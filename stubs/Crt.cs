@@ -73,7 +73,7 @@ internal unsafe partial class Module
         }
         DateTime t = DateTimeOffset.FromUnixTimeSeconds(*time).LocalDateTime;
         if (localTime == null) {
-            localTime = (tm*)@new(36);
+            localTime = (tm*)@new((uint)sizeof(tm));
         }
         int* f = (int*)localTime;
         f[0] = t.Second;

@@ -30,7 +30,7 @@ internal unsafe partial class Module
     /// <summary>A memory DC with a cx by cy bitmap selected, black.</summary>
     public static CDC* DcCreate(int cx, int cy)
     {
-        CDC* dc = (CDC*)@new(8);
+        CDC* dc = (CDC*)@new((uint)sizeof(CDC));
         *(int*)((byte*)dc + 4) = NewSurface(cx, cy);
         return dc;
     }

@@ -140,7 +140,7 @@ internal unsafe partial class Module
         int parent = *(int*)((byte*)dlg + 28);
         Wnd w = windows.FirstOrDefault(c => c.parent == parent && c.id == id && c.cls == null && parent != 0);
         if (w == null) {
-            CWnd* c = (CWnd*)@new(84);
+            CWnd* c = (CWnd*)@new((uint)sizeof(CWnd));
             WndCreate(c, null, dlg, id, 0, 0);
             w = WndOf(c);
         }
@@ -209,7 +209,7 @@ internal unsafe partial class Module
     /// <summary>UpdateData: runs the object's DoDataExchange; 0 when a DDX or DDV check failed.</summary>
     public static int WindowUpdateData(CWnd* wnd, int save)
     {
-        CDataExchange* dx = (CDataExchange*)@new(8);
+        CDataExchange* dx = (CDataExchange*)@new((uint)sizeof(CDataExchange));
         *(int*)dx = save;
         *(CWnd**)((byte*)dx + 4) = wnd;
         try {

@@ -98,7 +98,7 @@ internal unsafe partial class Module
         for (int n = 0; n < ps.Length; n++) {
             Type t = ps[n].ParameterType;
             if (t == typeof(CPoint*)) {
-                int* p = (int*)@new(8);
+                int* p = (int*)@new((uint)sizeof(CPoint));
                 p[0] = int.Parse(words[word++]);
                 p[1] = int.Parse(words[word++]);
                 args[n] = (IntPtr)p;
@@ -108,7 +108,7 @@ internal unsafe partial class Module
             }
             else if (t == typeof(ATL.CStringT*)) {
                 // A CString of its own for a result, whose text is printed after the call.
-                text = (ATL.CStringT*)@new(4);
+                text = (ATL.CStringT*)@new((uint)sizeof(ATL.CStringT));
                 args[n] = (IntPtr)text;
             }
             else if (t.IsPointer) {
