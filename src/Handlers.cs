@@ -395,24 +395,24 @@ internal partial class Module
 	    return result;
 	}
 	
-	public unsafe static void ViewOnButtonDown(CPetCTViewerView* self, CPoint* point, int indx)
+	public unsafe static void ViewOnButtonDown(CPetCTViewerView* self, CPoint* point, int pane)
 	{
-	    ViewOnMainButton(self, point, indx, 1, *(int*)((byte*)self + 22460));
+	    ViewOnMainButton(self, point, pane, 1, *(int*)((byte*)self + 22460));
 	}
 	
-	public unsafe static void ViewOnButtonUp(CPetCTViewerView* self, CPoint* point, int indx)
+	public unsafe static void ViewOnButtonUp(CPetCTViewerView* self, CPoint* point, int pane)
 	{
-	    ViewOnMainButton(self, point, indx, 0, *(int*)((byte*)self + 22460));
+	    ViewOnMainButton(self, point, pane, 0, *(int*)((byte*)self + 22460));
 	}
 	
-	public unsafe static void ViewOnOtherButtonUp(CPetCTViewerView* self, CPoint* point, int indx)
+	public unsafe static void ViewOnOtherButtonUp(CPetCTViewerView* self, CPoint* point, int pane)
 	{
-	    ViewOnOtherButton(self, point, indx, 0, *(int*)((byte*)self + 22460));
+	    ViewOnOtherButton(self, point, pane, 0, *(int*)((byte*)self + 22460));
 	}
 	
-	public unsafe static void ViewOnOtherButtonDown(CPetCTViewerView* self, CPoint* point, int indx)
+	public unsafe static void ViewOnOtherButtonDown(CPetCTViewerView* self, CPoint* point, int pane)
 	{
-	    ViewOnOtherButton(self, point, indx, 1, *(int*)((byte*)self + 22460));
+	    ViewOnOtherButton(self, point, pane, 1, *(int*)((byte*)self + 22460));
 	}
 	
 	/// <summary>
@@ -420,11 +420,11 @@ internal partial class Module
 	/// data range. Example: min 0, max 1000 and window fractions 0.2 and 0.6 give lower 200 and
 	/// upper 600, so val 400 maps to 0.5 * 256 = 128.
 	/// </summary>
-	public unsafe static byte ViewMapValueToByte(CPetCTViewerView* self, int view, float val, float min, float max, int type, float min1, float max1)
+	public unsafe static byte ViewMapValueToByte(CPetCTViewerView* self, int view, float val, float min, float max, int type, float bandMin, float bandMax)
 	{
-	    // A max1 below min1 turns the band filter off. Otherwise any value outside [min1, max1] is
-	    // drawn black.
-	    if (max1 >= min1 && (val < min1 || val > max1))
+	    // A bandMax below bandMin turns the band filter off. Otherwise any value outside
+	    // [bandMin, bandMax] is drawn black.
+	    if (bandMax >= bandMin && (val < bandMin || val > bandMax))
 	    {
 	        return 0;
 	    }
@@ -946,9 +946,9 @@ internal partial class Module
 	/// Turning fusion on switches to the four-panel fusion layout. Turning it off returns to the
 	/// single layout the same way ViewOnSingleLayout does, but without a redraw.
 	/// </summary>
-	public unsafe static void ViewSetFusion(CPetCTViewerView* self, int val1)
+	public unsafe static void ViewSetFusion(CPetCTViewerView* self, int fusion)
 	{
-	    if (val1 != 0)
+	    if (fusion != 0)
 	    {
 	        *(int*)((byte*)self + 22648) = 1;
 	        ViewOnFusionLayoutFour(self);
@@ -1020,18 +1020,18 @@ internal partial class Module
 	/// <summary>
 	/// Example: with the swap flag set, 1 becomes 4 and 4 becomes 1.
 	/// </summary>
-	public unsafe static int ViewSwapImageIndex(CPetCTViewerView* self, int img1)
+	public unsafe static int ViewSwapImageIndex(CPetCTViewerView* self, int image)
 	{
-	    int result = img1;
+	    int result = image;
 	    if (*(int*)((byte*)self + 22792) != 0)
 	    {
-	        if (img1 < 3)
+	        if (image < 3)
 	        {
-	            result = img1 + 3;
+	            result = image + 3;
 	        }
 	        else
 	        {
-	            result = img1 - 3;
+	            result = image - 3;
 	        }
 	    }
 	    return result;
@@ -1224,17 +1224,17 @@ internal partial class Module
 	    return result;
 	}
 	
-	public unsafe static CDC* ViewGetDeviceContext(CPetCTViewerView* self, int indx)
+	public unsafe static CDC* ViewGetDeviceContext(CPetCTViewerView* self, int slot)
 	{
 	    // A context is returned only for slots 0 and 4, and never in layout 5. In every other case
 	    // the result is null.
 	    if (*(int*)((byte*)self + 15704) != 5)
 	    {
-	        switch (indx)
+	        switch (slot)
 	        {
 	            case 0:
 	            case 4:
-	                return *(CDC**)((byte*)self + 15676 + indx * 4);
+	                return *(CDC**)((byte*)self + 15676 + slot * 4);
 	        }
 	        return null;
 	    }

@@ -46,8 +46,8 @@ internal struct CPetCTViewerDoc
 /// id, +22874 study date, +23000 key timer, +23008 projection image set.
 /// +23048 the measure page (CMeasure*), +23052 the marker page, +23056 the float text page,
 /// +23064 pane width, +23068 pane height, +23072 the point last pressed (x, y; -1 before a press),
-/// +23080 + v * 8 band filter min1 and +23084 + v * 8 max1 of view v (0-2), +23104 the
-/// current bookmark.
+/// +23080 + v * 8 band filter min and +23084 + v * 8 max of view v (0-2), +23104 the current
+/// bookmark.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 23112)]
 [NativeCppClass]

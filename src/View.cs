@@ -78,8 +78,8 @@ internal unsafe partial class Module
         int view = pane % 3;
         float min = ImageGetMin((CImage*)img);
         float max = ImageGetMax((CImage*)img);
-        float min1 = *(float*)((byte*)self + 23080 + view * 8);
-        float max1 = *(float*)((byte*)self + 23084 + view * 8);
+        float bandMin = *(float*)((byte*)self + 23080 + view * 8);
+        float bandMax = *(float*)((byte*)self + 23084 + view * 8);
         int size = Math.Max(nx, ny);
         double cos = Math.Cos(*(int*)((byte*)self + 17008) * Math.PI / 16.0);
         double sin = Math.Sin(*(int*)((byte*)self + 17008) * Math.PI / 16.0);
@@ -91,7 +91,7 @@ internal unsafe partial class Module
                 int level = 0;
                 if (shown && pane != 2)
                 {
-                    level = ViewMapValueToByte(self, view, ViewGetPixelValue(img, px * nx / w, ViewGetShiftedRow(self, py * ny / w, ny), z), min, max, 0, min1, max1);
+                    level = ViewMapValueToByte(self, view, ViewGetPixelValue(img, px * nx / w, ViewGetShiftedRow(self, py * ny / w, ny), z), min, max, 0, bandMin, bandMax);
                 }
                 else if (shown)
                 {
@@ -111,7 +111,7 @@ internal unsafe partial class Module
                     }
                     if (best >= 0)
                     {
-                        level = *(int*)((byte*)self + 17036) == 2 ? ViewMapValueWithDepth(self, 2, val, best, min, max, 0) : ViewMapValueToByte(self, 2, val, min, max, 0, min1, max1);
+                        level = *(int*)((byte*)self + 17036) == 2 ? ViewMapValueWithDepth(self, 2, val, best, min, max, 0) : ViewMapValueToByte(self, 2, val, min, max, 0, bandMin, bandMax);
                     }
                 }
                 if (shown && *(int*)((byte*)self + 15728) != 0)
