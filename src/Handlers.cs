@@ -724,16 +724,14 @@ internal partial class Module
 	public unsafe static void ViewToggleOverlay(CPetCTViewerView* self)
 	{
 	    int* flag = (int*)((byte*)self + 17068);
-	    int value;
-	    if (*(int*)((byte*)self + 17068) == 0)
+	    if (*flag == 0)
 	    {
-	        value = 1;
+	        *flag = 1;
 	    }
 	    else
 	    {
-	        value = 0;
+	        *flag = 0;
 	    }
-	    *flag = value;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -795,16 +793,14 @@ internal partial class Module
 	public unsafe static void ViewToggleCursorInfo(CPetCTViewerView* self)
 	{
 	    int* flag = (int*)((byte*)self + 22524);
-	    int value;
-	    if (*(int*)((byte*)self + 22524) == 0)
+	    if (*flag == 0)
 	    {
-	        value = 1;
+	        *flag = 1;
 	    }
 	    else
 	    {
-	        value = 0;
+	        *flag = 0;
 	    }
-	    *flag = value;
 	    InvalidateRect(*(HWND__**)((byte*)self + 28), null, 0);
 	}
 	
@@ -966,16 +962,14 @@ internal partial class Module
 	public unsafe static void ViewToggleInvert(CPetCTViewerView* self)
 	{
 	    int* flag = (int*)((byte*)self + 15728);
-	    int value;
-	    if (*(int*)((byte*)self + 15728) == 0)
+	    if (*flag == 0)
 	    {
-	        value = 1;
+	        *flag = 1;
 	    }
 	    else
 	    {
-	        value = 0;
+	        *flag = 0;
 	    }
-	    *flag = value;
 	    ViewRender(self);
 	}
 	
@@ -1115,16 +1109,14 @@ internal partial class Module
 	public unsafe static void ViewToggleSync(CPetCTViewerView* self)
 	{
 	    int* flag = (int*)((byte*)self + 22732);
-	    int value;
-	    if (*(int*)((byte*)self + 22732) == 0)
+	    if (*flag == 0)
 	    {
-	        value = 1;
+	        *flag = 1;
 	    }
 	    else
 	    {
-	        value = 0;
+	        *flag = 0;
 	    }
-	    *flag = value;
 	}
 	
 	public unsafe static int ViewRoundSlicePosition(CPetCTViewerView* self)

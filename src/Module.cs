@@ -32,27 +32,23 @@ internal unsafe partial class Module
     /// </summary>
     public static void MeasureToggleMin(CMeasure* self)
     {
-        int checkedMin;
         if (showMin == 0) {
-            checkedMin = 1;
+            showMin = 1;
         }
         else {
-            checkedMin = 0;
+            showMin = 0;
         }
-        showMin = checkedMin;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
     public static void MeasureToggleMean(CMeasure* self)
     {
-        int checkedMean;
         if (showMean == 0) {
-            checkedMean = 1;
+            showMean = 1;
         }
         else {
-            checkedMean = 0;
+            showMean = 0;
         }
-        showMean = checkedMean;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
@@ -70,14 +66,12 @@ internal unsafe partial class Module
 
     public static void MeasureToggleOnTop(CMeasure* self)
     {
-        int topChecked;
         if (onTop == 0) {
-            topChecked = 1;
+            onTop = 1;
         }
         else {
-            topChecked = 0;
+            onTop = 0;
         }
-        onTop = topChecked;
     }
 
     public static void BookmarkDoDataExchange(CMyBookmark* self, CDataExchange* pDX)
@@ -123,14 +117,12 @@ internal unsafe partial class Module
 
     public static void BookmarkToggleMin(CMyBookmark* self)
     {
-        int checkedMin;
         if (showMin == 0) {
-            checkedMin = 1;
+            showMin = 1;
         }
         else {
-            checkedMin = 0;
+            showMin = 0;
         }
-        showMin = checkedMin;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
@@ -366,39 +358,33 @@ internal unsafe partial class Module
 
     public static void MarkerToggleMin(CChinaMarker* self)
     {
-        int checkedMin;
         if (showMin == 0) {
-            checkedMin = 1;
+            showMin = 1;
         }
         else {
-            checkedMin = 0;
+            showMin = 0;
         }
-        showMin = checkedMin;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
  
     public static void MarkerToggleOnTop(CChinaMarker* self)
     {
-        int topChecked;
         if (onTop == 0) {
-            topChecked = 1;
+            onTop = 1;
         }
         else {
-            topChecked = 0;
+            onTop = 0;
         }
-        onTop = topChecked;
     }
 
     public static void MarkerToggleMean(CChinaMarker* self)
     {
-        int checkedMean;
         if (showMean == 0) {
-            checkedMean = 1;
+            showMean = 1;
         }
         else {
-            checkedMean = 0;
+            showMean = 0;
         }
-        showMean = checkedMean;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 
@@ -437,26 +423,22 @@ internal unsafe partial class Module
  
     public static void FloatTextToggleOnTop(CFloatText* self)
     {
-        int topChecked;
         if (onTop == 0) {
-            topChecked = 1;
+            onTop = 1;
         }
         else {
-            topChecked = 0;
+            onTop = 0;
         }
-        onTop = topChecked;
     }
  
     public static void FloatTextToggleMin(CFloatText* self)
     {
-        int checkedMin;
         if (showMin == 0) {
-            checkedMin = 1;
+            showMin = 1;
         }
         else {
-            checkedMin = 0;
+            showMin = 0;
         }
-        showMin = checkedMin;
         InvalidateRect(*(int*)((nint)theView + 28), 0, 0);
     }
 

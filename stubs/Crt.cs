@@ -104,7 +104,6 @@ internal unsafe partial class Module
         *(byte**)str = copy;
     }
 
-    /// <summary>CString's copy constructor.</summary>
     public static void CStringCopyConstruct(ATL.CSimpleStringT* str, ATL.CSimpleStringT* src)
     {
         *(int*)str = 0;
